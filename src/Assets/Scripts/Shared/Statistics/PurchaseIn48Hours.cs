@@ -1,0 +1,7 @@
+using UnityEngine;
+namespace Assets.Scripts.Shared.Statistics
+{
+    public class PurchaseIn48Hours : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DLC.Downloader
+{
+    public sealed class DownloaderTaskType
+    {
+        public static string JSON = "JSON";
+        public static string Cover = "COVER";
+        public static string SetArchive = "ARCHIVE";
+    }
+}

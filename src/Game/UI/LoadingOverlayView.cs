@@ -1,0 +1,9 @@
+using UnityEngine;
+using Assets.Scripts.Shared.Engine.UI;
+
+namespace Game.UI
+{
+    public class LoadingOverlayView : ViewBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Game.UI.PictureSetBuilder
+{
+  public class StubPictureSetBuilder : PictureSetBuilder
+  {
+    
+  }
+}

@@ -1,0 +1,236 @@
+/*
+ * Tracks the player's posted photos against a local record of which pictures were posted. The
+ * posted list lives in the profile held by MyProfileManager, and LocalMyInfo maps server ids to
+ * picture set indices; LocalSocialInfo is a second record of the same kind in another file.
+ * Profile photos absent from LocalMyInfo count as missing, and LoadMissingPhotos hands them, or
+ * SocialMissingPhotos, to a SyncMyImagesManager that downloads images and covers, reporting per
+ * photo and once overall.
+ */
+using System;
+using System.Collections.Generic;
+using Utils;
+using Assets.Scripts.Shared.UI;
+using BestHTTP;
+using DLC;
+using SimpleJSON;
+using UnityEngine;
+using Assets.Scripts.Shared.Socialization;
+
+public class PostingPhotoManager: BaseServerRequest
+{
+
+    private static PostingPhotoManager _instance;
+    public LocalInfoSharedMyImages LocalMyInfo;
+    public LocalInfoSharedSocialPhotos LocalSocialInfo;
+    public List<PostedPhoto> SocialMissingPhotos = new List<PostedPhoto>();
+    /// <summary>
+    /// Pending callback for the next successful merge of my shared photos; it is called once and
+    /// then cleared.
+    /// </summary>
+    private Action<Dictionary<int, PostedPhoto>> _onReceivedMySharedPhoto;
+    DateTime _lastUpdate = System.DateTime.MinValue;
+
+    private SyncMyImagesManager _syncMyImages;
+
+    public PostingPhotoManager()
+    {
+        LocalMyInfo = new LocalInfoSharedMyImages();
+        LocalSocialInfo = new LocalInfoSharedSocialPhotos();
+        _syncMyImages = new SyncMyImagesManager();
+    }
+
+
+    public static PostingPhotoManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new PostingPhotoManager();
+            }
+
+            return _instance;
+        }
+    }
+
+    public  Dictionary<int, PostedPhoto> ListPostedPhoto
+    {
+        get { return MyProfileManager.Instance.Profile.ListPostedPhoto; }
+    }
+
+
+    /// <summary>
+    /// Single reused buffer for GetMissingPhoto: every read of that property clears and refills it,
+    /// so a list obtained earlier changes under the caller.
+    /// </summary>
+    List<PostedPhoto> _missingPictures = new List<PostedPhoto>();
+
+    #region Public Functions
+
+    public void PostPhoto (Picture pic,  Texture2D tex, bool isOnlyFriend, string description, Action<bool> callback)
+    {
+
+    }
+
+    public void GetAllMySharingPhotos(Action<Dictionary<int, PostedPhoto>> onReceivedMySharedPhoto)
+    {
+    }
+
+
+    public void GetSharingPhotos(string hwid, TYPE_SORT sort, int count, int offset, Action<bool, Dictionary<int, PostedPhoto>> callback)
+    {
+
+    }
+
+    public void GetLastPublicPhotos(string hwid, TYPE_SORT sort, int count, int offset, Action<bool, Dictionary<int, PostedPhoto>> callback)
+    {
+
+    }
+
+
+    public void DeletePhoto (int indexPhoto,  Action<Boolean> onDeletePhoto)
+    {
+    }
+
+    
+    public void GetSharingPhoto (int indexPhoto,  Action<bool,PostedPhoto> callback)
+    {
+      
+    }
+
+    #endregion
+
+    #region Callback
+
+    void OnReceivedSharedPhoto( HTTPResponse resp, HTTPRequest req,  Action<bool, Dictionary<int, PostedPhoto>> callback)
+    {
+      
+    }
+
+    private void CallbackReceivedSharedPhoto( Action<bool, Dictionary<int, PostedPhoto>> callback, bool isSuccess,
+        Dictionary<int, PostedPhoto> list)
+    {
+        if (callback != null)
+        {
+            callback(isSuccess, list);
+        }
+    }
+
+
+    private void OnReceivedMySharedPhoto(bool isSuccess, Dictionary<int, PostedPhoto> listPhoto)
+    {
+        if (isSuccess) {
+           foreach (var photo in listPhoto)
+           {
+               // Only new server ids are added; an id already in the profile keeps its old
+               // PostedPhoto object.
+               if (!ListPostedPhoto.ContainsKey(photo.Key))
+               {
+                   ListPostedPhoto.Add(photo.Key,photo.Value);   
+               }
+           }
+            // On failure nothing is called and the pending callback stays set for a later
+            // successful reply.
+            _onReceivedMySharedPhoto.CallActionIfNotNull(ListPostedPhoto);
+            _onReceivedMySharedPhoto = null;
+        }
+    }
+
+    private  void OnPostedPhoto(HTTPRequest req, HTTPResponse resp, int pictureSetIndex)
+    {
+        if (isSuccess(resp,req))
+        {
+            var json = JSONNode.Parse(resp.DataAsText);
+            // The reply's result field carries the new photo's server id, recorded against the
+            // picture set it was posted from.
+            var serverIndex = json["result"].AsInt;
+            LocalMyInfo.AddInfoPhoto(serverIndex, pictureSetIndex);
+        }
+    }
+
+    private void OnDelete (bool isSuccess, int indexPhoto,  Action<Boolean> onDeletePhoto)
+    {
+        if (isSuccess)
+        {
+            // The local record and the profile list both drop the id before the caller hears of
+            // success.
+            LocalMyInfo.DeleteInfoPhoto(indexPhoto);
+            if (ListPostedPhoto.ContainsKey(indexPhoto))
+                 ListPostedPhoto.Remove(indexPhoto);
+            onDeletePhoto.CallActionIfNotNull(true);
+        }
+        else
+        {
+            onDeletePhoto.CallActionIfNotNull(false);
+        }
+    }
+    #endregion
+
+      public bool IsMyImageMatchSharedPhoto {
+        get {
+            return GetMissingPhoto.Count == 0;
+        }
+    }
+
+    private List<PostedPhoto> GetMissingPhoto 
+    {
+        get
+        {
+            _missingPictures.Clear();
+            // Example: the profile lists ids 5, 7 and 9 and LocalMyInfo knows only 5, so the
+            // buffer ends up holding the photos for 7 and 9.
+            foreach (var item in ListPostedPhoto) {
+                if (!LocalMyInfo.isContainsServerIndex(item.Key))
+                {
+                    _missingPictures.Add(item.Value);
+                }
+            }
+            return _missingPictures; 
+        }
+    }
+
+    public void LoadMissingPhotos(Action<ServerMyImagesTextures> onLoadedOnePicture, Action<bool> onLoadedAllPicture,bool isMy)
+    {
+        if (isMy)
+        {
+            // The list argument is read first; IsMyImageMatchSharedPhoto then reads
+            // GetMissingPhoto again, clearing and refilling that same buffer with the same photos
+            // before the call runs.
+            LoadSelectMissingPhotos(onLoadedOnePicture,onLoadedAllPicture,GetMissingPhoto,!IsMyImageMatchSharedPhoto); 
+        }else{
+            LoadSelectMissingPhotos(onLoadedOnePicture,onLoadedAllPicture,SocialMissingPhotos,SocialMissingPhotos.Count >0); 
+        }
+    }
+
+    private void LoadSelectMissingPhotos(
+      Action<ServerMyImagesTextures> onLoadedOnePicture,
+      Action<bool> onLoadedAllPicture,
+      List<PostedPhoto> listForLoad, 
+      bool isNeedLoad)
+    {
+        // When offline or with nothing to load, no task is queued and the caller gets false at
+        // once.
+        if (Utils.InternetStatus.IsInternetAvailable && isNeedLoad)
+        {
+            _syncMyImages.AddTasks(listForLoad, onLoadedOnePicture);
+            _syncMyImages.LoadAll(onLoadedAllPicture);
+
+        } else
+        {
+            onLoadedAllPicture.CallActionIfNotNull(false);
+        }
+            
+
+    }
+
+    public void DisposeSyncMyImageManager()
+    {
+        SocialMissingPhotos.Clear();
+        // Drops the social list and every queued or finished download together with its callbacks.
+        _syncMyImages.Dispose();
+    }
+
+
+
+
+}

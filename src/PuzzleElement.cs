@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class PuzzleElement : RectangleObject
+{
+	public Puzzle puzzle;
+	protected float pieceSizeWhenOnField;
+	protected bool isPieceInScrollerShouldBeShrinked = true;
+	public static float presetPieceSizeWhenOnScroller = 140;
+
+	public PuzzleElement(int id, Puzzle pzl, Transform container) : base(id, container)
+	{
+		puzzle = pzl;
+		setSize(PuzzleGrid.PiecePixelSize);
+		pieceSizeWhenOnField = _widget.width/ScaleFactorBehaviour.instance.GetScaleFactor();
+	}
+	
+	override public string getNamePrefix()
+	{
+		return "piece_";
+	}
+	
+	public int ID
+	{
+		get
+		{
+			return _id;
+		}
+	}
+	
+	public int getID()
+	{
+		return _id;
+	}
+    
+	protected float setFitMode(float size)
+    {
+        setSize((int)size);
+        return size;
+    }
+
+	protected float setFitModeToField()
+	{
+		return setFitMode(pieceSizeWhenOnField);
+	}
+
+	protected float setFitModeToScroller()
+	{
+		return setFitMode(presetPieceSizeWhenOnScroller);
+	}
+
+ }

@@ -1,0 +1,11 @@
+namespace PuzzleGame.Game.UI 
+{
+	public class BackgroundViewController  
+	{
+        private BackgroundView backgroundView;
+
+        public  BackgroundViewController()
+		{			
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+public class UnlockPictureTimeControlMenu : UnlockPictureTimerControl
+{
+    public override string formatTimer(TimeSpan timeSpan)
+    {
+        return String.Format("{0:00}:{1:00}", timeSpan.Hours, timeSpan.Minutes);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Utils.Timer
+{
+    using Utils.Timer.TimeProviders;
+
+    public class NoAdsTimer : AbstractTimer
+    {
+    }
+}

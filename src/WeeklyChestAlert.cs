@@ -1,0 +1,6 @@
+public class WeeklyChestAlert : InGameAllert
+{
+    protected override void RequestAllert()
+    {
+    }
+}
