@@ -90,6 +90,7 @@ public class AssemblePageUIManager : MonoBehaviour
         FlurryLogger.isCheckedReturnScene = false;
 
         Puzzle.OnGameStart += setPreviewTexture;
+        Statistics.OnGameComplete += ShowCongratulationsView;
         UIEventListener.Get(btnPreview).onClick = onPreviewClick;
         // The toggle is chosen here, once, from the current big-field setting, so the click
         // handler stays on that toggle for this screen.
@@ -217,6 +218,7 @@ public class AssemblePageUIManager : MonoBehaviour
     {
 		UIManager.ShowGameLoadingView -= showGameLoadingView;
 		Puzzle.OnGameStart -= setPreviewTexture;
+		Statistics.OnGameComplete -= ShowCongratulationsView;
         UIEventListener.Get(btnPreview).onClick = null;
         btnLockField.onChange.Clear();
         UIEventListener.Get(btnLockField.gameObject).onClick = null;

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Shared.Socialization;
 using DLC;
 using Ionic.Zip;
-using ServerModule;
 
 public class AvatarManager : BaseServerRequest
 {

@@ -110,7 +110,7 @@ public class BackgroundManager : IHaveTexture
     {
         var args = new BackgroundManagerEventArgs(backgroundName);
         if (!File.Exists(localpath))
-            MonoSingleton<MonoDownloader>.Instance.StartDownload(externalPath, localpath, task => 
+            Singleton<MonoDownloader>.Instance.StartDownload(externalPath, localpath, task => 
             {
                 if (OnDownloaded != null)
                         OnDownloaded(sharedInstance, args);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Shared;
-using Game.Networking;
 using Game.UI;
 using SmartLocalization;
 using UnityEngine;

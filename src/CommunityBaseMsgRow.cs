@@ -1,7 +1,6 @@
 using UnityEngine;
 using UI.Community;
 using Assets.Scripts.Shared.Engine.UI.ColorControls;
-using Language;
 using Messages;
 
 public abstract class CommunityBaseMsgRow : MonoBehaviour

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using DLC.Downloader;
 using Messages;
+using Assets.Scripts.Shared.Engine.UI;
+using Game.UI;
 using UnityEngine;
 
 public class CommunityMsgRowInfoSharedPhoto : CommunityBaseMsgRow, IHaveTexture

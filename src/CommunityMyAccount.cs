@@ -72,7 +72,7 @@ using Assets.Scripts.Shared;
             {
                 if (isSuccess)
                 {
-                    labelGoldenCupsBalance.text = GoldenCupsManager.Instance.GetGoldenCups().ToString();
+                    labelGoldenCupsBalance.text = GoldenCupsManager.Instance.GetLocalCups().ToString();
                 }
                 else
                 {

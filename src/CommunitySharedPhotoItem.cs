@@ -54,7 +54,7 @@ public class CommunitySharedPhotoItem : MonoBehaviour, IHaveTexture
         }
         else
         {
-            _task = MonoSingleton<MonoDownloader>.Instance.StartDownload(_photo.ExternalPathCover, _photo.LocalPathCover, (task) =>
+            _task = Singleton<MonoDownloader>.Instance.StartDownload(_photo.ExternalPathCover, _photo.LocalPathCover, (task) =>
             {
                 if (task.IsSuccesfull)
                 {
@@ -76,7 +76,7 @@ public class CommunitySharedPhotoItem : MonoBehaviour, IHaveTexture
     {
         if (_task != null && !_task.IsSuccesfull)
         {
-            MonoSingleton<MonoDownloader>.Instance.StopDownload(_task);
+            Singleton<MonoDownloader>.Instance.StopDownload(_task);
         }
 
         _isTextureLoaded = false;

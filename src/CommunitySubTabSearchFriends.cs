@@ -1,6 +1,7 @@
 using UnityEngine;
 using Game.UI;
 using Assets.Scripts.Shared.Socialization;
+using Assets.Scripts.Shared.Engine.UI;
 
 public class CommunitySubTabSearchFriends : MonoBehaviour
 {

@@ -223,8 +223,8 @@ internal static class MyImagesTest
         }
 
         var pict = getNextPicture(); 
-        copyFileContents(URLManager.GetPrepackagedPicturePath(pict, false), fileName);
-        copyFileContents(URLManager.GetPrepackagedPicturePath(pict, true), coverFileName);
+        copyFileContents(URLManager.GetPrepackagedPicturePath(pict, false, false), fileName);
+        copyFileContents(URLManager.GetPrepackagedPicturePath(pict, true, false), coverFileName);
     }
 
     private static Picture getNextPicture()

@@ -57,7 +57,7 @@ public class MyPicturesSetsViewController : ViewControllerBase
     public override void OnViewConstructed()
     {
         base.OnViewConstructed();
-        _myPicturesSets.builder = new PictureSetBuilderFactory(_myPicturesSets.gameObject).GetMyPicturesSetsBuilder();
+        _myPicturesSets.builder = (IMyPicturesSetsBuilder)new PictureSetBuilderFactory(_myPicturesSets.gameObject).GetMyPicturesSetsBuilder();
         _myPicturesSets.builder.Init(_pool.myPictureSetsPool);
         _myPicturesSets.builder.OnBuildedCallback += OnBuilded;
 

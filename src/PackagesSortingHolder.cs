@@ -38,7 +38,7 @@ public class PackagesSortingHolder : MonoBehaviour
         predicates.Add(new IotdPredicate());
         foreach (var pair in Content.Instance.StoreSections)
         {
-            if (pair.Value.ContentType == ePictureSetContentTypes.Default && pair.Value.PictureSets.Count > 0)
+            if (pair.Value.ContentType == StoreSectionContentType.PICTURES && pair.Value.PictureSets.Count > 0)
             {
                 predicates.Add(new StoreSectionPredicate(pair.Value));
             }

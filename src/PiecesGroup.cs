@@ -154,7 +154,7 @@ public class PiecesGroup
             return victim.GridPosition == (PuzzleGrid.IndexToGridPosition(victim.getID()) + offset);
         }
         return ((victim.GridPosition - _piece.GridPosition) == PuzzleGrid.RotateWorldPosition(-_piece.pieceRotation.CurrentRotationInDegrees,
-        PuzzleGrid.IndexToGridPosition(victim.getID() - _piece.getID())));
+        PuzzleGrid.IndexToGridPosition(victim.getID()) - PuzzleGrid.IndexToGridPosition(_piece.getID())));
     }
 
 	private void OptimizeGroupNeighbors()

@@ -2,11 +2,7 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Puzzle;
-using Assets.Scripts.Puzzle.PowerUps;
-using PuzzleGame.Game.Images;
 using PuzzleGame.Game.Piece;
-using Assets.Scripts.PuzzlesMania.Puzzle;
 using DLC;
 using Ionic.Zlib;
 using UnityEngine;
@@ -16,8 +12,6 @@ using Game.UI;
 using Assets.Scripts.Shared.Engine.UI;
 using Assets.Scripts.Shared.Statistics;
 using Ads;
-using Assets.Scripts.Puzzle.Native;
-using Game.UI.GameControls.GameCameraControls;
 using Game.UI.GameControls;
 
 public class Puzzle : MonoBehaviour {
@@ -626,9 +620,9 @@ public class Puzzle : MonoBehaviour {
             if(p.onField)
             {
                 p.TryToLock();
-                PuzzleGrid.GridPosition gridPosition = p.GridPosition;
-                PuzzleGrid.GridPosition gridIndexPosition = PuzzleGrid.IndexToGridPosition(p.ID);
-			    PuzzleGrid.GridPosition position = gridPosition - gridIndexPosition;
+                Vector2 gridPosition = p.GridPosition;
+                Vector2 gridIndexPosition = PuzzleGrid.IndexToGridPosition(p.ID);
+			    Vector2 position = gridPosition - gridIndexPosition;
                 p.getGroup().catchNeighbors(position, false);
             }
 		}

@@ -1,4 +1,3 @@
-using puzzle.Localization;
 using PuzzleGame.Game.Piece;
 using System;
 using UnityEngine;

@@ -55,7 +55,7 @@ public static class SaveGameConverter
             for (int i = 0; i <= GameState.TotalModes; i++)
             {
                 GameFieldSize gameFieldSize = GameState.GetPiecesCount(i);
-                knownModes.Add(gameFieldSize.TotalCount, new IntVector2(gameFieldSize.Xcount, gameFieldSize.Ycount));
+                knownModes[gameFieldSize.TotalCount] = new IntVector2(gameFieldSize.Xcount, gameFieldSize.Ycount);
             }
         }
 

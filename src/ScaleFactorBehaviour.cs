@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.UI.NGUIExtensions;
 using UnityEngine;
 
 [RequireComponent(typeof (UIRoot))]

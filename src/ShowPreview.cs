@@ -1,4 +1,3 @@
-using InCorlpLogic;
 using UnityEngine;
 
 public class ShowPreview : MonoBehaviour

@@ -7,7 +7,6 @@
  * textures, then GetSegmentIndex and GetSpriteRect to find each piece inside its segment.
  */
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Calculates positional and sizing data of puzzle texture for puzzle generation.

@@ -17,7 +17,7 @@ namespace DLC {
 
         public int     Version     = 0;
 
-        [XmlElement("Items")]
+        [XmlArray("Items")]
         [XmlArrayItem("Item")]
         public string[] ItemsID;
 

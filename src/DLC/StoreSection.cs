@@ -27,7 +27,7 @@ namespace DLC {
         [XmlAttribute]
         public bool   AlwaysShowInFilter = false;
 
-        [XmlElement("Content")]
+        [XmlArray("Content")]
         [XmlArrayItem("ContentItem")]
         public string[] ContentIDs;
         

@@ -1,4 +1,4 @@
-namespace Utility
+namespace Utils
 {
 	/// <summary>
 	/// Потоко-независимый синглтон-базовый класс для абстрактных классов

@@ -49,6 +49,7 @@ namespace Utility
 {
 	using System.Security.Cryptography;
 	using System.Text;
+	using Utils;
 
 	public class EncodingService : AbstractSingleton<EncodingService>
 	{

@@ -7,7 +7,7 @@ using Random = UnityEngine.Random;
 
 namespace DLC.Downloader
 {
-    public class MonoDownloader : MonoSingleton<MonoDownloader>
+    public class MonoDownloader : Singleton<MonoDownloader>
     {
 		public const int MAX_ATTEMPTS_TO_LOAD = 5;
 

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
-using InAppPurchaseManager;
 using DLC.Network;
 using DLC.Scam;
 using DLC.Localization;

@@ -66,7 +66,7 @@ namespace Game.UI {
 
         private void downloadTexture() {
             DownloaderTask task = new DownloaderTask(_applicationInfo.TextureRemoteUrl, _applicationInfo.TextureLocalPath);
-            MonoSingleton<MonoDownloader>.Instance.StartDownload(task, onTextureDownloaded);
+            Singleton<MonoDownloader>.Instance.StartDownload(task, onTextureDownloaded);
         }
 
         private void onTextureDownloaded( DownloaderTask task ) {

@@ -1,6 +1,4 @@
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.Monetization.InApps;
-using Assets.Scripts.Shared.Monetization.InApps.Shop;
 using Assets.Scripts.Shared.Socialization;
 
 namespace Game.UI

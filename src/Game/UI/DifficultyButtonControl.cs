@@ -1,6 +1,6 @@
 using Assets.Scripts.Shared.Engine.UI.Controls;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions.TutorialConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions.TutorialConditions;
 using PuzzleGame.Game.Piece;
 using UnityEngine;
 

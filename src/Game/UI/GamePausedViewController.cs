@@ -1,9 +1,9 @@
 using PuzzleGame.Game.Piece;
 using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
 using Assets.Scripts.Shared.Engine.UI.Controls;
-using Assets.Scripts.Shared.Engine.UI.Controls.ViewControlState;
+using static Assets.Scripts.Shared.Engine.UI.Controls.ViewControlState;
 using Assets.Scripts.Shared.Statistics;
 using UnityEngine;
 

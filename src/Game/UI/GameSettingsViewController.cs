@@ -4,13 +4,11 @@ using SmartLocalization;
 using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
 
-using Puzzler;
 using DLC;
 using DLC.Localization;
 using Utils;
 using System;
 
-using SmartLocalization.Editor;
 using Game.UI.Player;
 using DLC.Backgrounds;
 

@@ -3,7 +3,6 @@ using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
 using Assets.Scripts.Shared.Platforms;
 using Assets.Scripts.Shared.Socialization;
-using Game.Networking;
 using SmartLocalization;
 using UnityEngine;
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using Ads;
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions.TutorialConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions.TutorialConditions;
 using Assets.Scripts.Shared.Engine.UI.Controls;
 using Assets.Scripts.Shared.Server;
 using Assets.Scripts.Shared.Social;
@@ -140,7 +140,7 @@ namespace Game.UI
         {
             base.OnViewCreation();
 
-            _myAlbumView.iotdTimerControl.Init(null);
+            _myAlbumView.iotdTimerControl.Init();
 
             _myAlbumView.btnIotd.Init(DLC.Content.ImageOfTheDayPictureSet, pictureSet => { });
             PictureOfTheDayGameManager.Instance.UpdateAvaliable(Content.ImageOfTheDayPictureSet);
@@ -248,7 +248,7 @@ namespace Game.UI
 
             if (SocializationManager.IsModeSyncAccountActive)
             {
-                Game.UI.StandardPopUp.ShowPopUpContinueSync(OnSyncSuccess);
+                StandardPopUp.ShowPopUpContinueSync(OnSyncSuccess);
             }
             else
             {

@@ -9,7 +9,6 @@ using DLC.Localization;
 using System.Collections.Generic;
 using System;
 using Assets.Scripts.Shared;
-using NaughtyAttributes;
 using Game.UI.PagesBuilder;
 
 namespace Game.UI

@@ -2,7 +2,6 @@ namespace Game.UI
 {
   using System;
   using Assets.Scripts.Shared.Engine.UI;
-  using ImageLoader;
   using SmartLocalization;
   using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
 using Assets.Scripts.Shared.Platforms;
-using Game.Networking;
 using SmartLocalization;
 using UnityEngine;
 

@@ -106,7 +106,7 @@ namespace Game.UI {
                 UpdateCover();
             }
             else {
-                MonoSingleton<MonoDownloader>.Instance.StartDownload(picture.ExternalCoverPath, CoverPath, delegate(DownloaderTask task) {
+                Singleton<MonoDownloader>.Instance.StartDownload(picture.ExternalCoverPath, CoverPath, delegate(DownloaderTask task) {
                     if (picture != null) {
                         if (task.IsSuccesfull) {
                             picture.UpdateCover = false;

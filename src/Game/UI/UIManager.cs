@@ -16,6 +16,7 @@ namespace Game.UI
 	using Assets.Scripts.Shared.Engine.UI;
 	using Assets.Scripts.HUD;
 	using Assets.Scripts.Shared;
+	using DLC;
 
 	public class UIManager : MonoBehaviour
 	{

@@ -8,14 +8,11 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using FlyingWormConsole3.LiteNetLib;
-using UniRx;
-using Puzzle;
 using Game.UI;
 
 namespace Assets.Scripts.Shared
 {
-    public class SceneManager : MonoSingleton<MonoBehaviour>
+    public class SceneManager : Singleton<SceneManager>
     {
         public const string MENU_SCENE = "menu";
         public const string GAME_SCENE = "game";

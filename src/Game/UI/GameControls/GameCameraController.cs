@@ -1,6 +1,5 @@
 using System;
 using Assets.Scripts.Shared.Engine;
-using Assets.Scripts.Shared.Puzzles.Api;
 using Assets.Scripts.Shared.Statistics;
 using Game.UI.GameControls.HideableControls;
 using UnityEngine;

@@ -10,7 +10,7 @@ namespace Game.UI.MenuControls
         public override void Init()
         {
             base.Init();
-            _timerControl.Init(null);
+            _timerControl.Init();
         }
     
         public override void Dispose()

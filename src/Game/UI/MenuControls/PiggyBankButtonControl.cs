@@ -10,7 +10,7 @@ namespace Game.UI.MenuControls
         public override void Init()
         {
             base.Init();
-            TimerControl.Init(null);
+            TimerControl.Init();
         }
 
         public override void Dispose()

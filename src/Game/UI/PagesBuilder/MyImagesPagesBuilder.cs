@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Shared.Engine.UI;
 using DLC;
-using Game.SavedGames.Utils;
+using SavedGames.Utils;
 using Game.UI.PictureSetBuilder;
 using Messages;
 using UnityEngine;

@@ -8,7 +8,6 @@ using Game.Logic;
 using SavedGames.Utils;
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Utils.Timer;
 
 namespace Game.UI.PagesBuilder

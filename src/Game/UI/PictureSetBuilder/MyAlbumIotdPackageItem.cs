@@ -30,7 +30,7 @@ namespace Game.UI.PictureSetBuilder
 			Picture todayPicture = set.Pictures[DateTime.Today.Day-1];
 			this.initCover(this._packageTexture, todayPicture.CoverPath, todayPicture.ExternalCoverPath);
 
-			_timer.Init(null);
+			_timer.Init();
 		}
 
 		private void initCover(UITexture texture, string texturePath, string externalTexturePath)
@@ -41,7 +41,7 @@ namespace Game.UI.PictureSetBuilder
 			}
 			else
 			{
-				MonoSingleton<DLC.Downloader.MonoDownloader>.Instance.StartDownload(externalTexturePath, texturePath, delegate(DownloaderTask task)
+				Singleton<DLC.Downloader.MonoDownloader>.Instance.StartDownload(externalTexturePath, texturePath, delegate(DownloaderTask task)
 				{
 					if (task.IsSuccesfull)
 					{

@@ -23,7 +23,7 @@ namespace Game.UI.PictureSetBuilder
         }
 
         private void createMyPhotoItem() {
-            GameObject go = packagesPool.SpawnMyPictureSetsPhotoPackage(grid.transform);
+            GameObject go = ((CustomPackagesPool)packagesPool).SpawnMyPictureSetsPhotoPackage(grid.transform);
             MyPhotoPackageItem item = go.GetComponent<MyPhotoPackageItem>();
 
             item.Init(Content.MyImages, pictureSet => { });
@@ -38,7 +38,7 @@ namespace Game.UI.PictureSetBuilder
                 return;
             }
 
-            GameObject go = packagesPool.SpawnSocialPhotoPackage(grid.transform);
+            GameObject go = ((CustomPackagesPool)packagesPool).SpawnSocialPhotoPackage(grid.transform);
             SocialPhotoPackageItem item = go.GetComponent<SocialPhotoPackageItem>();
 
             item.Init(Content.SocialPictureSet, pictureSet => { });
@@ -47,7 +47,7 @@ namespace Game.UI.PictureSetBuilder
         }
 
         private void createMorePuzzlesItem() {
-            GameObject go = packagesPool.SpawnMyPictureSetsMorePuzzlesPackage(grid.transform);
+            GameObject go = ((CustomPackagesPool)packagesPool).SpawnMyPictureSetsMorePuzzlesPackage(grid.transform);
             MorePuzzlesPackageItem item = go.GetComponent<MorePuzzlesPackageItem>();
 
             item.Init(null, pictureSet => { });

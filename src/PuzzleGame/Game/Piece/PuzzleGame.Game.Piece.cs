@@ -1,8 +1,5 @@
-using debug;
-using puzzle.Localization;
 using System;
 using UnityEngine;
-using puzzle.Impl;
 
 namespace PuzzleGame.Game.Piece
 {

@@ -2,7 +2,7 @@
  * Gathers the local player's profile: identity, cups, friends, medals and posted photos. The
  * message list lives in MessagesManager and is only forwarded here.
  */
-using Assets.Scripts.Shared.Socialization.Messages;
+using Messages;
 using Game.UI;
 using System.Collections.Generic;
 using UnityEngine;

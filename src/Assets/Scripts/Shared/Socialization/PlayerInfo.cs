@@ -13,9 +13,7 @@ using System.IO;
 using UnityEngine;
 using System.Xml;
 using Game.UI;
-using Core;
 using BestHTTP;
-using ServerModule;
 using Assets.Scripts.Shared.Socialization;
 
 namespace Assets.Scripts.Shared.Socialization

@@ -67,7 +67,7 @@ namespace UI.Views.MyPictureSetsView.MyPictureSetView
                     _timerControl = gameObject.AddComponent<UnlockPictureTimeControlMenu>();
                     _timerControl.SetTimer(timer);
                     _timerControl.SetVisual(TimerLabel);
-                    _timerControl.Init(null);
+                    _timerControl.Init();
                     _timerControl.UpdateTimer();
                 }
                 else

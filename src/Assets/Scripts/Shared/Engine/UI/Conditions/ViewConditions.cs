@@ -22,7 +22,7 @@ namespace Assets.Scripts.Shared.Engine.UI.Conditions
                     get
                     {
                         MainController viewController = NavigationController.TopViewController as MainController;
-                        return viewController != null && viewController.BuilderType == typeof(PagesBuilder.RegularPagesBuilder);
+                        return viewController != null && viewController.BuilderType == typeof(Game.UI.PagesBuilder.RegularPagesBuilder);
                     }
                 }
             }
@@ -35,7 +35,7 @@ namespace Assets.Scripts.Shared.Engine.UI.Conditions
                     get
                     {
                         MainController viewController = NavigationController.TopViewController as MainController;
-                        return viewController != null && viewController.BuilderType == typeof(PagesBuilder.MyImagesPagesBuilder);
+                        return viewController != null && viewController.BuilderType == typeof(Game.UI.PagesBuilder.MyImagesPagesBuilder);
                     }
                 }
             }
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Shared.Engine.UI.Conditions
                     get
                     {
                         MainController viewController = NavigationController.TopViewController as MainController;
-                        return viewController != null && viewController.BuilderType == typeof(PagesBuilder.IOTDPagesBuilder);
+                        return viewController != null && viewController.BuilderType == typeof(Game.UI.PagesBuilder.IOTDPagesBuilder);
                     }
                 }
             }
@@ -61,7 +61,7 @@ namespace Assets.Scripts.Shared.Engine.UI.Conditions
                     get
                     {
                         MainController viewController = NavigationController.TopViewController as MainController;
-                        return viewController != null && viewController.BuilderType == typeof(PagesBuilder.SocialPagesBuilder);
+                        return viewController != null && viewController.BuilderType == typeof(Game.UI.PagesBuilder.SocialPagesBuilder);
                     }
                 }
             }

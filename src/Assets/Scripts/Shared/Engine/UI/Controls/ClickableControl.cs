@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
 
 namespace Assets.Scripts.Shared.Engine.UI.Controls
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
+using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
 
 namespace Assets.Scripts.Shared.Engine.UI.Controls
 {

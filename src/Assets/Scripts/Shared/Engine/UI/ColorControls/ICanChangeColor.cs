@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Shared.Engine.UI.ColorControls
+{
+	public interface ICanChangeColor
+	{
+		void SetColor();
+	}
+}

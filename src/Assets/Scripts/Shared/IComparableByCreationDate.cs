@@ -1,0 +1,9 @@
+using System;
+
+namespace Assets.Scripts.Shared
+{
+	public interface IComparableByCreationDate
+	{
+		DateTime CreationDateTime { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Assets.Scripts.Shared
+{
+	public interface IComparableByPictureSetAlias
+	{
+	}
+}

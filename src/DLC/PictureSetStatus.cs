@@ -1,0 +1,13 @@
+namespace DLC
+{
+	public enum PictureSetStatus
+	{
+		NOT_DOWNLOADED,
+		DOWNLOADING,
+		NOT_UNPACKED,
+		UNPACKING,
+		NOT_PAID,
+		AVAILABLE,
+		OBSOLETE
+	}
+}

@@ -1,0 +1,10 @@
+namespace DLC
+{
+	public enum PictureStatusState
+	{
+		UNDEFINED,
+		DEFAULT,
+		STARTED,
+		COMPLETED
+	}
+}

@@ -1,0 +1,7 @@
+namespace DLC
+{
+	public enum StoreOfferType
+	{
+		UNLOCK_ACTIVE_PICTURE_VUNGLE
+	}
+}

@@ -1,0 +1,10 @@
+namespace DLC
+{
+	public enum StoreSectionContentType
+	{
+		PICTURES,
+		PICTURE_SET,
+		BANNER,
+		BANNERS_SET
+	}
+}

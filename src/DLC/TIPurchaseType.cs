@@ -1,0 +1,8 @@
+namespace DLC
+{
+	public enum TIPurchaseType
+	{
+		VIRTUAL_CURRENCY,
+		MARKET
+	}
+}

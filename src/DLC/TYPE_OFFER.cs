@@ -1,0 +1,8 @@
+namespace DLC
+{
+	public enum TYPE_OFFER
+	{
+		SINGLE,
+		TRIPLE
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Game.UI
+{
+	public interface IObjectPool
+	{
+		GameObject Spawn(Transform parent);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Game.UI.PagesBuilder
+{
+	public interface IPoolItem
+	{
+		void Recycle();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Game.UI
+{
+	public enum UnlockingPictureState
+	{
+		CanUnlock,
+		Unlocking,
+		AnotherUnlocking
+	}
+}

@@ -1,0 +1,4 @@
+public interface IFeature
+{
+	void Init();
+}

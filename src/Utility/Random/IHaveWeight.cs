@@ -1,0 +1,7 @@
+namespace Utility.Random
+{
+	public interface IHaveWeight
+	{
+		double Weight { get; }
+	}
+}

@@ -1,0 +1,84 @@
+// Stand-in for the Unity engine's AnimationCurve and Keyframe (UnityEngine): curves evaluated by Hermite splines.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Keyframe
+	{
+		public float time { get; set; }
+		public float value { get; set; }
+		public float inTangent { get; set; }
+		public float outTangent { get; set; }
+
+		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+		public Keyframe(float time, float value, float inTangent, float outTangent)
+		{
+			this.time = time;
+			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
+		}
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		Keyframe[] m_Keys;
+
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+		public Keyframe[] keys
+		{
+			get { return (Keyframe[])m_Keys.Clone(); }
+			set
+			{
+				m_Keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+				Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+			}
+		}
+		public int length { get { return m_Keys.Length; } }
+		public Keyframe this[int index] { get { return m_Keys[index]; } }
+
+		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
+		public int AddKey(Keyframe key)
+		{
+			if (Array.Exists(m_Keys, k => k.time == key.time))
+				return -1;
+			var list = new System.Collections.Generic.List<Keyframe>(m_Keys) { key };
+			keys = list.ToArray();
+			return Array.FindIndex(m_Keys, k => k.time == key.time);
+		}
+
+		public float Evaluate(float time)
+		{
+			if (m_Keys.Length == 0)
+				return 0f;
+			Keyframe first = m_Keys[0], last = m_Keys[m_Keys.Length - 1];
+			if (time <= first.time)
+				return first.value;
+			if (time >= last.time)
+				return last.value;
+			int i = 1;
+			while (m_Keys[i].time < time)
+				i++;
+			Keyframe k0 = m_Keys[i - 1], k1 = m_Keys[i];
+			if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
+				return k0.value;
+			float dt = k1.time - k0.time;
+			float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
+			return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * k0.outTangent * dt
+				+ (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * k1.inTangent * dt;
+		}
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+		}
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+		}
+	}
+}
