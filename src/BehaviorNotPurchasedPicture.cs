@@ -5,9 +5,7 @@ using Game.UI;
 using Game.UI.PagesBuilder;
 using Notification;
 using UnityEngine;
-using UnityEngine.Serialization;
 using Utils.Timer;
-using Math = DLC.Math;
 
 public class BehaviorNotPurchasedPicture : MonoBehaviour
 {

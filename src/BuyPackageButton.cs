@@ -1,4 +1,3 @@
-using Game.Configs;
 using UnityEngine;
 
 public class BuyPackageButton : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI.Community;
 using Assets.Scripts.Shared.Engine.UI.ColorControls;
 using Messages;
 

@@ -2,7 +2,6 @@ using Carosel;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.RateUs;
 using Assets.Scripts.Shared.Socialization;
 using UnityEngine;
 

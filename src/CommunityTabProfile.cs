@@ -151,7 +151,7 @@ public class CommunityTabProfile : MonoBehaviour
 
     public void Reposition()
     {
-        RegisterForm.Reposition();
+        RegisterForm.Reposition(true);
         MyAccount.Reposition();
     }
 

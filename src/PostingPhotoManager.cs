@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using Utils;
-using Assets.Scripts.Shared.UI;
 using BestHTTP;
 using DLC;
 using SimpleJSON;

@@ -6,7 +6,6 @@
  */
 using System.Collections;
 using Ads;
-using UI.Assemble_Scene.BannerSizeHelpers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -50,6 +50,15 @@ public class SyncMyProfile
 
 	private void OnProfileLoaded(bool isLoaded, FriendsInfo i)
 	{
+		if (isLoaded)
+		{
+			_myProfile.Cups = SetCups(i.cups);
+			_myProfile.Medals = i.medals;
+			SetListPostedPhotos(i.postedPhotos);
+		}
+		isProfileReceived = true;
+		_isRequestProfileSuccess = isLoaded;
+		OnFinished();
 	}
 
 	/// <summary>

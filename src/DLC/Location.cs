@@ -9,7 +9,7 @@ namespace DLC
         {
             get
             {
-                return "http://203.0.113.10";
+                return System.Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://203.0.113.10";
             }
         }
 

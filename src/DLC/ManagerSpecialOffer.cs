@@ -12,15 +12,11 @@ using System.Linq;
 
 using System.Xml.Serialization;
 using SimpleJSON;
-using Assets.Scripts.UI.Popups.Other;
-using Assets.Scripts.UI.Popups.Subscription;
-using Assets.Scripts.Utils;
 
 using DLC.Downloader;
 using DLC.Marshalling;
 using UnityEngine;
 using Assets.Scripts.Shared;
-using Assets.Scripts.UI.Panels.SpecialOfferPanel;
 
 namespace DLC
 {

@@ -22,6 +22,16 @@ namespace UnityEngine
 
 		public static int targetFrameRate { get; set; } = 30;
 
+		public static string version
+		{
+			get { return "1.0"; }
+		}
+
+		public static string identifier
+		{
+			get { return "com.example.puzzle"; }
+		}
+
 		public static NetworkReachability internetReachability
 		{
 			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }

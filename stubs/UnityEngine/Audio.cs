@@ -8,6 +8,17 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
+		public AudioClip clip;
+		public float volume = 1f;
+
+		public void Play()
+		{
+		}
+
+		public void Stop()
+		{
+		}
+
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
 		}

@@ -155,12 +155,17 @@ namespace UnityEngine
 			return (T[])FindObjectsOfType(typeof(T));
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
+		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+		{
+			return (T[])FindObjectsOfType(typeof(T), includeInactive);
+		}
+
+		public static Object[] FindObjectsOfType(Type type, bool includeInactive = false)
 		{
 			var found = new List<Object>();
 			foreach (GameObject go in Host.AllObjects())
 			{
-				if (!go.activeInHierarchy)
+				if (!includeInactive && !go.activeInHierarchy)
 					continue;
 				if (type.IsInstanceOfType(go))
 					found.Add(go);

@@ -12,6 +12,7 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
+		public static float dpi { get; set; } = 320;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen)

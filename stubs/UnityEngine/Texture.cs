@@ -110,6 +110,7 @@ namespace UnityEngine
 			return result;
 		}
 		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
+		public bool Resize(int width, int height) { Allocate(width, height, format); return true; }
 
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)

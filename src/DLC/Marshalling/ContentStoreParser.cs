@@ -12,10 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using UnityEngine;
-using DLC.Network;
 using DLC.Scam;
 using DLC.Localization;
-using Assets.Scripts.UI.Popups.Subscription;
 
 namespace DLC.Marshalling
 {

@@ -6,7 +6,6 @@ using DLC.Downloader;
 using DLC.Scam;
 using System.Collections.Generic;
 using System.IO;
-using Game.Analytics;
 using TextureLoader;
 using UnityEngine;
 using Utils;

@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.Shared.Engine.UI;
 using UnityEngine;
 
 namespace Game.UI

@@ -9,8 +9,6 @@ using DLC.Localization;
 using Utils;
 using System;
 
-using Game.UI.Player;
-using DLC.Backgrounds;
 
 namespace Game.UI
 {

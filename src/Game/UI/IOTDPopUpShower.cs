@@ -2,7 +2,6 @@
  * Either shows the daily-puzzle popup or just pops the current view. isNeedShowDailyPopup returns
  * false, so ShowDailyPopUp always takes the PopViewController branch.
  */
-using Assets.Scripts.Puzzles.UI.Window.Main;
 using Assets.Scripts.Shared.Engine.UI;
 using Game.UI.PagesBuilder;
 

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.Platforms;
 using Assets.Scripts.Shared.Socialization;
 using SmartLocalization;
 using UnityEngine;

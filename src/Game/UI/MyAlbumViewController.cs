@@ -5,13 +5,9 @@ using Assets.Scripts.Shared.Engine.UI;
 using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions;
 using static Assets.Scripts.Shared.Engine.UI.Conditions.ViewConditions.TutorialConditions;
 using Assets.Scripts.Shared.Engine.UI.Controls;
-using Assets.Scripts.Shared.Server;
-using Assets.Scripts.Shared.Social;
+using static Assets.Scripts.Shared.Engine.UI.Controls.ViewControlState;
 using Assets.Scripts.Shared.Socialization;
 using DLC;
-using DLC.Model;
-using DLC.Server;
-using DLC.Server.Tasks;
 using PictureOfTheDayGame;
 
 namespace Game.UI

@@ -13,7 +13,7 @@ using Game.UI.PagesBuilder;
 
 namespace Game.UI
 {
-    public abstract class PageItem : MonoBehaviour, IMainPageItem
+    public abstract class PageItem : MonoBehaviour, IMainPageItem, IHaveTexture
     {
         public UIWidget TexturesContainer = null;
         public UITexture blurTexture = null;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.Platforms;
 using DLC;
 using UnityEngine;
 using SmartLocalization;

@@ -1,7 +1,6 @@
 using System.Collections;
 using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
-using Assets.Scripts.Shared.Platforms;
 using SmartLocalization;
 using UnityEngine;
 

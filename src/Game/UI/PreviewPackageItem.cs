@@ -2,7 +2,6 @@ using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
 using DLC;
 using DLC.Downloader;
-using Game.DLC;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,6 @@ using DLC;
 using DLC.Scam;
 using DLC.Localization;
 using UnityEngine;
-using Game.UI.Texture;
 
 namespace Game.UI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.Shared;
-using Assets.Scripts.Shared.Enums;
 using DLC.Downloader;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Assets.Scripts.Shared.Engine.UI;
 using UnityEngine;
 using DLC;
-using DLC.Helpers;
 
 namespace Game.UI {
 	public class StorePackageBuilder : MonoBehaviour

@@ -1,6 +1,5 @@
 using DLC;
 using DLC.Downloader;
-using Game.UI.State;
 using SmartLocalization;
 using System;
 using System.Collections.Generic;

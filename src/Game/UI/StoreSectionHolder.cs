@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Assets.Scripts.Shared;
 using Assets.Scripts.Shared.Engine.UI;
 using DLC;
-using DLC.Enums;
 using DLC.Localization;
 using SmartLocalization;
 using UnityEngine;

@@ -10,11 +10,9 @@ namespace Game.UI
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using Assets.Scripts.Shared.HUD;
 	using Assets.Scripts.Shared.Socialization;
 	using UnityEngine;
 	using Assets.Scripts.Shared.Engine.UI;
-	using Assets.Scripts.HUD;
 	using Assets.Scripts.Shared;
 	using DLC;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Assets.Scripts.Shared.Engine.UI;
-using Game.Utils.Timer;
+using Utils.Timer;
 using UnityEngine;
 
 namespace Game.UI

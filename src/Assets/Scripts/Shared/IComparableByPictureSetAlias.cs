@@ -2,5 +2,6 @@ namespace Assets.Scripts.Shared
 {
 	public interface IComparableByPictureSetAlias
 	{
+		string Alias { get; }
 	}
 }

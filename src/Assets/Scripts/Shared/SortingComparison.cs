@@ -18,6 +18,16 @@ namespace Assets.Scripts.Shared
 			return second.CouldBePurchased.CompareTo(first.CouldBePurchased);
 		}
 
+		// The item of the active picture set first, then the others by alias.
+		public static int SortByCurrentActivePictureSetReverse(this Transform first, Transform second)
+		{
+			string active = GameState.LastPictureSetAlias;
+			string firstAlias = first.GetComponent<IComparableByPictureSetAlias>().Alias;
+			string secondAlias = second.GetComponent<IComparableByPictureSetAlias>().Alias;
+			int result = (secondAlias == active).CompareTo(firstAlias == active);
+			return result != 0 ? result : string.CompareOrdinal(firstAlias, secondAlias);
+		}
+
 		private static DateTime creationDate(Transform item)
 		{
 			var comparable = item.GetComponent<IComparableByCreationDate>();

@@ -1,7 +1,6 @@
 using Assets.Scripts.Shared.Engine.UI;
 using DLC;
 using System;
-using UI.Stores.MVCS;
 using UnityEngine;
 
 namespace Game.UI.PictureSetBuilder

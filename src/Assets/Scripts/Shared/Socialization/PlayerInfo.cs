@@ -5,7 +5,7 @@
  * under a path derived from FacebookUserID. loadAvatarCoroutine decodes it into AvatarTexture and
  * tracks progress in ImageState, which isAvatarReady combines with the file's presence.
  */
-using Assets.Scripts.Shared.Locks;
+using DLC;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,47 @@
+using System;
+using Utils;
+
+namespace Assets.Scripts.Shared.Socialization
+{
+	// Holds the own profile, whose player is marked as the own one. SyncProfile loads the profile again
+	// from the server and tells the community view through Refresh, and UnsuccessfulRequest on failure.
+	public class MyProfileManager : AbstractSingleton<MyProfileManager>
+	{
+		public Action<bool> Refresh;
+		public Action UnsuccessfulRequest;
+
+		private MyProfile _profile;
+
+		public MyProfile Profile
+		{
+			get
+			{
+				if (_profile == null)
+				{
+					_profile = new MyProfile();
+				}
+				_profile.player.IsMe = true;
+				return _profile;
+			}
+		}
+
+		public void SyncProfile()
+		{
+			new SyncMyProfile().GetProfile(Profile.player, onProfileSynced, false, false);
+		}
+
+		private void onProfileSynced(bool isSuccess, MyProfile profile)
+		{
+			if (isSuccess)
+			{
+				profile.player = Profile.player;
+				_profile = profile;
+			}
+			else
+			{
+				UnsuccessfulRequest.CallActionIfNotNull();
+			}
+			Refresh.CallActionIfNotNull(isSuccess);
+		}
+	}
+}

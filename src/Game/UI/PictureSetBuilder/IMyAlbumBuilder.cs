@@ -1,0 +1,6 @@
+namespace Game.UI.PictureSetBuilder
+{
+	public interface IMyAlbumBuilder
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.UI.PictureSetBuilder
+{
+	public enum StateMyPictureSet
+	{
+		Default,
+		isStarted,
+		isWait,
+		isWaitAndIsStarted
+	}
+}

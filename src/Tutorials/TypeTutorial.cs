@@ -1,0 +1,8 @@
+namespace Tutorials
+{
+	public enum TypeTutorial
+	{
+		WINDOW_CLOUD,
+		FULLSCREEN
+	}
+}

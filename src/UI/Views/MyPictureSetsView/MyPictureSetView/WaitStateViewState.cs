@@ -1,0 +1,9 @@
+namespace UI.Views.MyPictureSetsView.MyPictureSetView
+{
+	public enum WaitStateViewState
+	{
+		isDisabled,
+		isWait,
+		isFinishWait
+	}
+}

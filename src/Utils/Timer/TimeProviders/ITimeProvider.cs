@@ -1,0 +1,11 @@
+using System;
+
+namespace Utils.Timer.TimeProviders
+{
+	public interface ITimeProvider
+	{
+		TimeProviderState State { get; }
+
+		DateTime Now { get; }
+	}
+}

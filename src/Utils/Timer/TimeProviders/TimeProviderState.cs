@@ -1,0 +1,8 @@
+namespace Utils.Timer.TimeProviders
+{
+	public enum TimeProviderState
+	{
+		NOT_READY,
+		READY
+	}
+}
