@@ -128,6 +128,7 @@ namespace DLC
 			}
 		}
 
+        [XmlIgnore]
         public string SingleID { get; private set; }
 
 		public void SetSingleID(string id)
@@ -135,6 +136,7 @@ namespace DLC
 			SingleID = id;
 		}
 
+		[XmlIgnore]
 		public int Cost 
 		{
 			get { return cost; }

@@ -251,6 +251,8 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && !IsCore(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType))
+						continue;
 					bool serialized = !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 					f.SetValue(dst, Copy(f.GetValue(src), map, serialized, depth));
 				}

@@ -64,18 +64,6 @@ namespace UnityEngine
 			return Prefs.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			if (Prefs.Remove(key))
-				Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
-		}
-
 		public static void Save()
 		{
 			File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs, Formatting.Indented));

@@ -89,7 +89,7 @@ namespace UnityEngine
 				tex.LoadImage(File.ReadAllBytes(file));
 				return cache[file] = tex;
 			}
-			return cache[file] = new TextAsset(File.ReadAllBytes(file)) { name = name };
+			return cache[file] = new TextAsset(File.ReadAllText(file)) { name = name };
 		}
 	}
 }

@@ -23,7 +23,8 @@ namespace UnityEngine
 		{
 			if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 			{
-				Task.Run(() => Fetch(url));
+				// Frames run faster than real time: wait for the answer, so game-time timeouts don't expire first.
+				Task.Run(() => Fetch(url)).Wait(TimeSpan.FromSeconds(10));
 				return;
 			}
 			var path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url;
