@@ -40,7 +40,7 @@ public class LocalizeWidget : MonoBehaviour
         UISprite sp = w as UISprite;
 
 		// Use the label's text as the key
-		if (lbl != null) key = lbl.text;
+		if (lbl != null && key == null) key = lbl.text;
 
         // Attempt to retrieve the localized string
         string val = loc.GetTextValue(key);
