@@ -13,6 +13,9 @@ namespace Player
 	{
 		public static void Register()
 		{
+			// The game's server is always this machine: the stand-in server's default port unless GAME_SERVER says otherwise.
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
+				Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:5055");
 			Host.RegisterScene(SceneManager.LOADING_SCENE, BuildLoading);
 			Host.RegisterScene(SceneManager.MENU_SCENE, BuildMenu);
 			Host.RegisterScene(SceneManager.GAME_SCENE, BuildGame);
@@ -50,8 +53,144 @@ namespace Player
 			Activate(uiRoot, tips, manager);
 		}
 
+		// Puzzle begins the scene: it sets up the UI manager, then cuts the chosen picture into pieces and lays them in the tray.
+		// The field and the tray are under the UI root; the game and overlay cameras see the field as the UI camera does.
 		static void BuildGame()
 		{
+			GameObject uiRoot = UIRootWithCamera();
+			var locator = uiRoot.GetComponentInChildren<ServiceLocator>(true);
+			locator.GameCamera = GameCamera("GameCamera", uiRoot);
+			locator.OverlayCamera = GameCamera("OverlayCamera", uiRoot);
+			var scale = uiRoot.AddComponent<ScaleFactorBehaviour>();
+			GameObject background = Child("Background", uiRoot, typeof(UITexture), typeof(BackgroundGameObject));
+			background.GetComponent<UITexture>().depth = -100;
+			background.GetComponent<UITexture>().SetDimensions(1280, 720);
+
+			GameObject field = Child("Field", uiRoot, typeof(UIPanel));
+			GameObject fieldArea = Child("FieldArea", field, typeof(UIWidget));
+			fieldArea.GetComponent<UIWidget>().SetDimensions(1280, 520);
+			fieldArea.transform.localPosition = new Vector3(0f, 100f, 0f);
+			scale.widjet = fieldArea.GetComponent<UIWidget>();
+			GameObject hint = Child("Hint", fieldArea, typeof(UITexture), typeof(BackgroundHint));
+			hint.GetComponent<UITexture>().SetDimensions(1000, 500);
+			GameObject containerField = Child("Pieces", field);
+			GameObject containerOverlay = Child("Overlay", uiRoot, typeof(UIPanel));
+			containerOverlay.GetComponent<UIPanel>().depth = 5;
+
+			GameObject tray = Child("Tray", uiRoot, typeof(UIPanel), typeof(UIScrollView), typeof(TweenPosition));
+			tray.transform.localPosition = new Vector3(0f, -260f, 0f);
+			var trayPanel = tray.GetComponent<UIPanel>();
+			trayPanel.depth = 3;
+			trayPanel.clipping = UIDrawCall.Clipping.SoftClip;
+			trayPanel.baseClipRegion = new Vector4(0f, 0f, 1280f, 200f);
+			var trayTween = tray.GetComponent<TweenPosition>();
+			trayTween.enabled = false;
+			trayTween.from = tray.transform.localPosition;
+			trayTween.to = tray.transform.localPosition + new Vector3(0f, -200f, 0f);
+			GameObject trayGrid = Child("Grid", tray, typeof(UIGrid));
+			GameObject filtered = Child("Filtered", tray);
+			filtered.SetActive(false);
+			GameObject scrollMask = Child("ScrollMask", tray, typeof(UIWidget), typeof(BoxCollider2D));
+			scrollMask.GetComponent<UIWidget>().SetDimensions(1280, 200);
+
+			GameObject toolbar = Child("Toolbar", uiRoot, typeof(UIPanel));
+			toolbar.GetComponent<UIPanel>().depth = 4;
+			GameObject btnMenu = Child("btnOpenGameMenu", toolbar, typeof(UISprite), typeof(BoxCollider2D));
+			btnMenu.GetComponent<UISprite>().spriteName = "btn_game_menu";
+			GameObject btnReduce = Child("btnReduce", toolbar, typeof(UISprite), typeof(BoxCollider2D), typeof(ReduceUIButton));
+			btnReduce.GetComponent<UISprite>().spriteName = "btn_tray";
+			var reduce = btnReduce.GetComponent<ReduceUIButton>();
+			reduce.tweens = new System.Collections.Generic.List<UITweener> { trayTween };
+			reduce.scrollMaskCollider = scrollMask.GetComponent<BoxCollider2D>();
+			GameObject powerUps = Child("PowerUpTray", toolbar, typeof(PowerUpTray), typeof(TweenPosition));
+			reduce.powerUpsTween = powerUps.GetComponent<TweenPosition>();
+			powerUps.GetComponent<TweenPosition>().enabled = false;
+			GameObject progress = Child("Progress", toolbar, typeof(ProgressReporterBehaviour));
+			GameObject progressBar = Child("ProgressBar", progress, typeof(UIProgressBar));
+			Child("Foreground", progressBar, typeof(UISprite)).GetComponent<UISprite>().spriteName = "progress_bar";
+			progress.GetComponent<ProgressReporterBehaviour>().progressBar = progressBar.GetComponent<UIProgressBar>();
+
+			GameObject assemble = Child("AssemblePage", uiRoot, typeof(AssemblePageUIManager));
+			GameObject preview = Child("BehaviorShowPreview/SizePrevWin", assemble, typeof(SizePreviewWindow));
+			preview.GetComponent<SizePreviewWindow>().hintImage = hint.GetComponent<BackgroundHint>();
+			Child("DraggedGameObject", preview, typeof(UIWidget), typeof(UIDragObject));
+			Child("WindowChange", preview, typeof(UITexture));
+			GameObject bubble = Child("Bubble", assemble, typeof(Tips.BubbleTip.BubbleTip), typeof(TweenAlpha), typeof(TweenPosition), typeof(TweenScale));
+			var bubbleTip = bubble.GetComponent<Tips.BubbleTip.BubbleTip>();
+			Serialized(bubbleTip, "labelMessage", Child("Label", bubble, typeof(UILabel)).GetComponent<UILabel>());
+			foreach (UITweener tween in bubble.GetComponents<UITweener>())
+			{
+				tween.enabled = false;
+				Serialized(bubbleTip, tween is TweenAlpha ? "tweenAlpha" : tween is TweenPosition ? "tweenPosition" : "tweenScale", tween);
+			}
+			GameObject lockField = Child("btnLockField", assemble, typeof(UIToggle), typeof(UISprite), typeof(BoxCollider2D));
+			lockField.GetComponent<UISprite>().spriteName = "btn_lock_field";
+			var assemblePage = assemble.GetComponent<AssemblePageUIManager>();
+			assemblePage.btnLockField = lockField.GetComponent<UIToggle>();
+			assemblePage.lockedFieldLabel = Child("Label", lockField, typeof(UILabel)).GetComponent<UILabel>();
+			assemblePage.lockedIcon = Child("lockedIcon", lockField, typeof(UISprite));
+			assemblePage.lockedIcon.GetComponent<UISprite>().spriteName = "icon_locked";
+			assemblePage.unlockedIcon = Child("unlockedIcon", lockField, typeof(UISprite));
+			assemblePage.unlockedIcon.GetComponent<UISprite>().spriteName = "icon_unlocked";
+			GameObject share = Child("NativeWatermarkShare", assemble, typeof(NativeShare));
+			Serialized(share.GetComponent<NativeShare>(), "imgWidget", fieldArea.GetComponent<UIWidget>());
+			GameObject watermark = Child("watermark", share, typeof(UISprite));
+			watermark.GetComponent<UISprite>().spriteName = "watermark";
+			watermark.SetActive(false);
+			Serialized(share.GetComponent<NativeShare>(), "watermark", watermark);
+			assemblePage.NativeWatermarkShare = share.GetComponent<NativeShare>();
+
+			// The side controls come before the camera controller, which hides them on a small field.
+			GameObject zoomSlider = HideableControl("ZoomSlider", uiRoot, typeof(Game.UI.GameControls.ZoomSlider));
+			GameObject trackball = HideableControl("Trackball", uiRoot, typeof(Game.UI.GameControls.Trackball3D));
+			GameObject controls = Child("GameControls", uiRoot, typeof(Game.UI.GameControls.HideableControls.HideableControlsManager), typeof(Game.UI.GameControls.CameraControlTouchNGUI), typeof(Game.UI.GameControls.GameCameraController));
+			var cameraController = controls.GetComponent<Game.UI.GameControls.GameCameraController>();
+			Serialized(cameraController, "zoomSlider", zoomSlider.GetComponent<Game.UI.GameControls.ZoomSlider>());
+			Serialized(cameraController, "trackball3D", trackball.GetComponent<Game.UI.GameControls.Trackball3D>());
+			cameraController.cameraTouch = controls.GetComponent<Game.UI.GameControls.CameraControlTouchNGUI>();
+			cameraController.CameraRestrictionsWidget = fieldArea.GetComponent<UIWidget>();
+
+			GameObject puzzleObject = Root("Puzzle", typeof(Puzzle), typeof(PiecesFilter));
+			var puzzle = puzzleObject.GetComponent<Puzzle>();
+			puzzle.scrollMask = scrollMask.GetComponent<UIWidget>();
+			puzzle.containerFieldPanel = fieldArea.transform;
+			puzzle.containerField = containerField.transform;
+			puzzle.containerOverlay = containerOverlay.transform;
+			puzzle.scrollerScrollView = tray.GetComponent<UIScrollView>();
+			puzzle.scrollerGrid = trayGrid.GetComponent<UIGrid>();
+			puzzle.containerScroller = trayGrid.transform;
+			puzzle.containerFilter = filtered.transform;
+			puzzle.piecesFilter = puzzleObject.GetComponent<PiecesFilter>();
+			puzzle.GameCameraController = cameraController;
+			puzzle.Toolbar = toolbar;
+			puzzle.FieldPanel = field.GetComponent<UIPanel>();
+			puzzle.powerUpTray = powerUps.GetComponent<PowerUpTray>();
+			puzzle.btnOpenGameMenu = btnMenu;
+			puzzle.btnReduce = reduce;
+			puzzle.hint = hint.GetComponent<BackgroundHint>();
+			puzzle.progress = progress.GetComponent<ProgressReporterBehaviour>();
+			Activate(uiRoot, puzzleObject);
+		}
+
+		// A game control that slides aside: its button (whose first child is the arrow), the widget it is swiped on, and its tween.
+		static GameObject HideableControl(string name, GameObject parent, Type control)
+		{
+			GameObject go = Child(name, parent, control, typeof(Game.UI.GameControls.HideableControls.HideableControl), typeof(TweenPosition));
+			go.GetComponent<TweenPosition>().enabled = false;
+			UISprite arrow = Child("_buttonColor/Arrow", go, typeof(UISprite)).GetComponent<UISprite>();
+			arrow.spriteName = "arrow_controls";
+			Serialized(go.GetComponent<Game.UI.GameControls.HideableControls.HideableControl>(), "_spriteArrow", arrow);
+			go.transform.Find("_buttonColor").gameObject.AddComponent<Game.UI.GameControls.HideableControls.AnimControls>();
+			Child("_swipeWidget", go, typeof(UIWidget), typeof(UpdateZoomControlsTweenPosition));
+			return go;
+		}
+
+		static Camera GameCamera(string name, GameObject uiRoot)
+		{
+			Camera camera = Child(name, uiRoot, typeof(Camera)).GetComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = 1f;
+			return camera;
 		}
 
 		static GameObject UIRootWithCamera()
@@ -82,13 +221,29 @@ namespace Player
 			return go;
 		}
 
-		static GameObject Child(string name, GameObject parent, params Type[] components)
+		// A child (or a path of children, made where missing) with the given components.
+		static GameObject Child(string path, GameObject parent, params Type[] components)
 		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
+			GameObject go = parent;
+			foreach (string name in path.Split('/'))
+			{
+				Transform found = go.transform.Find(name);
+				if (found == null)
+				{
+					found = new GameObject(name).transform;
+					found.SetParent(go.transform, false);
+				}
+				go = found.gameObject;
+			}
 			foreach (Type type in components)
 				go.AddComponent(type);
 			return go;
+		}
+
+		// Sets a serialized private field, as the scene's saved values do.
+		static void Serialized(Component component, string field, object value)
+		{
+			component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(component, value);
 		}
 
 		static GameObject Instantiate(string prefab, GameObject parent)

@@ -89,10 +89,17 @@ public class AvatarManager : BaseServerRequest
     
     public void GetServerAvatar(string id, System.Action<Texture2D> onAvatarReceived, bool isLargeAvatar = true)
     {
+        GetAvatarFromURL(FileUtils.CombinePath(Location.Server, "social", "avatar", id), onAvatarReceived);
     }
 
     private void OnReceivedAvatar(HTTPResponse resp, string url)
     {
+        System.Action<Texture2D> callbacks;
+        if (_loadingAvatars.TryGetValue(url, out callbacks))
+        {
+            _loadingAvatars.Remove(url);
+            callbacks(resp != null && resp.IsSuccess ? resp.DataAsTexture2D : null);
+        }
     }
 
     public void Dispose()

@@ -56,14 +56,17 @@ public class CommentsManager : BaseServerRequest
 
 	public void AddComment(int indexPhoto, string comment, Action<bool> onCommentSent)
 	{
+		SocialRequest("comments/add", (req, resp) => onCommentSent.CallActionIfNotNull(isSuccess(resp, req)), "id", indexPhoto.ToString(), "comment", comment).Send();
 	}
 
 	public void RecieveMessageForOwner(int indexPhoto, string receiverID)
 	{
+		SocialRequest("comments/notify", null, "id", indexPhoto.ToString(), "receiver", receiverID).Send();
 	}
 
 	public void GetCommentsList (int indexPhoto, Action<bool,List<Comment>> onReceivedComments)
 	{
+		SocialRequest("comments", (req, resp) => OnReceivedCommentsList(isSuccess(resp, req), resp, onReceivedComments), "id", indexPhoto.ToString()).Send();
 	}
 
 	private void OnReceivedCommentsList(bool isOk, HTTPResponse resp,Action<bool,List<Comment>> onReceivedComments)
@@ -89,5 +92,6 @@ public class CommentsManager : BaseServerRequest
 
 	public void DeleteComment(int commentId, Action<Boolean> onDelete)
 	{
+		SocialRequest("comments/delete", (req, resp) => onDelete.CallActionIfNotNull(isSuccess(resp, req)), "id", commentId.ToString()).Send();
 	}
 }

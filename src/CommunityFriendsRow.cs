@@ -54,6 +54,8 @@ public class CommunityFriendsRow : MonoBehaviour
     #region PRIVATE
     private void OnBtnContextMenuClick(GameObject sender)
     {
+        FriendsManager.Instance.OnRemovedFriend = OnFriendRemoved;
+        _openContextMenu(_info, btnContextMenu.transform);
     }
 
     private Texture getAvatar(PlayerInfo info)

@@ -74,10 +74,12 @@ public class CommunityMsgRow : CommunityBaseMsgRow
 
     void OnApproveClick(GameObject sender)
     {
+        FriendsManager.Instance.AnswerFriendship(_msg.Id, true, OnAnswerSent);
     }
 
     void OnRejectClick(GameObject sender)
     {
+        FriendsManager.Instance.AnswerFriendship(_msg.Id, false, OnAnswerSent);
     }
 
     void selectVisualTypeMsg()

@@ -57,11 +57,14 @@ public class CommunityProfile : BaseServerRequest
 
 	private void getBalances(string hwid)
 	{
+		// The server keeps no balances (the own profile's are 0 too).
+		OnReceivedBalances(true, hwid, 0, 0);
 	}
 
 	private void getCups(string hwid)
 	{
 		GoldenCupsManager.Instance.GetGoldenCups(onReceivedCups, hwid);
+		MedalManager.Instance.GetMedalsInfo(onReceivedMedals, hwid);
 	}
 
 	private void getPostedPhoto(string hwid)
@@ -72,6 +75,8 @@ public class CommunityProfile : BaseServerRequest
 
 	public void FindFriends(string id, Action<bool, FriendsInfo> onResult)
 	{
+		_onFinished = onResult;
+		SocialRequest("find", (req, resp) => onReceivedRequestSearch(resp, req), "id", id).Send();
 	}
 
 	private void OnFullSetInfoProfile()
@@ -170,6 +175,15 @@ public class CommunityProfile : BaseServerRequest
 			InfoProfile.cups = count;
 		}
 		OnFullSetInfoProfile();
+	}
+
+	// Medals are not waited for; they fill the profile's dictionary in place when they come.
+	private void onReceivedMedals(string hwid, Dictionary<int, int> medals)
+	{
+		foreach (KeyValuePair<int, int> medal in medals)
+		{
+			InfoProfile.medals[medal.Key] = medal.Value;
+		}
 	}
 
 	private void OnReceivedBalances(bool isSuccess, string hwid, int balance, int piggyBalance)

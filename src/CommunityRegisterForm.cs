@@ -86,7 +86,21 @@ public class CommunityRegisterForm : MonoBehaviour
 
     public bool SaveAccountInfo()
     {
-        return false;
+        if (!isFieldSet)
+        {
+            return false;
+        }
+        info.UserName = userNameInputField.value;
+        info.Email = emailInputField.value;
+        if (_centeredAvatar.centeredObject != null)
+        {
+            info.InternalAvatar = _centeredAvatar.centeredObject.GetComponent<Avatar>().Number;
+        }
+        info.Avatar = info.InternalAvatar;
+        info.SavePlayerInfo();
+        isAccountFull = true;
+        MyProfileManager.Instance.SendProfile(null);
+        return true;
     }
 
     private bool isNeedSave(string text, string defaultText)

@@ -120,6 +120,7 @@ public class FriendsManager : BaseServerRequest
 
 	private void GetFriends()
 	{
+		_requestAllFriends = SocialRequest("friends", (req, resp) => getFriends(resp, req)).Send();
 	}
 
 	private void GetFBFriends()
@@ -221,7 +222,7 @@ public class FriendsManager : BaseServerRequest
 
 	private FriendsInfo getMe()
 	{
-		FriendsInfo friendsInfo = new FriendsInfo();
+		FriendsInfo friendsInfo = MyProfileManager.Instance.Profile.GetFriendsInfo();
 		return friendsInfo;
 	}
 
@@ -242,6 +243,27 @@ public class FriendsManager : BaseServerRequest
 
 	public void RemoveFriend(string hwidFriend)
 	{
+		SocialRequest("friends/remove", (req, resp) =>
+		{
+			if (isSuccess(resp, req))
+			{
+				_listFriends.Remove(hwidFriend);
+			}
+			OnRemovedFriend.CallActionIfNotNull(isSuccess(resp, req));
+		}, "friend", hwidFriend).Send();
+	}
+
+	// Asks the player to be a friend: the server sends them a friendship request message.
+	public void AddFriend(string hwidFriend, Action<bool> onSent)
+	{
+		SocialRequest("friends/add", (req, resp) => onSent(isSuccess(resp, req)), "friend", hwidFriend).Send();
+	}
+
+	// Answers the friendship request message; the next friends list is asked from the server again.
+	public void AnswerFriendship(int messageId, bool isApproved, Action<bool> onSent)
+	{
+		lastUpdate = DateTime.MinValue;
+		SocialRequest("friends/answer", (req, resp) => onSent(isSuccess(resp, req)), "id", messageId.ToString(), "approve", isApproved.ToString()).Send();
 	}
 
 	public bool IsFBFriends(string fbid)

@@ -48,6 +48,7 @@ public class GoldenCupsManager : BaseServerRequest
 
 	public int GetGoldenCups(Action<bool> callback)
 	{
+		SocialRequest("cups", (req, resp) => getGoldenCups(resp, req, callback)).Send();
 		return _countCups;
 	}
 
@@ -82,6 +83,7 @@ public class GoldenCupsManager : BaseServerRequest
 
 	public int GetGoldenCups(Action<bool, string, int> callback, string hwid)
 	{
+		SocialRequest("cups", (req, resp) => getGoldenCupsFriend(resp, req, callback, hwid), "player", hwid).Send();
 		return 0;
 	}
 
@@ -107,6 +109,7 @@ public class GoldenCupsManager : BaseServerRequest
 
 	public void SendRequest(int count, Action<HTTPResponse, HTTPRequest, int> callback)
 	{
+		SocialRequest("cups/add", (req, resp) => callback?.Invoke(resp, req, count), "count", count.ToString()).Send();
 	}
 
 	private void callbackGetCups(Action<bool, string, int> callback, bool isSuccess, string hwid, int result)

@@ -40,11 +40,13 @@ public class MedalManager : BaseServerRequest
 
 	public Dictionary<int, int> GetMedalsInfo(Action callback)
 	{
+		SocialRequest("medals", (req, resp) => getMedalsInfo(resp, callback)).Send();
 		return _medalInfo;
 	}
 
 	public void AddMedalInfo(int mode)
 	{
+		SocialRequest("medals/add", (req, resp) => addMedalInfo(resp, mode), "mode", mode.ToString()).Send();
 	}
 
 	private void addMedalInfo(HTTPResponse resp, int mode)
@@ -94,6 +96,7 @@ public class MedalManager : BaseServerRequest
 
 	public Dictionary<int, int> GetMedalsInfo(Action<string, Dictionary<int, int>> callback, string hwid)
 	{
+		SocialRequest("medals", (req, resp) => getFriendsMedalsInfo(resp, callback, hwid), "player", hwid).Send();
 		return _medalInfo;
 	}
 

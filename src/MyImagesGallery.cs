@@ -149,6 +149,7 @@ public class MyImagesGallery
 
     private void createMyImagesPictureSet(string packageAlias)
     {
+        Content.MyImages = new PictureSet(packageAlias, PictureSetType.MY_IMAGES);
     }
 
     public Picture CreateNewPicture()

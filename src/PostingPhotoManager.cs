@@ -68,33 +68,53 @@ public class PostingPhotoManager: BaseServerRequest
 
     public void PostPhoto (Picture pic,  Texture2D tex, bool isOnlyFriend, string description, Action<bool> callback)
     {
-
+        byte[] image = tex.EncodeToJPG();
+        byte[] cover = System.IO.File.Exists(pic.CoverPath) ? System.IO.File.ReadAllBytes(pic.CoverPath) : image;
+        SocialRequest("photos/post", (req, resp) =>
+        {
+            OnPostedPhoto(req, resp, pic.IndexInPictureSet);
+            callback.CallActionIfNotNull(isSuccess(resp, req));
+        }, "description", description, "friendsOnly", isOnlyFriend.ToString(), "image", Convert.ToBase64String(image), "cover", Convert.ToBase64String(cover)).Send();
     }
 
     public void GetAllMySharingPhotos(Action<Dictionary<int, PostedPhoto>> onReceivedMySharedPhoto)
     {
+        _onReceivedMySharedPhoto = onReceivedMySharedPhoto;
+        GetSharingPhotos(MyProfileManager.Instance.Profile.player.HardwareID, TYPE_SORT.DEFAULT, int.MaxValue, 0, OnReceivedMySharedPhoto);
     }
 
 
     public void GetSharingPhotos(string hwid, TYPE_SORT sort, int count, int offset, Action<bool, Dictionary<int, PostedPhoto>> callback)
     {
-
+        SocialRequest("photos", (req, resp) => OnReceivedSharedPhoto(resp, req, callback), "player", hwid, "sort", sort.ToString(), "count", count.ToString(), "offset", offset.ToString()).Send();
     }
 
     public void GetLastPublicPhotos(string hwid, TYPE_SORT sort, int count, int offset, Action<bool, Dictionary<int, PostedPhoto>> callback)
     {
-
+        SocialRequest("photos/public", (req, resp) => OnReceivedSharedPhoto(resp, req, callback), "player", hwid, "sort", sort.ToString(), "count", count.ToString(), "offset", offset.ToString()).Send();
     }
 
 
     public void DeletePhoto (int indexPhoto,  Action<Boolean> onDeletePhoto)
     {
+        SocialRequest("photos/delete", (req, resp) => OnDelete(isSuccess(resp, req), indexPhoto, onDeletePhoto), "id", indexPhoto.ToString()).Send();
     }
 
     
     public void GetSharingPhoto (int indexPhoto,  Action<bool,PostedPhoto> callback)
     {
-      
+        SocialRequest("photo", (req, resp) => callback(isSuccess(resp, req), isSuccess(resp, req) ? readPhoto(JSON.Parse(resp.DataAsText)) : null), "id", indexPhoto.ToString()).Send();
+    }
+
+    public void LikePhoto (int indexPhoto, Action<bool> onLiked)
+    {
+        SocialRequest("photos/like", (req, resp) => onLiked(isSuccess(resp, req)), "id", indexPhoto.ToString()).Send();
+    }
+
+    // Answers whether the player has liked the photo already.
+    public void IsLikedPhoto (int indexPhoto, Action<bool, bool> onAnswer)
+    {
+        SocialRequest("photos/liked", (req, resp) => onAnswer(isSuccess(resp, req), isSuccess(resp, req) && JSON.Parse(resp.DataAsText)["result"].AsBool), "id", indexPhoto.ToString()).Send();
     }
 
     #endregion
@@ -103,7 +123,23 @@ public class PostingPhotoManager: BaseServerRequest
 
     void OnReceivedSharedPhoto( HTTPResponse resp, HTTPRequest req,  Action<bool, Dictionary<int, PostedPhoto>> callback)
     {
-      
+        var list = new Dictionary<int, PostedPhoto>();
+        if (isSuccess(resp, req))
+        {
+            foreach (JSONNode node in JSON.Parse(resp.DataAsText).AsArray)
+            {
+                PostedPhoto photo = readPhoto(node);
+                list[photo.Id] = photo;
+            }
+        }
+        CallbackReceivedSharedPhoto(callback, isSuccess(resp, req), list);
+    }
+
+    private static PostedPhoto readPhoto(JSONNode node)
+    {
+        var photo = new PostedPhoto(node);
+        photo.Player.IsMe = photo.Player.HardwareID == MyProfileManager.Instance.Profile.player.HardwareID;
+        return photo;
     }
 
     private void CallbackReceivedSharedPhoto( Action<bool, Dictionary<int, PostedPhoto>> callback, bool isSuccess,

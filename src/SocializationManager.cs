@@ -120,7 +120,11 @@ public class SocializationManager : MonoBehaviour
 
 	private void Init ()
     {
-      
+		PlayerInfo player = MyProfileManager.Instance.Profile.player;
+		if (string.IsNullOrEmpty (player.HardwareID)) {
+			player.HardwareID = SystemInfo.deviceUniqueIdentifier;
+		}
+		MyProfileManager.Instance.SendProfile (InitSuccsess);
 	}
 
 	private void InitSuccsess (bool isSuccsess)

@@ -55,10 +55,30 @@ namespace Tutorials
 
         public void FindTutorial()
         {
+            if (Current != null && Current.IsShow)
+                return;
+            Current = null;
+            State = CURRENT_STATE.NONE;
+            foreach (var tutor in _content.ListTutorial)
+            {
+                if (TutorialCondition.CheckCondition(tutor.Key, _content.ListTutorial))
+                {
+                    Current = tutor.Value;
+                    State = (CURRENT_STATE)tutor.Key;
+                    return;
+                }
+            }
         }
 
         public void ShowTutorial(UIWidget target = null)
         {
+            if (Current == null || !Current.IsNeedShow)
+                return;
+            Current.IsShow = true;
+            if (Current.TutorialType == TypeTutorial.WINDOW_CLOUD)
+                Assets.Scripts.Shared.Engine.UI.NavigationController.PushViewControllerPopUp(new Game.UI.TutorialCloudViewController(Current, target));
+            else
+                Assets.Scripts.Shared.Engine.UI.NavigationController.PushViewControllerPopUp(new Game.UI.TutorialBannerViewController(Current));
         }
         /// <summary>
         ///     Производит пометку туториала как отработавшего

@@ -103,8 +103,8 @@ public class UITable : MonoBehaviour
 		{
 			Bounds b = NGUIMath.CalculateRelativeWidgetBounds(t, t, !hideInactive);
 			Vector3 scale = t.localScale;
-			b.min = Vector3.Scale(b.min, scale);
-			b.max = Vector3.Scale(b.max, scale);
+			Vector3 lo = Vector3.Scale(b.min, scale), hi = Vector3.Scale(b.max, scale);
+			b = new Bounds((lo + hi) * 0.5f, hi - lo);
 			bounds[y, x] = b;
 			boundsRows[x].Encapsulate(b);
 			boundsCols[y].Encapsulate(b);

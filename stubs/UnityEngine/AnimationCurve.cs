@@ -37,18 +37,6 @@ namespace UnityEngine
 				Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
 			}
 		}
-		public int length { get { return m_Keys.Length; } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			if (Array.Exists(m_Keys, k => k.time == key.time))
-				return -1;
-			var list = new System.Collections.Generic.List<Keyframe>(m_Keys) { key };
-			keys = list.ToArray();
-			return Array.FindIndex(m_Keys, k => k.time == key.time);
-		}
 
 		public float Evaluate(float time)
 		{
@@ -69,16 +57,6 @@ namespace UnityEngine
 			float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
 			return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * k0.outTangent * dt
 				+ (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * k1.inTangent * dt;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 }

@@ -18,15 +18,9 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-		public Rect pixelRect
-		{
-			get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); }
-		}
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public float aspect { get { Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; } }
+		public int pixelHeight { get { return Screen.height; } }
+		public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
 
 		public static Camera[] allCameras
 		{
@@ -46,10 +40,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera cam in allCameras)
+				Camera[] all = allCameras;
+				foreach (Camera cam in all)
 					if (cam.CompareTag("MainCamera"))
 						return cam;
-				return null;
+				return all.Length > 0 ? all[0] : null;
 			}
 		}
 
@@ -64,17 +59,14 @@ namespace UnityEngine
 			var local = new Vector3((position.x - 0.5f) * 2f * orthographicSize * aspect, (position.y - 0.5f) * 2f * orthographicSize, position.z);
 			return transform.position + transform.rotation * local;
 		}
-		public Vector3 ViewportToScreenPoint(Vector3 position)
+		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			Rect r = pixelRect;
-			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
+			Vector3 v = WorldToViewportPoint(position);
+			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 position)
+		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
-			Rect r = pixelRect;
-			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
+			return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
 		}
-		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 	}
 }

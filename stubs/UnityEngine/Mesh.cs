@@ -11,8 +11,8 @@ namespace UnityEngine
 		public Mesh() { name = ""; }
 
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
+		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } }
 		public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
 
 		public void RecalculateNormals()

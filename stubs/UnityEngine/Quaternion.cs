@@ -54,7 +54,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(float angle)
@@ -65,12 +64,7 @@ namespace UnityEngine
 			return angle >= 359.9999f ? 0f : angle;
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
+		static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float n = Dot(q, q);
@@ -81,27 +75,22 @@ namespace UnityEngine
 			float m = (float)Math.Sqrt(Dot(q, q));
 			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
-			if (Dot(a, b) < 0f)
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
+			t = Mathf.Clamp01(t);
 			float cos = Dot(a, b);
 			if (cos < 0f)
 			{
 				cos = -cos;
 				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			}
-			if (cos > 0.9995f)
-				return LerpUnclamped(a, b, t);
-			float angle = (float)Math.Acos(cos);
-			float sin = (float)Math.Sin(angle);
-			float wa = (float)Math.Sin((1f - t) * angle) / sin, wb = (float)Math.Sin(t * angle) / sin;
+			float wa = 1f - t, wb = t;
+			if (cos < 0.9995f)
+			{
+				float angle = (float)Math.Acos(cos), sin = (float)Math.Sin(angle);
+				wa = (float)Math.Sin((1f - t) * angle) / sin;
+				wb = (float)Math.Sin(t * angle) / sin;
+			}
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
@@ -123,8 +112,6 @@ namespace UnityEngine
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
 		public override bool Equals(object other) { return other is Quaternion q && Equals(q); }

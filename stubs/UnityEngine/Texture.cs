@@ -19,21 +19,12 @@ namespace UnityEngine
 		Clamp = 1
 	}
 
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
 	public class Texture : Object
 	{
 		public Texture() { name = ""; }
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public class Texture2D : Texture
@@ -210,12 +201,10 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot * new Vector2(rect.width, rect.height), name = texture.name };
+			return new Sprite { texture = texture, name = texture.name };
 		}
 	}
 }

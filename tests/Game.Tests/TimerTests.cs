@@ -112,6 +112,7 @@ public class TimerTests
 				server.sendDate = true;
 				Host.Run(6);
 				RunUntil(() => control.State == TIMER_STATE.TIMER_ACTIVE);
+				Host.Run(1);
 				Assert.Equal(TIMER_STATE.TIMER_ACTIVE, control.State);
 				Assert.Equal("T", panels());
 				Assert.Equal("02 30", control.labelTimer.text);

@@ -28,6 +28,7 @@ namespace Game.UI
             _isMe = _info.player.IsMe;
             _isMyFriend = FriendsManager.IsMyFriend(_info.player.HardwareID);
             SetAvatar();
+            SetMedalInfo();
             CreateSharedSection();
         }
 
@@ -61,6 +62,7 @@ namespace Game.UI
 
         private void OnBtnAddFriend(GameObject sender)
         {
+            FriendsManager.Instance.AddFriend(_info.player.HardwareID, OnSentRequestAddFriend);
         }
 
         public override void DisposeView()

@@ -138,7 +138,7 @@ namespace Game.UI
 		{
 			if (Content.Instance != null && !Assets.Scripts.Shared.SceneManager.IsReturnFromGameScene)
 			{
-				PictureSet viewedPictureSet = Content.GetPictureSet("last_clicked_package_code");
+				PictureSet viewedPictureSet = Content.GetPictureSet(SettingsManager.GetString("last_clicked_package_code", string.Empty));
 
 				if (viewedPictureSet != null && viewedPictureSet.PackageOpened)
 				{

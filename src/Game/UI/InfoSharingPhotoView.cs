@@ -92,10 +92,19 @@ namespace Game.UI
         {
             setLikeLoadingState(true);
             _infoView.toggleLike.Start();
+            loadCanLike();
         }
 
         private void loadCanLike()
         {
+            PostingPhotoManager.Instance.IsLikedPhoto(_infoPhoto.Id, (isSuccess, isLiked) =>
+            {
+                if (_infoView == null) return;
+                _infoView.toggleLike.value = isLiked;
+                _infoView.BtnLike.GetComponent<UnityEngine.BoxCollider2D>().enabled = !isLiked;
+                _infoView.CountLikesLabel.text = _infoPhoto.Likes.ToString();
+                setLikeLoadingState(false);
+            });
         }
 
 
@@ -187,6 +196,7 @@ namespace Game.UI
         {
             if (_infoView.toggleLike.value || isLikeRequestSend) return;
             isLikeRequestSend = true;
+            PostingPhotoManager.Instance.LikePhoto(_infoPhoto.Id, OnSentLike);
         }
 
         #endregion

@@ -68,6 +68,7 @@ namespace Game.UI
             if (isVisible && !string.IsNullOrEmpty(tipsLabel.text))
                 return;
 
+            _elHolder.SetActive(true);
             tipsLabel.text = LoadingTipsManager.GetRandomTip();
             CancelInvoke("HideView");
         }

@@ -141,6 +141,8 @@ namespace Game.UI
             
 			_poolHolder.initPools ();
             
+			myImagesGallery = new MyImagesGallery (_mainView.name);
+			myImagesGallery.CreateMyImagesPackage ();
 			_builderArgsHolder.Init (_poolHolder, _mainView, myImagesGallery);
 			_builder.Init (_builderArgsHolder.GetArgs (_builder.BuilderType));
 
@@ -208,7 +210,7 @@ namespace Game.UI
         
 		private void onBuildedInConstraction (bool isSuccess) {
 			_builder.OnBuildedCallback -= onBuildedInConstraction;
-			if (isSuccess && ManagerTutorial.Instance.isTutorialCompleted(1))
+			if (isSuccess && !ManagerTutorial.Instance.isTutorialCompleted(1))
             {
 			    ManagerTutorial.Instance.ShowTutorial(null);
 			}
@@ -518,11 +520,25 @@ namespace Game.UI
 				.AddTransaction (new BuilderConditions.SocialPagesBuilder (), new Visible ()).AddClickAction (onBtnCommentClick)
 				.AddTransaction (new Tutorial1 (), new Invisible ());
 
+			_mainView.btnAddFromGallery.AddTransaction (new BuilderConditions.MyImagesPagesBuilder (), new Visible ()).AddClickAction (onAddFromGalleryClick);
+			_mainView.btnAddFromCamera.AddTransaction (new BuilderConditions.MyImagesPagesBuilder (), new Visible ()).AddClickAction (onAddFromCameraClick);
+			_mainView.btnDelete.AddTransaction (new BuilderConditions.MyImagesPagesBuilder (), new Visible ()).AddClickAction (onDeleteClick);
+			_mainView.btnShare.AddTransaction (new BuilderConditions.MyImagesPagesBuilder (), new Visible ()).AddClickAction (onBtnShareClick);
+			foreach (var button in new[] { _mainView.btnAddFromGallery, _mainView.btnAddFromCamera, _mainView.btnDelete, _mainView.btnShare })
+				button.AddTransaction (new BuilderConditions.RegularPagesBuilder (), new Invisible ())
+					.AddTransaction (new BuilderConditions.IOTDPagesBuilder (), new Invisible ())
+					.AddTransaction (new BuilderConditions.SocialPagesBuilder (), new Invisible ());
+
 			SetViewControls (new ClickableControl[] {
 				_mainView.btnPlay,
 				_mainView.btnRightArrow,
 				_mainView.btnLeftArrow,
 				_mainView.btnAddFromGallery,
+				_mainView.btnAddFromCamera,
+				_mainView.btnDelete,
+				_mainView.btnShare,
+				_mainView.btnBack,
+				_mainView.btnComments,
 				_mainView.btnSettings,
 				_mainView.btnOpenMyPackages,
 				_mainView.btnMorePackages

@@ -14,7 +14,7 @@ namespace Game.UI
 
         private System.Action selectedAction;
 
-		public PopUpFirstPhotoController() : base(typeof(PopUpYesNoViewController))
+		public PopUpFirstPhotoController() : base(typeof(PopUpFirstPhotoController))
 		{
 			viewObject = NGUITools.AddChild(m_uiRoot.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.POP_UP_FIRST_PHOTO_VIEW));
 			popUpView = viewObject.GetComponent<PopUpFirstPhotoView>();

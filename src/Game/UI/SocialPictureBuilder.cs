@@ -67,6 +67,7 @@ namespace Game.UI
         }
 
 		public void LoadPublicPhotos () {
+			PostingPhotoManager.Instance.GetLastPublicPhotos(Assets.Scripts.Shared.Socialization.MyProfileManager.Instance.Profile.player.HardwareID, TYPE_SORT.DEFAULT, 18, pagesCount * 18, OnReceivedPostedPhoto);
 		}
 
 		private void OnReceivedPostedPhoto (bool isSucces, Dictionary<int, PostedPhoto> postedPhotos) {

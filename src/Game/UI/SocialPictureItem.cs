@@ -48,7 +48,7 @@ namespace Game.UI
 
         private void loadPhotoLike()
         {
-
+            CountLikes.text = _photo.Likes.ToString();
         }
 
 		private void OnReceivedComments (bool isOk, List<Comment> listComments)

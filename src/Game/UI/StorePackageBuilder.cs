@@ -53,7 +53,7 @@ namespace Game.UI {
 
 			foreach (StoreSection storeSection in storeSections) {
 				
-				if(storeSection.ContentType == StoreSectionContentType.PICTURE_SET) {
+				if(storeSection.ContentType == StoreSectionContentType.PICTURES) {
 					сreateSection(storeSection);
 				}
 				else if (storeSection.ContentType == StoreSectionContentType.BANNERS_SET && storeSection.GetActiveBanners().Count != 0) {

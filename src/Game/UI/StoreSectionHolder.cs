@@ -79,7 +79,7 @@ namespace Game.UI
 		}
 		void setSectionName(StoreSection section)
 		{
-			if(_sectionType == StoreSectionContentType.PICTURE_SET) {
+			if(_sectionType == StoreSectionContentType.PICTURES) {
 				if(!String.IsNullOrEmpty(section.Name)) {
 					_sectionLabelName = GetComponentInChildren<UILabel>();
 

@@ -18,6 +18,7 @@ namespace Game.UI.PictureSetBuilder
 
         public void Build(OrderedMap<string, PictureSet> pictureSets)
         {
+            createMyPhotoItem();
             createMorePuzzlesItem();
             base.Build(pictureSets, centeredPictureSet);
         }

@@ -1,4 +1,5 @@
 using System;
+using SimpleJSON;
 using Utils;
 
 namespace Assets.Scripts.Shared.Socialization
@@ -28,6 +29,24 @@ namespace Assets.Scripts.Shared.Socialization
 		public void SyncProfile()
 		{
 			new SyncMyProfile().GetProfile(Profile.player, onProfileSynced, false, false);
+		}
+
+		// Sends the own profile to the server, which answers with its record of the player; its ids are kept in player.xml.
+		public void SendProfile(Action<bool> onSent)
+		{
+			PlayerInfo player = Profile.player;
+			BaseServerRequest.SocialRequest("profile", (req, resp) =>
+			{
+				bool isOk = resp != null && resp.StatusCode == 200;
+				if (isOk)
+				{
+					PlayerInfo server = new PlayerInfo(JSON.Parse(resp.DataAsText));
+					player.Id = server.Id;
+					player.ShortID = server.ShortID;
+					player.SavePlayerInfo();
+				}
+				onSent.CallActionIfNotNull(isOk);
+			}, "name", player.UserName, "email", player.Email, "avatar", player.Avatar).Send();
 		}
 
 		private void onProfileSynced(bool isSuccess, MyProfile profile)
