@@ -88,8 +88,9 @@ namespace Player
 			trayTween.from = tray.transform.localPosition;
 			trayTween.to = tray.transform.localPosition + new Vector3(0f, -200f, 0f);
 			GameObject trayGrid = Child("Grid", tray, typeof(UIGrid));
-			GameObject filtered = Child("Filtered", tray);
-			filtered.SetActive(false);
+			// Pieces that the edge filter hides wait here, in a panel that is not seen.
+			GameObject filtered = Child("Filtered", uiRoot, typeof(UIPanel));
+			filtered.GetComponent<UIPanel>().alpha = 0f;
 			GameObject scrollMask = Child("ScrollMask", tray, typeof(UIWidget), typeof(BoxCollider2D));
 			scrollMask.GetComponent<UIWidget>().SetDimensions(1280, 200);
 

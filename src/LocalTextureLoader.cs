@@ -96,8 +96,8 @@ public class LocalTextureLoader : MonoBehaviour
 	private static void StartTask(LocalTextureRequest request)
 	{
 		Instance._scheduled.Remove(request.Path);
-		Instance.StartCoroutine(Instance.LoadTexture(request));
 		Instance._active.Add(request.Path, request);
+		Instance.StartCoroutine(Instance.LoadTexture(request));
     }
 
     private IEnumerator LoadTexture(LocalTextureRequest request)

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Issue 12's store and content jobs, run through the player's scenes and commands against the stand-in server;
+// each screen ends with "--".
+public class StoreJobsTests
+{
+	// One start of the game against a server on a free port, as Program.Main does it; the game's assemblies are
+	// loaded afresh for each start, since the game keeps its state in statics (a restart of the program).
+	// The last element holds the last URL the game opened.
+	static string[] Play(string dataDir, string script, bool serverUp = true, [CallerFilePath] string here = "")
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		var server = new Server.GameServer();
+		if (serverUp)
+			server.Start(port);
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
+		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		try
+		{
+			var start = new Start();
+			Assembly player = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
+			Assembly engine = start.LoadFromAssemblyName(typeof(Host).Assembly.GetName());
+			engine.GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
+			Type scenes = player.GetType(typeof(Scenes).FullName);
+			scenes.GetMethod("Register").Invoke(null, null);
+			scenes.GetMethod("Start").Invoke(null, null);
+			var output = new StringWriter();
+			object commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
+			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader("wait 10\n" + script) });
+			output.Write("OpenURL " + engine.GetType(typeof(Application).FullName).GetProperty("LastOpenedURL").GetValue(null));
+			return output.ToString().Split("--\n");
+		}
+		finally
+		{
+			if (serverUp)
+				server.Stop();
+			Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		}
+	}
+
+	class Start : AssemblyLoadContext
+	{
+		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+		}
+	}
+
+	[Fact]
+	public void StoreShowsSectionsInOrderWithTilesCoversAndMarks()
+	{
+		string data = Directory.CreateTempSubdirectory("J12-").FullName;
+		string screen = Play(data, "click btnMorePackages\nwait 3\nscreen\n")[0];
+		int banners = screen.IndexOf("StoreSection banners/Scroll/Grid/StoreBanner(Clone)/Banner/Image ["), news = screen.IndexOf("StoreSection new/Name [UILabel] \"New\""), classic = screen.IndexOf("StoreSection classic/Name [UILabel] \"Classic\"");
+		Assert.True(banners >= 0 && news > banners && classic > news);
+		Assert.Contains("StoreSection new/Grid/Package MountainLakes/spriteFree [UISprite] label_free", screen);
+		Assert.Contains("StoreSection new/Grid/Package OldTowns/spritePaid [UISprite] label_paid", screen);
+		Assert.Contains("StoreSection classic/Grid/Package CatClones/packageText [UILabel] \"Cat Clones\"", screen);
+		Assert.DoesNotContain("labelLoading", screen);
+		Assert.True(File.Exists(Path.Combine(data, "Textures/Packages/MountainLakes/Covers/MountainLakes_1.jpg")));
+	}
+
+	[Fact]
+	public void FreeSetDownloadsFromItsPreviewAndTheMenuOpensOnIt()
+	{
+		string data = Directory.CreateTempSubdirectory("J12-").FullName;
+		string[] screens = Play(data, "click btnMorePackages\nwait 3\nclick Package MountainLakes\nwait 1\nscreen\nwait 8\nscreen\n");
+		Assert.Contains("PreviewPackageView(Clone)/Content/labelPackageNameAndCount [UILabel] \"Set «Mountain Lakes»", screens[0]);
+		Assert.Contains("PreviewPackageView(Clone)/Content/ProgressBar/Foreground [UISprite]", screens[0]);
+		Assert.Contains("MainView(Clone)/labelPackageName [UILabel] \"Set \"Mountain Lakes\"\"", screens[1]);
+		Assert.DoesNotContain("PreviewPackageView", screens[1]);
+		for (int i = 1; i <= 3; i++)
+			Assert.True(File.Exists(Path.Combine(data, "Textures/Packages/MountainLakes/MountainLakes_" + i + ".jpg")));
+	}
+
+	[Fact]
+	public void PaidSetLeadsToTheCrossPromoAndStaysLocked()
+	{
+		string data = Directory.CreateTempSubdirectory("J12-").FullName;
+		string[] screens = Play(data, "click btnMorePackages\nwait 3\nclick Package OldTowns\nwait 2\nscreen\nclick ApplicationTextureField(Clone)\nwait 1\nscreen\n");
+		Assert.Equal(2, screens[0].Split("ScamView(Clone)/TexturesStorage/ApplicationTextureField(Clone)/Texture [UITexture]").Length - 1);
+		Assert.DoesNotContain("ScamView", screens[1]);
+		Assert.StartsWith("OpenURL market://details?id=org.example.", screens[2]);
+		Assert.True(File.Exists(Path.Combine(data, "content/apps/word_garden.jpg")));
+		Assert.False(File.Exists(Path.Combine(data, "Textures/Packages/OldTowns/OldTowns_1.jpg")));
+	}
+}
