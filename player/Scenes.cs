@@ -50,7 +50,9 @@ namespace Player
 			background.GetComponent<UITexture>().SetDimensions(1280, 720);
 			GameObject tips = TipsManager();
 			GameObject manager = Root("GameManager", typeof(GameManager));
-			Activate(uiRoot, tips, manager);
+			// SocializationManager sends the player's profile to the server when the menu starts.
+			GameObject social = Root("SocializationManager", typeof(SocializationManager));
+			Activate(uiRoot, tips, manager, social);
 		}
 
 		// Puzzle begins the scene: it sets up the UI manager, then cuts the chosen picture into pieces and lays them in the tray.

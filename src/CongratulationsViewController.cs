@@ -243,6 +243,7 @@ public class CongratulationsViewController : CongratulationsViewControllerBase
 
     private void InitControls()
     {
+        UpdateGameTime();
     }
 
     private void Exit()

@@ -41,6 +41,10 @@ public class FeatureImageItem : CustomPackageItem, IHaveTexture
         else
         {
             image = GetRandomImage();
+            if (image == null)
+            {
+                return;
+            }
             pictureSet = image.PictureSet;
             initCover(_packageTexture, image.CoverPath, image.ExternalCoverPath);
 

@@ -61,5 +61,9 @@ public class ManagerInGameAlert : AbstractSingleton<ManagerInGameAlert>
 
     public void RequestAllAlert()
     {
+        foreach (InGameAllert alert in new InGameAllert[] { new NewPictureSetAlert(), new DailyGiftAlert(), new WeeklyChestAlert(), new GiftsAlert(), new MsgsAlert() })
+        {
+            _alerts[alert.GetType()] = alert;
+        }
     }
 }

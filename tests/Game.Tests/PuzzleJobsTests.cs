@@ -55,12 +55,11 @@ public class PuzzleJobsTests
 			return output.ToString().Split("--\n");
 		}
 
-		// Starts a new game of mode 0 on the menu's picture with the given seed for its cut, past the tutorial banner.
-		public void NewGame(int seed)
+		// Starts a new game of mode 0 (with rotation if asked) on the menu's picture with the given seed for its cut, past the tutorial banner.
+		public void NewGame(int seed, bool rotation = false)
 		{
-			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode0");
+			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode0" + (rotation ? "\nclick BtnOnRotation" : ""));
 			Static(engine, typeof(UnityEngine.Random), "InitState", seed);
-			File.WriteAllText("/tmp/J11/dbg0.txt", string.Join("--\n", Run("screen")));
 			Run("click BtnDoPuzzle\nwait 5\nclick btnOverlay");
 		}
 
@@ -104,6 +103,14 @@ public class PuzzleJobsTests
 		{
 			return File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "Saves"), "*.save_v2").Single());
 		}
+
+		// A piece of the saved game as "container x,y rotation", its cell rounded.
+		public string Piece(int id)
+		{
+			var p = System.Text.Json.JsonDocument.Parse(Save()).RootElement.GetProperty("pieces")[id];
+			var pos = p.GetProperty("position");
+			return p.GetProperty("container").GetInt32() + " " + Math.Round(pos.GetProperty("x").GetDouble()) + "," + Math.Round(pos.GetProperty("y").GetDouble()) + " " + p.GetProperty("rotation").GetInt32();
+		}
 	}
 
 	static string Resources([CallerFilePath] string here = "")
@@ -122,7 +129,6 @@ public class PuzzleJobsTests
 		var first = new Game();
 		first.NewGame(5);
 		string screen = first.Run("screen")[0];
-File.WriteAllText("/tmp/J11/dbg.txt", screen);
 		string save = first.Save();
 		var second = new Game();
 		second.NewGame(5);
@@ -134,5 +140,44 @@ File.WriteAllText("/tmp/J11/dbg.txt", screen);
 		Assert.DoesNotContain("\"container\":0", save);
 		Assert.Equal(screen, second.Run("screen")[0]);
 		Assert.Equal(save, second.Save());
+	}
+
+	[Fact]
+	public void PiecesDraggedToTheBoardSnapMergeWithNeighboursLockAtSixAndGoBackOverTheTray()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		g.Drag("piece_4", 0f, 90f);
+		Assert.Contains("Tray/Grid/piece_4 [", g.Run("screen")[0]);
+		g.Drag("piece_3", 0f, 330f);
+		Assert.Contains("{\"id\":3,\"container\":0,\"position\":{\"x\":3.0,\"y\":1.0}", g.Save());
+		g.ToCell("piece_3", 3, 0);
+		g.ToCell("piece_7", 3, 1);
+		Assert.Contains("<progress>0.16666667</progress>", File.ReadAllText(Path.Combine(g.Data, "InfoSaves.xml")));
+		g.ToCell("piece_0", 0, 0);
+		g.ToCell("piece_1", 1, 0);
+		g.ToCell("piece_2", 2, 0);
+		g.ToCell("piece_4", 0, 1);
+		g.Drag("piece_0", 300f, 300f);
+		string screen = g.Run("screen")[0];
+		Assert.Equal(6, Count(screen, "Field/Pieces/piece_") / 3);
+		Assert.Contains("<progress>0.5</progress>", File.ReadAllText(Path.Combine(g.Data, "InfoSaves.xml")));
+		Assert.Contains("{\"id\":0,\"container\":0,\"position\":{\"x\":0.0,\"y\":0.0}", g.Save());
+	}
+
+	[Fact]
+	public void InRotationModeATapTurnsAGroupByNinetyDegreesAndItSnapsAgain()
+	{
+		var g = new Game();
+		g.NewGame(5, true);
+		g.ToCell("piece_3", 3, 0);
+		g.ToCell("piece_7", 3, 1);
+		Assert.Equal("0 4,1 270", g.Piece(3));
+		Assert.Equal("0 3,1 270", g.Piece(7));
+		g.Run("click piece_3\nwait 1");
+		Assert.Equal("0 3,1 0", g.Piece(3));
+		Assert.Equal("0 3,2 0", g.Piece(7));
+		g.Run("click piece_3\nwait 1");
+		Assert.Equal("0 4,1 90", g.Piece(7));
 	}
 }

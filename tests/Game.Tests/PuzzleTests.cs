@@ -2,13 +2,20 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using Assets.Scripts.Shared.Engine.UI;
 using DLC;
 using Game.UI.GameControls;
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests
+public class PuzzleTests : IDisposable
 {
+	// The awoken Puzzle set up the UI's navigation stack; leaving the scene takes it down.
+	public void Dispose()
+	{
+		NavigationController.Dispose();
+	}
+
 	// What the game scene gives PuzzleGrid: the game camera through the awoken Puzzle, and a field of the whole view.
 	static void Field(int x, int y, int mode, [CallerFilePath] string here = null)
 	{

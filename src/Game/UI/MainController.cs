@@ -608,6 +608,7 @@ namespace Game.UI
 
 		private void onMyAlbumClick()
 		{
+			NavigationController.PushViewControllerPopUp(new MyAlbumViewController());
 		}
 
 		private void showStoreView()
