@@ -94,24 +94,34 @@ namespace Player
 		}
 
 		// The active object named so, or whose path ends with the given path; among several the topmost one
-		// (highest panel depth, then widget depth), then the last in hierarchy order (the most recently shown).
+		// (highest panel depth, then widget depth), then one inside its panel's clip region (a carousel's centred item),
+		// then the last in hierarchy order (the most recently shown).
 		public static GameObject Find(string name)
 		{
 			string suffix = "/" + name.Trim('/');
 			GameObject best = null;
 			long bestDepth = long.MinValue;
+			bool bestShown = false;
 			foreach (GameObject go in Host.AllObjects())
 			{
 				if (!go.activeInHierarchy || !(Path(go) + "/").EndsWith(suffix + "/", StringComparison.Ordinal) && go.name != name)
 					continue;
 				long depth = Depth(go);
-				if (depth >= bestDepth)
+				bool shown = Shown(go);
+				if (depth > bestDepth || depth == bestDepth && (shown || !bestShown))
 				{
 					best = go;
 					bestDepth = depth;
+					bestShown = shown;
 				}
 			}
 			return best;
+		}
+
+		static bool Shown(GameObject go)
+		{
+			UIWidget w = go.GetComponent<UIWidget>();
+			return w == null || w.panel == null || w.panel.IsVisible(w);
 		}
 
 		static string Path(GameObject go)

@@ -37,6 +37,8 @@ namespace Player
 			loadingView.AddComponent<LoadingTips>().TipsLabel = loadingView.GetComponentInChildren<UILabel>(true);
 			GameObject tips = TipsManager();
 			GameObject features = Root("FeatureManager", typeof(FeatureManager));
+			// The game shows the shared photos section (my shared photos, the store's social tab).
+			features.GetComponent<FeatureManager>().IsShowSharedSection = true;
 			GameObject saver = Root("ImagesSaver", typeof(ImagesSaver));
 			Activate(uiRoot, tips, features, saver);
 		}
@@ -105,13 +107,36 @@ namespace Player
 			var reduce = btnReduce.GetComponent<ReduceUIButton>();
 			reduce.tweens = new System.Collections.Generic.List<UITweener> { trayTween };
 			reduce.scrollMaskCollider = scrollMask.GetComponent<BoxCollider2D>();
-			GameObject powerUps = Child("PowerUpTray", toolbar, typeof(PowerUpTray), typeof(TweenPosition));
+			// The power-ups slide up from below the screen's right edge into a clipped column when their button is tapped.
+			GameObject powerUpsPanel = Child("PowerUps", uiRoot, typeof(UIPanel));
+			powerUpsPanel.GetComponent<UIPanel>().depth = 4;
+			powerUpsPanel.GetComponent<UIPanel>().clipping = UIDrawCall.Clipping.SoftClip;
+			powerUpsPanel.GetComponent<UIPanel>().baseClipRegion = new Vector4(560f, 0f, 160f, 720f);
+			GameObject powerUps = Child("PowerUpTray", powerUpsPanel, typeof(PowerUpTray), typeof(TweenPosition));
+			powerUps.transform.localPosition = new Vector3(560f, -700f, 0f);
 			reduce.powerUpsTween = powerUps.GetComponent<TweenPosition>();
 			powerUps.GetComponent<TweenPosition>().enabled = false;
+			string[] powerUpNames = { "Magnet", "AimedMagnet", "AimedSuperMagnet" };
+			for (int i = 0; i < powerUpNames.Length; i++)
+			{
+				GameObject powerUp = Child(powerUpNames[i], powerUps, typeof(UISprite));
+				powerUp.GetComponent<UISprite>().spriteName = "powerup_" + powerUpNames[i];
+				powerUp.transform.localPosition = new Vector3(0f, -87f - 174f * i, 0f);
+			}
+			GameObject btnPowerUp = Child("btnPowerUp", toolbar, typeof(UISprite), typeof(BoxCollider2D));
+			btnPowerUp.GetComponent<UISprite>().spriteName = "btn_power_ups";
+			btnPowerUp.transform.localPosition = new Vector3(560f, -300f, 0f);
+			Serialized(powerUps.GetComponent<PowerUpTray>(), "btnPowerUp", btnPowerUp);
 			GameObject progress = Child("Progress", toolbar, typeof(ProgressReporterBehaviour));
 			GameObject progressBar = Child("ProgressBar", progress, typeof(UIProgressBar));
 			Child("Foreground", progressBar, typeof(UISprite)).GetComponent<UISprite>().spriteName = "progress_bar";
 			progress.GetComponent<ProgressReporterBehaviour>().progressBar = progressBar.GetComponent<UIProgressBar>();
+			// The game's time and how much of the picture is placed, as the scene's toolbar shows them.
+			Child("GameTimer", toolbar, typeof(UILabel), typeof(GameTimerUpdater));
+			GameObject placed = Child("GameProgress/ProgressBar", toolbar, typeof(UIProgressBar));
+			Serialized(placed.GetComponent<UIProgressBar>(), "mFG", Child("Foreground", placed, typeof(UISprite)).GetComponent<UISprite>());
+			placed.GetComponent<UIProgressBar>().value = 0f;
+			placed.transform.parent.gameObject.AddComponent<GameProgressUpdater>();
 
 			GameObject assemble = Child("AssemblePage", uiRoot, typeof(AssemblePageUIManager));
 			GameObject preview = Child("BehaviorShowPreview/SizePrevWin", assemble, typeof(SizePreviewWindow));

@@ -147,7 +147,7 @@ public class CommunitySubTabMsg : MonoBehaviour
     private void AddMsg(int position, AbstractMessage item)
     {
         GameObject row;
-        if (item.Type != TYPE_COMMUNITY_MSG.DEFAULT)
+        if (item.Type >= TYPE_COMMUNITY_MSG.IMAGE_APPROVED)
         {
             row = NGUITools.AddChild(tableMsg.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.COMMUNITY_MSG_ROW_INFO_SHARED_PHOTO));
         } 

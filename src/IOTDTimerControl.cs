@@ -16,6 +16,7 @@ public class IOTDTimerControl : TimerControl
     {
         _isExistNoInternetGO = StateNoInternet != null;
         _isExistStateExpired = StateTimerExpired != null;
+        TimerManager.IotdTimer.Activate(true);
         base.Init(stopTimer);
     }
 

@@ -21,6 +21,7 @@ public class ReduceUIButton : MonoBehaviour
 	{
 		tweens.ForEach(x => x.duration = tweenDuration);
 		tweens[0].SetOnFinished(onTweenFinished);
+		UIEventListener.Get(gameObject).onClick = toggleButtons;
 	}
 
 	private void OnDisable()

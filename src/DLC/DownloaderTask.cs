@@ -157,6 +157,7 @@ namespace DLC
 				else if (!_www.isDone && Timeout > 0 && Time.time > _downloadingFailTime)
 				{
 					Debug.LogError("Task " + _from + " timout!");
+					Stopped = true;
 
 					if (taskFinished != null)
 					{

@@ -129,6 +129,10 @@ public static class UIDriver
 			what = " " + (string.IsNullOrEmpty(sprite.spriteName) ? "-" : sprite.spriteName);
 		else if (w is UITexture tex)
 			what = " " + (tex.mainTexture != null && !string.IsNullOrEmpty(tex.mainTexture.name) ? tex.mainTexture.name : "-");
+		// A widget drawn in part (a progress bar's fill) shows the drawn share of its width and height.
+		Vector4 r = w.drawRegion;
+		if (r != new Vector4(0f, 0f, 1f, 1f))
+			what += string.Format(System.Globalization.CultureInfo.InvariantCulture, " drawn {0:0.##}x{1:0.##}", r.z - r.x, r.w - r.y);
 		return string.Join("/", path) + " [" + w.GetType().Name + "]" + what + " " + w.width + "x" + w.height;
 	}
 }

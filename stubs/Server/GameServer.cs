@@ -12,12 +12,17 @@ namespace Server
 	{
 		static readonly string contentRoot = Path.Combine(AppContext.BaseDirectory, "content");
 		readonly HttpListener listener = new HttpListener();
+		int listRequests;
+
+		// How long the first request of a content list waits before its answer (a slow network).
+		public TimeSpan SlowFirstList { get; set; }
 
 		public static void Main(string[] args)
 		{
 			int index = Array.IndexOf(args, "--port");
 			int port = index >= 0 && index + 1 < args.Length ? int.Parse(args[index + 1]) : 5055;
-			new GameServer().Start(port);
+			int slow = Array.IndexOf(args, "--slow-first-list");
+			new GameServer { SlowFirstList = slow >= 0 ? TimeSpan.FromSeconds(double.Parse(args[slow + 1], CultureInfo.InvariantCulture)) : TimeSpan.Zero }.Start(port);
 			Console.Error.WriteLine("Serving " + contentRoot + " on http://127.0.0.1:" + port + "/");
 			Thread.Sleep(Timeout.Infinite);
 		}
@@ -55,6 +60,8 @@ namespace Server
 		{
 			try
 			{
+				if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath.EndsWith(".json") && context.Request.Url.AbsolutePath.StartsWith("/releases/") && Interlocked.Increment(ref listRequests) == 1)
+					Thread.Sleep(SlowFirstList);
 				if (!Handle(context))
 					ServeFile(context.Request, context.Response);
 			}

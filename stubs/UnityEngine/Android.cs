@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Android bridge (UnityEngine.AndroidJavaObject/AndroidJavaClass): no device here,
-// so calls do nothing and answer default values; a call asking for a Java object gets an inert one. The one plugin
-// answered is the gallery/camera picker: the picked photo is the file named by GAME_PICKED_IMAGE.
+// so calls do nothing and answer default values; a call asking for a Java object gets an inert one. Answered are the
+// gallery/camera picker (the picked photo is the file named by GAME_PICKED_IMAGE) and the share intent (its text is logged).
 using System;
 using System.IO;
 
@@ -10,6 +10,7 @@ namespace UnityEngine
 	{
 		readonly string className;
 		readonly object[] args;
+		string extraText;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
@@ -21,6 +22,8 @@ namespace UnityEngine
 		{
 			if (className == "com.gallery.myimagesgallery.MyImagesGallery" && methodName == "startActivity")
 				PickImage();
+			else if (methodName == "startActivity" && args[0] is AndroidJavaObject intent && intent.extraText != null)
+				Debug.Log("Share: " + intent.extraText);
 		}
 
 		// The picker plugin (built with the receiver's name, the photo's path and its cover's path) saves the picked
@@ -41,11 +44,16 @@ namespace UnityEngine
 
 		public T Call<T>(string methodName, params object[] args)
 		{
+			if (methodName == "putExtra" && args[1] is string text)
+				extraText = text;
 			return Answer<T>();
 		}
 
+		// The share chooser hands its intent straight on.
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
+			if (methodName == "createChooser")
+				return (T)args[0];
 			return Answer<T>();
 		}
 

@@ -55,10 +55,10 @@ public class PuzzleJobsTests
 			return output.ToString().Split("--\n");
 		}
 
-		// Starts a new game of mode 0 (with rotation if asked) on the menu's picture with the given seed for its cut, past the tutorial banner.
-		public void NewGame(int seed, bool rotation = false)
+		// Starts a new game (mode 0 unless asked, with rotation if asked) on the menu's picture with the given seed for its cut, past the tutorial banner.
+		public void NewGame(int seed, bool rotation = false, int mode = 0)
 		{
-			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode0" + (rotation ? "\nclick BtnOnRotation" : ""));
+			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode" + mode + (rotation ? "\nclick BtnOnRotation" : ""));
 			Static(engine, typeof(UnityEngine.Random), "InitState", seed);
 			Run("click BtnDoPuzzle\nwait 5\nclick btnOverlay");
 		}
@@ -105,6 +105,11 @@ public class PuzzleJobsTests
 		}
 
 		// A piece of the saved game as "container x,y rotation", its cell rounded.
+		public int InContainer(int container)
+		{
+			return Count(Save().Replace("},{", "}\n{"), "\"container\":" + container + ",");
+		}
+
 		public string Piece(int id)
 		{
 			var p = System.Text.Json.JsonDocument.Parse(Save()).RootElement.GetProperty("pieces")[id];
@@ -179,5 +184,122 @@ public class PuzzleJobsTests
 		Assert.Equal("0 3,2 0", g.Piece(7));
 		g.Run("click piece_3\nwait 1");
 		Assert.Equal("0 4,1 90", g.Piece(7));
+	}
+
+	[Fact]
+	public void TheLastMergeFinishesThePuzzleShowsTheTimeAndQuitGoesToTheMenuWhereTheModeIsComplete()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		foreach (int id in new[] { 0, 1, 2, 3, 4, 7, 8, 9, 10, 11, 5, 6 })
+			g.ToCell("piece_" + id, id % 4, id / 4);
+		string[] screens = g.Run("wait 1\nscreen\nclick btnQuit\nwait 5\nclick btnPlay\nwait 2\nscreen");
+		Assert.Matches("CongratulationsView\\(Clone\\)/Window/TimerLabel \\[UILabel\\] \"00:[0-5][0-9]\"", screens[0]);
+		Assert.DoesNotContain("TimerLabel [UILabel] \"00:00\"", screens[0]);
+		Assert.Contains("<completed>true</completed>", File.ReadAllText(Path.Combine(g.Data, "InfoSaves.xml")));
+		Assert.Contains("MainView(Clone)/btnPlay [", screens[1]);
+		Assert.Contains("DifficultySection/Mode0/Complete [UISprite] icon_complete", screens[1]);
+		Assert.DoesNotContain("DifficultySection/Mode1/Complete [", screens[1]);
+	}
+
+	[Fact]
+	public void LeavingMidGameAndStartingThePictureAgainContinuesWithThePiecesAndGroupsWhereTheyWere()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		g.ToCell("piece_3", 3, 0);
+		g.ToCell("piece_7", 3, 1);
+		g.ToCell("piece_0", 0, 0);
+		string seed = g.Save().Split("\"seed\":")[1].Split(',')[0];
+		string[] screens = g.Run("click btnOpenGameMenu\nwait 1\nclick btnExitToMenu\nwait 5\nscreen\nclick btnPlay\nwait 2\nclick Mode0\nclick BtnDoPuzzle\nwait 5\nscreen");
+		Assert.Contains("MainView(Clone)/btnPlay [", screens[0]);
+		Assert.Contains("Field/Pieces/piece_0 [", screens[1]);
+		Assert.Contains("Field/Pieces/piece_3 [", screens[1]);
+		Assert.Contains("Field/Pieces/piece_7 [", screens[1]);
+		Assert.Equal(3, Count(screens[1], "Field/Pieces/piece_") / 3);
+		Assert.Equal("0 0,0 0|0 3,0 0|0 3,1 0", g.Piece(0) + "|" + g.Piece(3) + "|" + g.Piece(7));
+		Assert.Contains("\"seed\":" + seed + ",", g.Save());
+		Assert.Contains("<progress>0.16666667</progress>", File.ReadAllText(Path.Combine(g.Data, "InfoSaves.xml")));
+	}
+
+	[Fact]
+	public void TheGameMenuPutsOutAndFindsPiecesFiltersEdgesShowsTheGhostPictureAndItsSettingsRestart()
+	{
+		var g = new Game();
+		g.NewGame(5, false, 3);
+		g.Run("click btnOpenGameMenu\nwait 1\nclick btnPutOutPieces\nwait 2");
+		Assert.Equal(60, g.InContainer(0));
+		g.Run("click btnToTrayPieces\nwait 2");
+		Assert.Equal(60, g.InContainer(1));
+		string[] screens = g.Run("click btnCornerPieces\nwait 1\nscreen\nclick btnPictures\nwait 1\nscreen\nclick btnOpenSettings\nwait 1\nclick stickingPieceToggle\nwait 1\nscreen");
+		Assert.Equal(32, g.InContainer(2));
+		Assert.Contains("Bubble/Label [UILabel] \"Only the edge pieces are shown.\"", screens[0]);
+		Assert.DoesNotContain("FieldArea/Hint [", screens[0]);
+		Assert.Contains("FieldArea/Hint [", screens[1]);
+		Assert.Contains("\"hintVisible\":true", g.Save());
+		Assert.Contains("stickingPieceToggle/Checked [UISprite] sticking_off", screens[2]);
+		g.Run("click btnRestartGame\nwait 5");
+		Assert.Equal(0, g.InContainer(0));
+		Assert.Equal(28, g.InContainer(1));
+	}
+
+	[Fact]
+	public void TheTimerTicksTheProgressBarFollowsPlacedPiecesAndTheMenuShowsTheModesProgress()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		string[] start = g.Run("wait 1\nscreen\nwait 3\nscreen");
+		g.ToCell("piece_3", 3, 0);
+		g.ToCell("piece_7", 3, 1);
+		string[] screens = g.Run("wait 1\nscreen\nclick btnOpenGameMenu\nwait 1\nclick btnExitToMenu\nwait 5\nclick btnPlay\nwait 2\nscreen");
+		string timer = "Toolbar/GameTimer [UILabel] \"00 : ";
+		Assert.Contains(timer, start[0]);
+		Assert.NotEqual(start[0].Split(timer)[1].Substring(0, 2), start[1].Split(timer)[1].Substring(0, 2));
+		Assert.Contains("GameProgress/ProgressBar/Foreground [UISprite] - drawn 0.17x1", screens[0]);
+		Assert.Contains("DifficultySection/Mode0/Progress/Foreground [UISprite] progress drawn 0.17x1", screens[1]);
+	}
+
+	[Fact]
+	public void WhilePausedTheGameStandsStillAndAfterResumeItGoesOn()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		string[] screens = g.Run("wait 1\nscreen\npause\nwait 10\nscreen\nresume\nwait 2\nscreen");
+		string timer = "Toolbar/GameTimer [UILabel] \"00 : ";
+		string before = screens[0].Split(timer)[1].Substring(0, 2);
+		Assert.Equal(before, screens[1].Split(timer)[1].Substring(0, 2));
+		Assert.NotEqual(before, screens[2].Split(timer)[1].Substring(0, 2));
+		Assert.DoesNotContain("GamePausedView", screens[1] + screens[2]);
+		g.ToCell("piece_3", 3, 0);
+		Assert.Equal("0 3,0 0", g.Piece(3));
+	}
+
+	// The magnets of PuzzlePowerupHelper have no caller in the game, so only the trays are tried here.
+	[Fact]
+	public void TheTrayButtonClosesAndOpensThePieceTrayAndThePowerUpButtonOpensAndClosesThePowerUps()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		float tray = g.Screen("ScrollMask").y, powerUps = g.Screen("PowerUpTray").y;
+		g.Run("click btnReduce\nwait 1");
+		Assert.Equal(tray - 200f, g.Screen("ScrollMask").y, 1f);
+		g.Run("click btnReduce\nwait 1");
+		Assert.Equal(tray, g.Screen("ScrollMask").y, 1f);
+		g.Run("click btnPowerUp\nwait 1");
+		Assert.True(g.Screen("PowerUpTray").y > powerUps + 100f);
+		g.Run("click btnPowerUp\nwait 1");
+		Assert.Equal(powerUps, g.Screen("PowerUpTray").y, 1f);
+	}
+
+	[Fact]
+	public void ASidewaysDragInTheTrayScrollsTheTrayInsteadOfLiftingThePiece()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		float x = g.Screen("piece_4").x;
+		g.Drag("piece_4", -400f, 0f);
+		Assert.Contains("Tray/Grid/piece_4 [", g.Run("screen")[0]);
+		Assert.Equal("1 -10000,-10000 0", g.Piece(4));
+		Assert.True(g.Screen("piece_4").x < x - 200f);
 	}
 }

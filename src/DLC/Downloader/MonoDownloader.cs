@@ -142,7 +142,7 @@ namespace DLC.Downloader
 
         private void Complete(DownloaderTask task)
         {
-            if (task.IsSuccesfull || task.CurrentAttempt > MAX_ATTEMPTS_TO_LOAD)
+            if (task.IsSuccesfull || task.CurrentAttempt > MAX_ATTEMPTS_TO_LOAD || task.Stopped)
             {
                 _completed.Add(task.From);
             }

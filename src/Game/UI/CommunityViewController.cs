@@ -23,6 +23,7 @@ namespace Game.UI
             _communityView.profile.Init();
             _communityView.TabFriends.Init();
             _communityView.TabMessage.Init();
+            _communityView.GetComponentInChildren<CommunityTabSocial>(true).TabSearchFriends.Init();
             Debug.Log("FB LOGIN ? ="+SocializationManager.isLoggedFB());
             if (!SocializationManager.isLoggedFB())
             {
@@ -43,6 +44,7 @@ namespace Game.UI
             _communityView.profile.SubscribeBtn();
             _communityView.TabFriends.SubscribeBtn();
             _communityView.TabMessage.SubscribeBtn();
+            _communityView.GetComponentInChildren<CommunityTabSocial>(true).SubscribeBtn();
             Ads.AdsManager.ShowAdMobBanner(Ads.Banners.BannerPosition.Bottom);
             UIEventListener.Get(_communityView.btnInviteFriends).onClick = OnBtnInviteFriendsClick;
             UIEventListener.Get(_communityView.btnOverlay).onClick = OnBtnCloseClick;
@@ -55,6 +57,7 @@ namespace Game.UI
             _communityView.profile.UnsubscribeBtn();
             _communityView.TabFriends.UnsubscribeBtn();
             _communityView.TabMessage.UnsubscribeBtn();
+            _communityView.GetComponentInChildren<CommunityTabSocial>(true).UnsubscribeBtn();
             UIEventListener.Get(_communityView.btnInviteFriends).onClick = null;
             UIEventListener.Get(_communityView.btnOverlay).onClick = null;
             UIEventListener.Get(_communityView.btnClose).onClick = null;
@@ -84,6 +87,7 @@ namespace Game.UI
             _communityView.profile.Dispose();
             _communityView.TabFriends.Dispose();
             _communityView.TabMessage.Dispose();
+            _communityView.GetComponentInChildren<CommunityTabSocial>(true).TabSearchFriends.Dispose();
             Ads.AdsManager.HideBanner();
             Ads.AdsManager.DisposeBanners();
             SocializationManager.RemoveCallbackLogInDone(OnFBLogin);

@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+using System.Xml.Linq;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Issue 13's community jobs, run through the player's scenes and commands against one stand-in server per test;
+// two data folders are two players. Each screen ends with "--".
+public class CommunityJobsTests : IDisposable
+{
+	// The menu's back button opens the album, whose community button opens the community window.
+	const string OpenCommunity = "click btnBack\nwait 2\nclick btnCommunity\nwait 5\n";
+	const string Register = OpenCommunity + "type userName {0}\ntype email {0}@example.com\nclick btnSave\nwait 2\n";
+
+	readonly Server.GameServer server = new Server.GameServer();
+	readonly string address;
+
+	public CommunityJobsTests()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server.Start(port);
+		address = "http://127.0.0.1:" + port + "/";
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+	}
+
+	// One start of the game, as Program.Main does it, in a fresh load of the game's assemblies (a restart of the program).
+	string[] Play(string dataDir, string script, [CallerFilePath] string here = "")
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", address.TrimEnd('/'));
+		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		var start = new Start();
+		Assembly player = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
+		start.LoadFromAssemblyName(typeof(Host).Assembly.GetName()).GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
+		Type scenes = player.GetType(typeof(Scenes).FullName);
+		scenes.GetMethod("Register").Invoke(null, null);
+		scenes.GetMethod("Start").Invoke(null, null);
+		var output = new StringWriter();
+		object commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
+		commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader("wait 10\n" + script) });
+		return output.ToString().Split("--\n");
+	}
+
+	class Start : AssemblyLoadContext
+	{
+		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
+
+		protected override Assembly Load(AssemblyName name)
+		{
+			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+		}
+	}
+
+	// A fresh data folder (a new player) whose settings say the menu's tutorial has been seen.
+	static string NewDataDir()
+	{
+		string data = Directory.CreateTempSubdirectory("J13-").FullName;
+		File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{ \"tutorial_1\": 1 }");
+		return data;
+	}
+
+	static string Saved(string dataDir, string field)
+	{
+		return XDocument.Load(Path.Combine(dataDir, "player.xml")).Root.Element("DataPlayer").Element(field).Value.Trim();
+	}
+
+	// A request to the server as the given player, the way a script or an administrator would send it.
+	string Ask(string path, params string[] fields)
+	{
+		var form = new Dictionary<string, string>();
+		for (int i = 0; i < fields.Length; i += 2)
+			form[fields[i]] = fields[i + 1];
+		using var client = new HttpClient();
+		return client.PostAsync(address + path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
+	}
+
+	// Adds the picked picture to My images and shares it with a description (public).
+	const string PostPhoto = "click btnOpenMyPackages\nwait 2\nclick MyPictureSetsPhotoItem(Clone)\nwait 2\nclick btnGallery\nwait 3\n" +
+		"click btnShare\nwait 2\ntype inputDescription Sunset at sea\nclick btnPost\nwait 5\n";
+
+	static string PickedImage([CallerFilePath] string here = "")
+	{
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/StreamingAssets/Textures/Packages/SeaShores/SeaShores_2.jpg"));
+	}
+
+	[Fact]
+	public void RegisterAProfileSavesItInPlayerXmlAndOnTheServerAndRefusesEmptyFields()
+	{
+		string data = NewDataDir();
+		string[] screens = Play(data, OpenCommunity + "click btnSave\nwait 1\nscreen\nclick btnRightArrow\nwait 1\n" +
+			"type userName Bob\ntype email bob@example.com\nclick btnSave\nwait 2\nscreen\n");
+		Assert.Contains("RegisterForm/userNameRequired [UILabel] \"Enter your name\"", screens[0]);
+		Assert.Contains("RegisterForm/emailRequired [UILabel] \"Enter your email\"", screens[0]);
+		Assert.DoesNotContain("MyAccount/labelName", screens[0]);
+		Assert.Contains("MyAccount/labelName [UILabel] \"Bob\"", screens[1]);
+		Assert.DoesNotContain("RegisterForm/", screens[1]);
+		Assert.Equal("Bob", Saved(data, "name"));
+		Assert.Equal("bob@example.com", Saved(data, "email"));
+		Assert.Equal("1", Saved(data, "internalAvatar"));
+		string onServer = Ask("social/find", "id", Saved(data, "shortId"));
+		Assert.Contains("\"name\":\"Bob\"", onServer);
+		Assert.Contains("\"email\":\"bob@example.com\"", onServer);
+		Assert.Contains("\"avatar\":\"1\"", onServer);
+	}
+
+	[Fact]
+	public void MyAccountShowsNameShortIdAndGoldenCups()
+	{
+		string data = NewDataDir();
+		Play(data, string.Format(Register, "Ann"));
+		Ask("social/cups/add", "hwid", Saved(data, "hardwareId"), "count", "7");
+		string[] screens = Play(data, OpenCommunity + "screen\n");
+		Assert.Contains("MyAccount/labelName [UILabel] \"Ann\"", screens[0]);
+		Assert.Contains("MyAccount/labelID [UILabel] \"ID: " + Saved(data, "shortId") + "\"", screens[0]);
+		Assert.Contains("MyAccount/labelGoldenCups [UILabel] \"7\"", screens[0]);
+	}
+
+	[Fact]
+	public void FriendsAreFoundByShortIdAskedApprovedOrRejectedListedByCupsAndRemoved()
+	{
+		string al = NewDataDir(), bea = NewDataDir(), cy = NewDataDir();
+		Play(bea, string.Format(Register, "Bea"));
+		Play(cy, string.Format(Register, "Cy"));
+		string ask = "type inputSearch " + Saved(bea, "shortId") + "\nclick btnSearch\nwait 10\nscreen\nclick btnAddFriend\nwait 5\nscreen\n";
+		string[] screens = Play(al, string.Format(Register, "Al") + ask);
+		Assert.Contains("CommunityProfileView(Clone)/Window/labelName [UILabel] \"Bea\"", screens[0]);
+		Assert.Contains("CommunityProfileView(Clone)/Window/labelID [UILabel] \"ID: " + Saved(bea, "shortId") + "\"", screens[0]);
+		Assert.Contains("CommunityProfileView(Clone)/Window/labelRequestSent [UILabel] \"Request sent\"", screens[1]);
+		Play(cy, OpenCommunity + ask);
+		Ask("social/cups/add", "hwid", Saved(al, "hardwareId"), "count", "9");
+		Ask("social/cups/add", "hwid", Saved(bea, "hardwareId"), "count", "3");
+
+		// The newest request (Cy's) is listed first: the last approve button is Al's.
+		screens = Play(bea, OpenCommunity + "click btnTabMessages\nwait 5\nscreen\nclick btnApproveFriendship\nwait 5\nclick btnRejectFriendship\nwait 5\nclick btnTabFriends\nwait 8\nscreen\n");
+		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Al\"", screens[0]);
+		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Cy\"", screens[0]);
+		Assert.Contains("RequestFriendTextUnread [UILabel] \"New: wants to be your friend\"", screens[0]);
+		Assert.DoesNotContain("CommunityMsgRow", screens[1]);
+		Assert.DoesNotContain("\"Cy\"", screens[1]);
+		int first = screens[1].IndexOf("Row(Clone)/labelName [UILabel] \"Al\""), second = screens[1].IndexOf("Row(Clone)/labelName [UILabel] \"Bea\"");
+		Assert.True(first >= 0 && second > first);
+
+		// Bea has fewer cups: hers is the last row, whose context menu removes her.
+		screens = Play(al, OpenCommunity + "click btnTabFriends\nwait 8\nscreen\nclick btnContextMenu\nwait 1\nclick btnRemove\nwait 5\nscreen\n");
+		Assert.Contains("Row(Clone)/labelName [UILabel] \"Bea\"", screens[0]);
+		Assert.DoesNotContain("Row(Clone)/labelName [UILabel] \"Bea\"", screens[1]);
+		Assert.Contains("Row(Clone)/labelName [UILabel] \"Al\"", screens[1]);
+		Assert.DoesNotContain("\"name\":\"Bea\"", Ask("social/friends", "hwid", Saved(al, "hardwareId")));
+	}
+
+	[Fact]
+	public void MessagesAreListedWithAnUnreadBadgeAndAreReadAndDeleted()
+	{
+		string bea = NewDataDir();
+		Play(bea, string.Format(Register, "Bea"));
+		foreach (string name in new[] { "Zed", "Yo" })
+		{
+			Ask("social/profile", "hwid", name, "name", name);
+			Ask("social/friends/add", "hwid", name, "friend", Saved(bea, "hardwareId"));
+		}
+		// The newest message (Yo's) is listed first: the last row and the last delete button are Zed's.
+		string[] screens = Play(bea, "click btnBack\nwait 3\nscreen\nclick btnCommunity\nwait 5\nclick btnTabMessages\nwait 3\nscreen\n" +
+			"click CommunityMsgRow(Clone)\nwait 2\nscreen\nclick btnDelete\nwait 3\nscreen\n");
+		Assert.Contains("btnCommunity/_notificationItem/labelCount [UILabel] \"2\"", screens[0]);
+		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Yo\"", screens[1]);
+		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Zed\"", screens[1]);
+		Assert.DoesNotContain("RequestFriendTextRead", screens[1]);
+		Assert.Contains("RequestFriendTextRead [UILabel] \"wants to be your friend\"", screens[2]);
+		Assert.Contains("btnTabMessages/badge/labelCount [UILabel] \"1\"", screens[2]);
+		Assert.DoesNotContain("\"Zed\"", screens[3]);
+		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Yo\"", screens[3]);
+		string left = Ask("messages", "hwid", Saved(bea, "hardwareId"));
+		Assert.DoesNotContain("Zed", left);
+		Assert.Contains("Yo", left);
+
+		screens = Play(bea, "click btnBack\nwait 3\nscreen\n");
+		Assert.Contains("btnCommunity/_notificationItem/labelCount [UILabel] \"1\"", screens[0]);
+	}
+
+	[Fact]
+	public void APostedPhotoShowsInMySharedPhotosAndInThePublicFeedOnceVerified()
+	{
+		string al = NewDataDir(), bea = NewDataDir();
+		Play(al, string.Format(Register, "Al"));
+		Play(bea, string.Format(Register, "Bea"));
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", PickedImage());
+		string[] screens = Play(al, PostPhoto + "screen\n");
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", null);
+		Assert.Contains("PopUpOkView(Clone)/labelTitleMsg [UILabel] \"Photo posted\"", screens[0]);
+		string photos = Ask("social/photos", "player", Saved(al, "hardwareId"));
+		Assert.Contains("\"description\":\"Sunset at sea\"", photos);
+		Assert.Contains("\"friendsOnly\":false", photos);
+		string feed = "click btnMorePackages\nwait 3\nclick btnSocialPackages\nwait 5\nscreen\n";
+		Assert.DoesNotContain("SocialPhotoItem(Clone)", Play(bea, feed)[0]);
+
+		Ask("social/admin/verify", "id", photos.Substring(photos.IndexOf(':') + 1, photos.IndexOf(',') - photos.IndexOf(':') - 1));
+		Assert.Contains("StoreSocialSectionSet(Clone)/SocialPhotoItem(Clone) [", Play(bea, feed)[0]);
+		screens = Play(al, OpenCommunity + "click btnSharedPhoto\nwait 5\nscreen\n");
+		Assert.Contains("SocialPhotosView(Clone)/Window/ViewTitle [UILabel] \"Shared photos: 1\"", screens[0]);
+		Assert.Contains("Table/SocialPhotosItem(Clone)/picView [", screens[0]);
+	}
+}

@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Issue 14's timer jobs and issue 10's image of the day through the player's scenes and commands; each screen ends with "--".
+public class TimerJobsTests
+{
+	// One start of the game (its assemblies loaded afresh, as a new process would) on a fresh data folder holding the given settings.
+	static string[] Play(string prefsJson, string script, bool server, [CallerFilePath] string here = "")
+	{
+		string data = Directory.CreateTempSubdirectory("J14b-").FullName;
+		File.WriteAllText(Path.Combine(data, "playerprefs.json"), prefsJson);
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		var gameServer = new Server.GameServer();
+		if (server)
+			gameServer.Start(port);
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
+		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
+		try
+		{
+			var start = new Fresh();
+			Type scenes = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName()).GetType(typeof(Scenes).FullName);
+			start.LoadFromAssemblyName(typeof(Host).Assembly.GetName()).GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
+			scenes.GetMethod("Register").Invoke(null, null);
+			scenes.GetMethod("Start").Invoke(null, null);
+			var output = new StringWriter();
+			object commands = Activator.CreateInstance(scenes.Assembly.GetType(typeof(Commands).FullName), (TextWriter)output);
+			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader(script) });
+			return output.ToString().Split("--\n");
+		}
+		finally
+		{
+			if (server)
+				gameServer.Stop();
+			Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		}
+	}
+
+	class Fresh : AssemblyLoadContext
+	{
+		protected override Assembly Load(AssemblyName name)
+		{
+			return Array.IndexOf(new[] { "Player", "Game", "UnityEngine", "NGUI", "Plugins" }, name.Name) >= 0
+				? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+		}
+	}
+
+	[Fact]
+	public void IotdSetShowsTodaysPictureAndTheTimeToMidnight()
+	{
+		DateTime before = DateTime.Now;
+		string screen = Play("{}", "wait 10\nclick btnBack\nwait 2\nclick btnIotd\nwait 8\nscreen\n", true)[0];
+		Assert.Contains("IOTDPageItem(Clone)/Description [UILabel] \"Day " + DateTime.Now.Day + "\"", screen);
+		Assert.Matches("IOTDPageItem\\(Clone\\)/TimerControl/StateTimer/labelTimer \\[UILabel\\] \"(" + Left(before) + "|" + Left(DateTime.Now) + ")", screen);
+	}
+
+	// What TimerControl shows for the time left to midnight: hours and minutes, or minutes and seconds in the last hour.
+	static string Left(DateTime now)
+	{
+		TimeSpan left = now.Date.AddDays(1) - now;
+		return left.Hours != 0 ? string.Format("{0:00} {1:00}", left.Hours, left.Minutes) : string.Format("{0:00} ", left.Minutes);
+	}
+
+	[Fact]
+	public void AlbumTimersCountDownFromTheSavedExpiry()
+	{
+		string end = DateTime.Now.AddHours(2).ToString();
+		string screen = Play("{\"date_unblocked\": \"" + end + "\", \"date_last_shake_piggy_bank\": \"" + end + "\"}", "wait 10\nclick btnBack\nwait 2\nscreen\n", true)[0];
+		Assert.Contains("btnIotd/_timer/StateTimer/labelTimer [UILabel] \"01 59\"", screen);
+		Assert.Contains("btnPiggyBank/TimerControl/StateTimer/labelTimer [UILabel] \"01 59\"", screen);
+		Assert.DoesNotContain("StateTimerExpired", screen);
+	}
+
+	[Fact]
+	public void WithoutTheServerThePiggyBankTimerShowsNoInternet()
+	{
+		string screen = Play("{}", "wait 10\nclick btnBack\nwait 2\nscreen\n", false)[0];
+		Assert.Contains("btnPiggyBank/TimerControl/StateNoInternet [UISprite] piggy_no_internet", screen);
+		Assert.DoesNotContain("btnPiggyBank/TimerControl/StateTimer", screen);
+	}
+}
