@@ -141,8 +141,13 @@ namespace Player
 			GameObject assemble = Child("AssemblePage", uiRoot, typeof(AssemblePageUIManager));
 			GameObject preview = Child("BehaviorShowPreview/SizePrevWin", assemble, typeof(SizePreviewWindow));
 			preview.GetComponent<SizePreviewWindow>().hintImage = hint.GetComponent<BackgroundHint>();
-			Child("DraggedGameObject", preview, typeof(UIWidget), typeof(UIDragObject));
-			Child("WindowChange", preview, typeof(UITexture));
+			// The preview starts closed: its window and close button unseen, not draggable until it is opened.
+			Child("DraggedGameObject", preview, typeof(UIWidget), typeof(UIDragObject)).GetComponent<UIDragObject>().enabled = false;
+			UISprite previewClose = Child("btnClose", preview, typeof(UISprite), typeof(UIButtonColor)).GetComponent<UISprite>();
+			previewClose.spriteName = "btn_close";
+			previewClose.alpha = 0f;
+			Child("SliderChangeSize", preview, typeof(UISlider), typeof(UIButton));
+			Child("WindowChange", preview, typeof(UITexture)).GetComponent<UITexture>().alpha = 0f;
 			GameObject bubble = Child("Bubble", assemble, typeof(Tips.BubbleTip.BubbleTip), typeof(TweenAlpha), typeof(TweenPosition), typeof(TweenScale));
 			var bubbleTip = bubble.GetComponent<Tips.BubbleTip.BubbleTip>();
 			Serialized(bubbleTip, "labelMessage", Child("Label", bubble, typeof(UILabel)).GetComponent<UILabel>());

@@ -24,6 +24,7 @@ public class SpecialOfferTimer : MonoBehaviour
 		if (isTimerActive)
 		{
 			_timeSpam = End - DateTime.Now;
+			timer.text = string.Format("{0}:{1:D2}:{2:D2}", (int)_timeSpam.TotalHours, _timeSpam.Minutes, _timeSpam.Seconds);
 			updateStateOffer();
 		}
 	}

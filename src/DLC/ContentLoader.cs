@@ -117,6 +117,7 @@ namespace DLC
                 Load();
                 SmartLocalizationManager.UpdateLocalization();
                 ManagerInGameAlert.Instance.RequestAllAlert();
+                ManagerSpecialOffer.Instance.LoadJsonSpecialOffer();
             }
         }
 
@@ -222,7 +223,7 @@ namespace DLC
             _fetchRequested = false;
             bool downloadedOnlyJson = task.Parameters.ContainsKey("download_only_json");
 
-            if (task.IsSuccesfull)
+            if (task.IsSuccesfull && ContentStoreParser.isJsonLoadedSuccess(SimpleJSON.JSON.Parse(task.Thread.text)))
             {
                 string content = task.Thread.text;
 

@@ -159,6 +159,7 @@ namespace DLC
 
         private void checkHardwareID(JSONNode node)
         {
+            createSpecialOffer(node);
         }
 
         /// <summary>

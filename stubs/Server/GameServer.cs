@@ -17,12 +17,15 @@ namespace Server
 		// How long the first request of a content list waits before its answer (a slow network).
 		public TimeSpan SlowFirstList { get; set; }
 
+		// The content list answers without `success: true` (the server's refusal, a harmless mistake).
+		public bool ListWithoutSuccess { get; set; }
+
 		public static void Main(string[] args)
 		{
 			int index = Array.IndexOf(args, "--port");
 			int port = index >= 0 && index + 1 < args.Length ? int.Parse(args[index + 1]) : 5055;
 			int slow = Array.IndexOf(args, "--slow-first-list");
-			new GameServer { SlowFirstList = slow >= 0 ? TimeSpan.FromSeconds(double.Parse(args[slow + 1], CultureInfo.InvariantCulture)) : TimeSpan.Zero }.Start(port);
+			new GameServer { SlowFirstList = slow >= 0 ? TimeSpan.FromSeconds(double.Parse(args[slow + 1], CultureInfo.InvariantCulture)) : TimeSpan.Zero, ListWithoutSuccess = Array.IndexOf(args, "--list-without-success") >= 0 }.Start(port);
 			Console.Error.WriteLine("Serving " + contentRoot + " on http://127.0.0.1:" + port + "/");
 			Thread.Sleep(Timeout.Infinite);
 		}
@@ -62,6 +65,12 @@ namespace Server
 			{
 				if (context.Request.HttpMethod == "GET" && context.Request.Url.AbsolutePath.EndsWith(".json") && context.Request.Url.AbsolutePath.StartsWith("/releases/") && Interlocked.Increment(ref listRequests) == 1)
 					Thread.Sleep(SlowFirstList);
+				if (ListWithoutSuccess && context.Request.Url.AbsolutePath.StartsWith("/releases/") && context.Request.Url.AbsolutePath.EndsWith(".json"))
+				{
+					byte[] refused = System.Text.Encoding.UTF8.GetBytes("{ \"success\": false }");
+					context.Response.OutputStream.Write(refused, 0, refused.Length);
+					return;
+				}
 				if (!Handle(context))
 					ServeFile(context.Request, context.Response);
 			}

@@ -215,4 +215,83 @@ public class CommunityJobsTests : IDisposable
 		Assert.Contains("SocialPhotosView(Clone)/Window/ViewTitle [UILabel] \"Shared photos: 1\"", screens[0]);
 		Assert.Contains("Table/SocialPhotosItem(Clone)/picView [", screens[0]);
 	}
+
+	[Fact]
+	public void ASharedPhotoShowsItsCommentsTakesAndDeletesOneIsLikedAndItsOwnerGetsAMessage()
+	{
+		string al = NewDataDir(), bea = NewDataDir();
+		Play(al, string.Format(Register, "Al"));
+		Play(bea, string.Format(Register, "Bea"));
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", PickedImage());
+		Play(al, PostPhoto);
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", null);
+		string photos = Ask("social/photos", "player", Saved(al, "hardwareId"));
+		string id = photos.Substring(photos.IndexOf(':') + 1, photos.IndexOf(',') - photos.IndexOf(':') - 1);
+		Ask("social/admin/verify", "id", id);
+
+		string[] screens = Play(bea, "click btnMorePackages\nwait 3\nclick btnSocialPackages\nwait 5\nclick SocialPhotoItem(Clone)\nwait 5\nscreen\n" +
+			"type InputComments Lovely colours\nclick BtnAddComment\nwait 5\nclick BtnLike\nwait 5\nscreen\nclick btnDelete\nwait 5\nscreen\n");
+		Assert.Contains("InfoSharingPhotoView(Clone)/Window/NameLabel [UILabel] \"Al\"", screens[0]);
+		Assert.Contains("Window/DescriptionLabel [UILabel] \"Sunset at sea\"", screens[0]);
+		Assert.Contains("Comments/NoCommentsLabel [UILabel] \"No comments yet\"", screens[0]);
+		Assert.Contains("CommentItem(Clone)/labelName [UILabel] \"Bea\"", screens[1]);
+		Assert.Contains("CommentItem(Clone)/labelComment [UILabel] \"Lovely colours\"", screens[1]);
+		Assert.Contains("Window/CountLikesLabel [UILabel] \"1\"", screens[1]);
+		Assert.Contains("LikeToggle/Liked [UISprite] icon_liked", screens[1]);
+		Assert.DoesNotContain("CommentItem(Clone)", screens[2]);
+		Assert.Equal("[]", Ask("social/comments", "id", id));
+		Assert.Contains("\"likes\":1", Ask("social/photo", "id", id));
+
+		screens = Play(al, OpenCommunity + "click btnTabMessages\nwait 3\nscreen\n");
+		Assert.Contains("CommunityMsgRowInfoSharedPhoto(Clone)/labelUneadMsg [UILabel] \"New comment on your photo\"", screens[0]);
+	}
+
+	[Fact]
+	public void AnotherPlayersSharedPhotoIsDownloadedIntoTheSocialSetAndPlayed()
+	{
+		string al = NewDataDir(), bea = NewDataDir();
+		Play(al, string.Format(Register, "Al"));
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", PickedImage());
+		Play(al, PostPhoto);
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", null);
+		string photos = Ask("social/photos", "player", Saved(al, "hardwareId"));
+		Ask("social/admin/verify", "id", photos.Substring(photos.IndexOf(':') + 1, photos.IndexOf(',') - photos.IndexOf(':') - 1));
+
+		string[] screens = Play(bea, "click btnMorePackages\nwait 3\nclick btnSocialPackages\nwait 5\nclick SocialPhotoItem(Clone)\nwait 5\nclick BtnDownload\nwait 8\nscreen\n" +
+			"click btnPlay\nwait 2\nclick SelectorDifficultyView(Clone)/BtnDoPuzzle\nwait 5\nscreen\n");
+		Assert.Contains("labelPackageName [UILabel] \"Set \"SocialPictures\"\"", screens[0]);
+		Assert.Contains("Grid/SocialPageItem(Clone)/TexturesContainer/packageTexture [", screens[0]);
+		Assert.True(File.Exists(Path.Combine(bea, "Textures/Packages/SocialPictures/SocialPictures_1.jpg")));
+		Assert.Contains("UI Root/Toolbar/btnOpenGameMenu [", screens[1]);
+		Assert.NotEmpty(Directory.GetFiles(Path.Combine(bea, "Saves"), "SocialPictures_0_*"));
+	}
+
+	[Fact]
+	public void InviteFriendsHandsTheInvitationTextToTheShareIntent()
+	{
+		var log = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(log);
+		try
+		{
+			Play(NewDataDir(), OpenCommunity + "click btnInviteFriends\nwait 1\n");
+		}
+		finally
+		{
+			Console.SetError(stderr);
+		}
+		Assert.Contains("Share: Let's solve jigsaw puzzles together! Find me in the community.", log.ToString());
+	}
+
+	[Fact]
+	public void FacebookLoginWithoutASignedInAccountLeavesTheRegisterForm()
+	{
+		string data = NewDataDir();
+		string[] screens = Play(data, OpenCommunity + "click btnBigFBLogIn\nwait 5\nscreen\n");
+		Assert.DoesNotContain("LoadingOverlayView", screens[0]);
+		Assert.Contains("RegisterForm/btnBigFBLogIn [", screens[0]);
+		Assert.Contains("RegisterForm/btnSave [", screens[0]);
+		Assert.DoesNotContain("MyAccount/", screens[0]);
+		Assert.Equal("", Saved(data, "fid"));
+	}
 }

@@ -9,7 +9,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Issue 11's puzzle jobs, run through the player's scenes and commands on a 4x3 picture (mode 0).
+// Issue 11's puzzle jobs, run through the player's scenes and commands, mostly on a 4x3 picture (mode 0).
 public class PuzzleJobsTests
 {
 	// One start of the program with its own copy of the game's assemblies (the game keeps state in statics);
@@ -22,9 +22,9 @@ public class PuzzleJobsTests
 		readonly StringWriter output = new StringWriter();
 		public readonly string Data;
 
-		public Game(string data = null)
+		public Game()
 		{
-			Data = data ?? Directory.CreateTempSubdirectory("J11-").FullName;
+			Data = Directory.CreateTempSubdirectory("J11-").FullName;
 			Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Resources());
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
 			player = LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
@@ -63,7 +63,7 @@ public class PuzzleJobsTests
 			Run("click BtnDoPuzzle\nwait 5\nclick btnOverlay");
 		}
 
-		// The piece's centre and the cell's centre on the screen; a piece in the tray is first scrolled into view and lifted.
+		// Drags the piece to the field cell (x, y) as a finger would: a piece in the tray is first scrolled into view and lifted.
 		public void ToCell(string piece, int x, int y)
 		{
 			if (Screen(piece).y < 200f)
@@ -74,8 +74,7 @@ public class PuzzleJobsTests
 				Drag(piece, 0f, 300f);
 			}
 			object cell = Activator.CreateInstance(engine.GetType(typeof(Vector2).FullName), (float)x, (float)y);
-			var args = new[] { cell };
-			object world = game.GetType(typeof(PuzzleGrid).FullName).GetMethod("WorldPositionToGridPosition", new[] { cell.GetType().MakeByRefType() }).Invoke(null, args);
+			object world = game.GetType(typeof(PuzzleGrid).FullName).GetMethod("WorldPositionToGridPosition", new[] { cell.GetType().MakeByRefType() }).Invoke(null, new[] { cell });
 			dynamic to = Camera(piece).WorldToScreenPoint((dynamic)Activator.CreateInstance(engine.GetType(typeof(Vector3).FullName), ((dynamic)world).x, ((dynamic)world).y, 0f));
 			Vector3 from = Screen(piece);
 			Drag(piece, (float)to.x - from.x, (float)to.y - from.y);
@@ -104,12 +103,13 @@ public class PuzzleJobsTests
 			return File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "Saves"), "*.save_v2").Single());
 		}
 
-		// A piece of the saved game as "container x,y rotation", its cell rounded.
+		// How many pieces the saved game has in the container (0 field, 1 tray, 2 filtered out).
 		public int InContainer(int container)
 		{
 			return Count(Save().Replace("},{", "}\n{"), "\"container\":" + container + ",");
 		}
 
+		// A piece of the saved game as "container x,y rotation", its cell rounded.
 		public string Piece(int id)
 		{
 			var p = System.Text.Json.JsonDocument.Parse(Save()).RootElement.GetProperty("pieces")[id];
@@ -141,8 +141,7 @@ public class PuzzleJobsTests
 		Assert.Contains("Tray/Grid/piece_", screen);
 		Assert.DoesNotContain("Field/Pieces/piece_", screen);
 		Assert.Contains("\"x\":4,\"y\":3", save);
-		Assert.Equal(12, Count(save.Replace("},{", "}\n{"), "\"container\""));
-		Assert.DoesNotContain("\"container\":0", save);
+		Assert.Equal(12, first.InContainer(1) + first.InContainer(2));
 		Assert.Equal(screen, second.Run("screen")[0]);
 		Assert.Equal(save, second.Save());
 	}
@@ -223,10 +222,13 @@ public class PuzzleJobsTests
 	}
 
 	[Fact]
-	public void TheGameMenuPutsOutAndFindsPiecesFiltersEdgesShowsTheGhostPictureAndItsSettingsRestart()
+	public void TheFieldLocksAndTheGameMenuPutsOutAndFindsPiecesFiltersEdgesShowsTheGhostPictureAndItsSettingsRestart()
 	{
 		var g = new Game();
 		g.NewGame(5, false, 3);
+		string[] locking = g.Run("screen\nclick btnLockField\nwait 1\nscreen");
+		Assert.Contains("btnLockField/Label [UILabel] \"Unlock field\"", locking[0]);
+		Assert.Contains("btnLockField/Label [UILabel] \"Lock field\"", locking[1]);
 		g.Run("click btnOpenGameMenu\nwait 1\nclick btnPutOutPieces\nwait 2");
 		Assert.Equal(60, g.InContainer(0));
 		g.Run("click btnToTrayPieces\nwait 2");

@@ -160,7 +160,7 @@ namespace DLC.Marshalling
         /// <summary>
         /// Gate for Parse: only a true success field lets any section be applied.
         /// </summary>
-        private static bool isJsonLoadedSuccess(JSONNode jsonNode)
+        internal static bool isJsonLoadedSuccess(JSONNode jsonNode)
         {
             bool boolSucces = jsonNode[KEY_LOADED_SUCCESS].AsBool;
             return boolSucces;

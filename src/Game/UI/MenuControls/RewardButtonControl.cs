@@ -7,7 +7,7 @@ namespace Game.UI.MenuControls
     public class RewardButtonControl : ClickableControl
     {
         public NotificationItem notificationItem;
-        private Type alertType;
+        private Type alertType = typeof(DailyGiftAlert);
         
         public override void Init()
         {
