@@ -13,7 +13,7 @@ using Xunit;
 public class TimerJobsTests
 {
 	// One start of the game (its assemblies loaded afresh, as a new process would) on a fresh data folder holding the given settings.
-	static string[] Play(string prefsJson, string script, bool server, [CallerFilePath] string here = "")
+	static string[] Play(string prefsJson, string script, bool server, Action sleep = null, [CallerFilePath] string here = "")
 	{
 		string data = Directory.CreateTempSubdirectory("J14b-").FullName;
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), prefsJson);
@@ -36,7 +36,7 @@ public class TimerJobsTests
 			scenes.GetMethod("Start").Invoke(null, null);
 			var output = new StringWriter();
 			object commands = Activator.CreateInstance(scenes.Assembly.GetType(typeof(Commands).FullName), (TextWriter)output);
-			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader(script) });
+			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new Sleeping(script, sleep) });
 			return output.ToString().Split("--\n");
 		}
 		finally
@@ -53,6 +53,25 @@ public class TimerJobsTests
 		{
 			return Array.IndexOf(new[] { "Player", "Game", "UnityEngine", "NGUI", "Plugins" }, name.Name) >= 0
 				? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+		}
+	}
+
+	// A script whose "# sleep" lines let real time pass (the player skips them as comments).
+	class Sleeping : StringReader
+	{
+		readonly Action sleep;
+
+		public Sleeping(string script, Action sleep) : base(script)
+		{
+			this.sleep = sleep;
+		}
+
+		public override string ReadLine()
+		{
+			string line = base.ReadLine();
+			if (line == "# sleep")
+				sleep();
+			return line;
 		}
 	}
 
@@ -88,5 +107,17 @@ public class TimerJobsTests
 		string screen = Play("{}", "wait 10\nclick btnBack\nwait 2\nscreen\n", false)[0];
 		Assert.Contains("btnPiggyBank/TimerControl/StateNoInternet [UISprite] piggy_no_internet", screen);
 		Assert.DoesNotContain("btnPiggyBank/TimerControl/StateTimer", screen);
+	}
+
+	[Fact]
+	public void ThePiggyBankTimerTurnsToExpiredWhenTheRealClockPassesTheSavedExpiry()
+	{
+		DateTime end = DateTime.Now.AddSeconds(15);
+		string[] screens = Play("{\"date_last_shake_piggy_bank\": \"" + end + "\"}", "wait 10\nclick btnBack\nwait 2\nscreen\n# sleep\nwait 1\nscreen\n", true,
+			() => System.Threading.Thread.Sleep(end.AddSeconds(2) - DateTime.Now));
+		Assert.Contains("btnPiggyBank/TimerControl/StateTimer/labelTimer [UILabel] \"00 ", screens[0]);
+		Assert.DoesNotContain("btnPiggyBank/TimerControl/StateTimerExpired", screens[0]);
+		Assert.Contains("btnPiggyBank/TimerControl/StateTimerExpired/Label [UILabel] \"Shake me!\"", screens[1]);
+		Assert.DoesNotContain("btnPiggyBank/TimerControl/StateTimer/", screens[1]);
 	}
 }

@@ -28,9 +28,9 @@ namespace UI.Views.MainView
 		{
 			SetNameLabel.text = set.TranslatedName;
 			
-			if (set.DateCreation.Month < coverColors.Length)
+			if (set.DateCreation.Month <= coverColors.Length)
 			{
-				MonthSprite.color = coverColors[set.DateCreation.Month];
+				MonthSprite.color = coverColors[set.DateCreation.Month - 1];
 			}
 		}
 	}
