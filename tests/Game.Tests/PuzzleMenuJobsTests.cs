@@ -97,4 +97,18 @@ public class PuzzleMenuJobsTests
 		Assert.Contains("btnLockField/Label [UILabel] \"Lock field\"", screens[3]);
 		Assert.Contains("AssemblePage/Bubble/Label [UILabel] \"The field is unlocked.\"", screens[3]);
 	}
+
+	[Fact]
+	public void TheSettingsChangeTheFieldsBackground()
+	{
+		var g = new Game(5);
+		string active = "</Name>\\s*<FileName>[^<]*</FileName>\\s*<Url>[^<]*</Url>\\s*<CoverUrl>[^<]*</CoverUrl>\\s*<Version>\\d+</Version>\\s*<IsActive>true<";
+		string content = Path.Combine(g.Data, "Content_v2.xml");
+		string[] screens = g.Run("click btnOpenGameMenu\nwait 1\nclick btnOpenSettings\nwait 2\nclick btnOpenBackgroundMenu\nwait 1\nscreen");
+		Assert.Matches("<Name>Background_1" + active, File.ReadAllText(content));
+		Assert.Equal(2, screens[0].Split('\n').Count(l => l.StartsWith("UI Root/SettingsView(Clone)/background/grid/BackgroundElement(Clone) [UITexture]")));
+		Assert.Single(screens[0].Split('\n'), l => l.StartsWith("UI Root/SettingsView(Clone)/background/grid/BackgroundElement(Clone)/border ["));
+		g.Run("click BackgroundElement(Clone)\nwait 2");
+		Assert.Matches("<Name>Background_2" + active, File.ReadAllText(content));
+	}
 }
