@@ -1,11 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
-using Player;
 using UnityEngine;
 using Xunit;
 
@@ -13,52 +7,10 @@ using Xunit;
 // each screen ends with "--".
 public class StoreJobsTests
 {
-	// One start of the game against a server on a free port, as Program.Main does it; the game's assemblies are
-	// loaded afresh for each start, since the game keeps its state in statics (a restart of the program).
-	// The last element holds the last URL the game opened.
-	static string[] Play(string dataDir, string script, bool serverUp = true, [CallerFilePath] string here = "")
+	// One start of the game after the loading scene (ProgramStart); the last element holds the last URL the game opened.
+	static string[] Play(string dataDir, string script, bool serverUp = true)
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		var server = new Server.GameServer();
-		if (serverUp)
-			server.Start(port);
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
-		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		try
-		{
-			var start = new Start();
-			Assembly player = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
-			Assembly engine = start.LoadFromAssemblyName(typeof(Host).Assembly.GetName());
-			engine.GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
-			Type scenes = player.GetType(typeof(Scenes).FullName);
-			scenes.GetMethod("Register").Invoke(null, null);
-			scenes.GetMethod("Start").Invoke(null, null);
-			var output = new StringWriter();
-			object commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
-			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader("wait 10\n" + script) });
-			output.Write("OpenURL " + engine.GetType(typeof(Application).FullName).GetProperty("LastOpenedURL").GetValue(null));
-			return output.ToString().Split("--\n");
-		}
-		finally
-		{
-			if (serverUp)
-				server.Stop();
-			Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		}
-	}
-
-	class Start : AssemblyLoadContext
-	{
-		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
+		return ProgramStart.Play("wait 10\n" + script, dataDir, serverUp ? new Server.GameServer() : null);
 	}
 
 	[Fact]

@@ -1,63 +1,16 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
-using Player;
-using UnityEngine;
 using Xunit;
 
 // Issue 12's jobs 4-8 and issue 10's job 4, run through the player's scenes and commands against the stand-in
 // server; each screen ends with "--", the last element holds the last URL the game opened.
 public class StoreMoreJobsTests
 {
-	// One start of the game (its assemblies loaded afresh, as a restart of the program) on a fresh data folder.
-	static string[] Play(string script, out string data, bool serverUp = true, double slowFirstList = 0, [CallerFilePath] string here = "")
+	// One start of the game after the loading scene (ProgramStart) on a fresh data folder.
+	static string[] Play(string script, out string data, bool serverUp = true, double slowFirstList = 0)
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		var server = new Server.GameServer { SlowFirstList = TimeSpan.FromSeconds(slowFirstList) };
-		if (serverUp)
-			server.Start(port);
 		data = Directory.CreateTempSubdirectory("J12b-").FullName;
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
-		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-		try
-		{
-			var start = new Start();
-			Assembly player = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
-			Assembly engine = start.LoadFromAssemblyName(typeof(Host).Assembly.GetName());
-			engine.GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
-			Type scenes = player.GetType(typeof(Scenes).FullName);
-			scenes.GetMethod("Register").Invoke(null, null);
-			scenes.GetMethod("Start").Invoke(null, null);
-			var output = new StringWriter();
-			object commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
-			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader("wait 10\n" + script) });
-			output.Write("OpenURL " + engine.GetType(typeof(Application).FullName).GetProperty("LastOpenedURL").GetValue(null));
-			return output.ToString().Split("--\n");
-		}
-		finally
-		{
-			if (serverUp)
-				server.Stop();
-			Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		}
-	}
-
-	class Start : AssemblyLoadContext
-	{
-		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
+		return ProgramStart.Play("wait 10\n" + script, data, serverUp ? new Server.GameServer { SlowFirstList = TimeSpan.FromSeconds(slowFirstList) } : null);
 	}
 
 	[Fact]
