@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
 using System.Xml.Linq;
-using Player;
-using UnityEngine;
 using Xunit;
 
 // Issue 13's community jobs, run through the player's scenes and commands against one stand-in server per test;
@@ -21,14 +15,11 @@ public class CommunityJobsTests : IDisposable
 	const string Register = OpenCommunity + "type userName {0}\ntype email {0}@example.com\nclick btnSave\nwait 2\n";
 
 	readonly Server.GameServer server = new Server.GameServer();
+	readonly int port = ProgramStart.FreePort();
 	readonly string address;
 
 	public CommunityJobsTests()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
 		server.Start(port);
 		address = "http://127.0.0.1:" + port + "/";
 	}
@@ -36,35 +27,12 @@ public class CommunityJobsTests : IDisposable
 	public void Dispose()
 	{
 		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
 	}
 
-	// One start of the game, as Program.Main does it, in a fresh load of the game's assemblies (a restart of the program).
-	string[] Play(string dataDir, string script, [CallerFilePath] string here = "")
+	// One start of the game after the loading scene (ProgramStart) against this test's server.
+	string[] Play(string dataDir, string script)
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", address.TrimEnd('/'));
-		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		var start = new Start();
-		Assembly player = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
-		start.LoadFromAssemblyName(typeof(Host).Assembly.GetName()).GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
-		Type scenes = player.GetType(typeof(Scenes).FullName);
-		scenes.GetMethod("Register").Invoke(null, null);
-		scenes.GetMethod("Start").Invoke(null, null);
-		var output = new StringWriter();
-		object commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
-		commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader("wait 10\n" + script) });
-		return output.ToString().Split("--\n");
-	}
-
-	class Start : AssemblyLoadContext
-	{
-		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
+		return ProgramStart.Play("wait 10\n" + script, dataDir, port);
 	}
 
 	// A fresh data folder (a new player) whose settings say the menu's tutorial has been seen.

@@ -1,46 +1,15 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
-using Player;
-using UnityEngine;
 using Xunit;
+using static ProgramStart;
 
 // Issue 10's menu jobs, run through the player's scenes and commands; each screen ends with "--".
 public class MenuJobsTests
 {
-	// One start of the game, as Program.Main does it. The game keeps state in statics, as a phone process would,
-	// so each start loads the game's assemblies afresh (a restart of the program).
+	// One start of the game after the loading scene (ProgramStart), with no server.
 	static string[] Play(string dataDir, string script)
 	{
-		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Resources());
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		var start = new Start();
-		Assembly player = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
-		start.LoadFromAssemblyName(typeof(Host).Assembly.GetName()).GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
-		Type scenes = player.GetType(typeof(Scenes).FullName);
-		scenes.GetMethod("Register").Invoke(null, null);
-		scenes.GetMethod("Start").Invoke(null, null);
-		var output = new StringWriter();
-		object commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
-		commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader("wait 10\n" + script) });
-		return output.ToString().Split("--\n");
-	}
-
-	class Start : AssemblyLoadContext
-	{
-		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
-	}
-
-	static string Resources([CallerFilePath] string here = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
+		return ProgramStart.Play("wait 10\n" + script, dataDir, null);
 	}
 
 	// A fresh data folder whose settings say the menu's tutorial has been seen.

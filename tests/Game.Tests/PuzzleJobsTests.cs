@@ -2,9 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -12,54 +9,19 @@ using Xunit;
 // Issue 11's puzzle jobs, run through the player's scenes and commands, mostly on a 4x3 picture (mode 0).
 public class PuzzleJobsTests
 {
-	// One start of the program with its own copy of the game's assemblies (the game keeps state in statics);
-	// Run runs commands and returns the screens they print, ToCell drags a piece to a field cell as a finger would.
-	class Game : AssemblyLoadContext
+	// One start of the program (ProgramStart) on a fresh data folder, with no server;
+	// ToCell drags a piece to a field cell as a finger would.
+	class Game : ProgramStart
 	{
-		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
-		readonly Assembly player, engine, game, ngui;
-		readonly object commands;
-		readonly StringWriter output = new StringWriter();
-		public readonly string Data;
-
-		public Game()
+		public Game() : base(Directory.CreateTempSubdirectory("J11-").FullName)
 		{
-			Data = Directory.CreateTempSubdirectory("J11-").FullName;
-			Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Resources());
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
-			player = LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
-			engine = LoadFromAssemblyName(typeof(Host).Assembly.GetName());
-			game = LoadFromAssemblyName(typeof(Puzzle).Assembly.GetName());
-			ngui = LoadFromAssemblyName(typeof(UIDriver).Assembly.GetName());
-			Static(engine, typeof(Host), "Reset");
-			Static(player, typeof(Scenes), "Register");
-			Static(player, typeof(Scenes), "Start");
-			commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
-		}
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
-
-		static object Static(Assembly a, Type t, string method, params object[] args)
-		{
-			return a.GetType(t.FullName).GetMethod(method, args.Select(x => x.GetType()).ToArray()).Invoke(null, args);
-		}
-
-		public string[] Run(string script)
-		{
-			output.GetStringBuilder().Clear();
-			foreach (string line in script.Split('\n'))
-				commands.GetType().GetMethod("Run").Invoke(commands, new object[] { line });
-			return output.ToString().Split("--\n");
 		}
 
 		// Starts a new game (mode 0 unless asked, with rotation if asked) on the menu's picture with the given seed for its cut, past the tutorial banner.
 		public void NewGame(int seed, bool rotation = false, int mode = 0)
 		{
 			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode" + mode + (rotation ? "\nclick BtnOnRotation" : ""));
-			Static(engine, typeof(UnityEngine.Random), "InitState", seed);
+			Static(typeof(UnityEngine.Random), "InitState", seed);
 			Run("click BtnDoPuzzle\nwait 5\nclick btnOverlay");
 		}
 
@@ -73,9 +35,9 @@ public class PuzzleJobsTests
 					Drag(piece, 640f - sx, 0f);
 				Drag(piece, 0f, 300f);
 			}
-			object cell = Activator.CreateInstance(engine.GetType(typeof(Vector2).FullName), (float)x, (float)y);
-			object world = game.GetType(typeof(PuzzleGrid).FullName).GetMethod("WorldPositionToGridPosition", new[] { cell.GetType().MakeByRefType() }).Invoke(null, new[] { cell });
-			dynamic to = Camera(piece).WorldToScreenPoint((dynamic)Activator.CreateInstance(engine.GetType(typeof(Vector3).FullName), ((dynamic)world).x, ((dynamic)world).y, 0f));
+			object cell = Activator.CreateInstance(Fresh(typeof(Vector2)), (float)x, (float)y);
+			object world = Fresh(typeof(PuzzleGrid)).GetMethod("WorldPositionToGridPosition", new[] { cell.GetType().MakeByRefType() }).Invoke(null, new[] { cell });
+			dynamic to = Camera(piece).WorldToScreenPoint((dynamic)Activator.CreateInstance(Fresh(typeof(Vector3)), ((dynamic)world).x, ((dynamic)world).y, 0f));
 			Vector3 from = Screen(piece);
 			Drag(piece, (float)to.x - from.x, (float)to.y - from.y);
 		}
@@ -87,13 +49,13 @@ public class PuzzleJobsTests
 
 		dynamic Camera(string name)
 		{
-			dynamic go = Static(player, typeof(Commands), "Find", name);
-			return ngui.GetType(typeof(NGUITools).FullName).GetMethod("FindCameraForLayer").Invoke(null, new object[] { (int)go.layer });
+			dynamic go = Static(typeof(Commands), "Find", name);
+			return Fresh(typeof(NGUITools)).GetMethod("FindCameraForLayer").Invoke(null, new object[] { (int)go.layer });
 		}
 
 		public Vector3 Screen(string name)
 		{
-			dynamic go = Static(player, typeof(Commands), "Find", name);
+			dynamic go = Static(typeof(Commands), "Find", name);
 			dynamic p = Camera(name).WorldToScreenPoint(go.transform.position);
 			return new Vector3(p.x, p.y, 0f);
 		}
@@ -116,11 +78,6 @@ public class PuzzleJobsTests
 			var pos = p.GetProperty("position");
 			return p.GetProperty("container").GetInt32() + " " + Math.Round(pos.GetProperty("x").GetDouble()) + "," + Math.Round(pos.GetProperty("y").GetDouble()) + " " + p.GetProperty("rotation").GetInt32();
 		}
-	}
-
-	static string Resources([CallerFilePath] string here = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
 	}
 
 	static int Count(string text, string part)

@@ -1,70 +1,25 @@
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
-using Player;
-using UnityEngine;
 using Xunit;
 
 // Issue 11's game menu (job 6), run through the player's scenes and commands.
 public class PuzzleMenuJobsTests
 {
-	// One start of the program with its own copy of the game's assemblies (the game keeps state in statics).
-	class Game : AssemblyLoadContext
+	// One start of the program (ProgramStart) on a fresh data folder, with no server.
+	class Game : ProgramStart
 	{
-		static readonly string[] Fresh = { "Player", "Game", "UnityEngine", "NGUI", "Plugins" };
-		readonly Assembly player, engine, game, ngui;
-		readonly object commands;
-		readonly StringWriter output = new StringWriter();
-		public readonly string Data = Directory.CreateTempSubdirectory("J11b-").FullName;
-
 		// Starts a new game of the given mode on the menu's picture, cut with the given seed, past the tutorial banner.
-		public Game(int seed, int mode = 0)
+		public Game(int seed, int mode = 0) : base(Directory.CreateTempSubdirectory("J11b-").FullName)
 		{
-			Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Resources());
-			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
-			player = LoadFromAssemblyName(typeof(Scenes).Assembly.GetName());
-			engine = LoadFromAssemblyName(typeof(Host).Assembly.GetName());
-			game = LoadFromAssemblyName(typeof(Puzzle).Assembly.GetName());
-			ngui = LoadFromAssemblyName(typeof(UIDriver).Assembly.GetName());
-			Static(engine, typeof(Host), "Reset");
-			Static(player, typeof(Scenes), "Register");
-			Static(player, typeof(Scenes), "Start");
-			commands = Activator.CreateInstance(player.GetType(typeof(Commands).FullName), (TextWriter)output);
 			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode" + mode);
-			Static(engine, typeof(UnityEngine.Random), "InitState", seed);
+			Static(typeof(UnityEngine.Random), "InitState", seed);
 			Run("click BtnDoPuzzle\nwait 5\nclick btnOverlay");
-		}
-
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(Fresh, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
-
-		static object Static(Assembly a, Type t, string method, params object[] args)
-		{
-			return a.GetType(t.FullName).GetMethod(method, args.Select(x => x.GetType()).ToArray()).Invoke(null, args);
-		}
-
-		public string[] Run(string script)
-		{
-			output.GetStringBuilder().Clear();
-			foreach (string line in script.Split('\n'))
-				commands.GetType().GetMethod("Run").Invoke(commands, new object[] { line });
-			return output.ToString().Split("--\n");
 		}
 
 		public string Save()
 		{
 			return File.ReadAllText(Directory.GetFiles(Path.Combine(Data, "Saves"), "*.save_v2").Single());
 		}
-	}
-
-	static string Resources([CallerFilePath] string here = "")
-	{
-		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
 	}
 
 	[Fact]

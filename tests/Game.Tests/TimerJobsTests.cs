@@ -1,78 +1,16 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
-using Player;
-using UnityEngine;
 using Xunit;
 
 // Issue 14's timer jobs and issue 10's image of the day through the player's scenes and commands; each screen ends with "--".
 public class TimerJobsTests
 {
-	// One start of the game (its assemblies loaded afresh, as a new process would) on a fresh data folder holding the given settings.
-	static string[] Play(string prefsJson, string script, bool server, Action sleep = null, [CallerFilePath] string here = "")
+	// One start of the game (ProgramStart) on a fresh data folder holding the given settings, with the stand-in server up when asked.
+	static string[] Play(string prefsJson, string script, bool server, Action sleep = null)
 	{
 		string data = Directory.CreateTempSubdirectory("J14b-").FullName;
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), prefsJson);
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		var gameServer = new Server.GameServer();
-		if (server)
-			gameServer.Start(port);
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
-		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", data);
-		try
-		{
-			var start = new Fresh();
-			Type scenes = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName()).GetType(typeof(Scenes).FullName);
-			start.LoadFromAssemblyName(typeof(Host).Assembly.GetName()).GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
-			scenes.GetMethod("Register").Invoke(null, null);
-			scenes.GetMethod("Start").Invoke(null, null);
-			var output = new StringWriter();
-			object commands = Activator.CreateInstance(scenes.Assembly.GetType(typeof(Commands).FullName), (TextWriter)output);
-			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new Sleeping(script, sleep) });
-			return output.ToString().Split("--\n");
-		}
-		finally
-		{
-			if (server)
-				gameServer.Stop();
-			Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		}
-	}
-
-	class Fresh : AssemblyLoadContext
-	{
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(new[] { "Player", "Game", "UnityEngine", "NGUI", "Plugins" }, name.Name) >= 0
-				? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
-	}
-
-	// A script whose "# sleep" lines let real time pass (the player skips them as comments).
-	class Sleeping : StringReader
-	{
-		readonly Action sleep;
-
-		public Sleeping(string script, Action sleep) : base(script)
-		{
-			this.sleep = sleep;
-		}
-
-		public override string ReadLine()
-		{
-			string line = base.ReadLine();
-			if (line == "# sleep")
-				sleep();
-			return line;
-		}
+		return ProgramStart.Play(script, data, server ? new Server.GameServer() : null, sleep);
 	}
 
 	[Fact]

@@ -1,58 +1,14 @@
-using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.Loader;
-using Player;
-using UnityEngine;
 using Xunit;
 
 // Issue 14's jobs (localization, loading tips, tutorials, timers, alerts) through the player's scenes and commands;
 // each screen ends with "--".
 public class TimersAlertsTutorialsTests
 {
-	// One start of the game (its assemblies loaded afresh, as a new process would), with the stand-in server up when asked.
-	static string[] Play(string dataDir, string script, bool server = false, [CallerFilePath] string here = "")
+	// One start of the game (ProgramStart), with the stand-in server up when asked.
+	static string[] Play(string dataDir, string script, bool server = false)
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		var gameServer = new Server.GameServer();
-		if (server)
-			gameServer.Start(port);
-		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
-		Environment.SetEnvironmentVariable("GAME_RESOURCES_DIR", Path.Combine(Path.GetDirectoryName(here), "../../src/Assets/Resources"));
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		try
-		{
-			var start = new Fresh();
-			Type scenes = start.LoadFromAssemblyName(typeof(Scenes).Assembly.GetName()).GetType(typeof(Scenes).FullName);
-			start.LoadFromAssemblyName(typeof(Host).Assembly.GetName()).GetType(typeof(Host).FullName).GetMethod("Reset").Invoke(null, null);
-			scenes.GetMethod("Register").Invoke(null, null);
-			scenes.GetMethod("Start").Invoke(null, null);
-			var output = new StringWriter();
-			object commands = Activator.CreateInstance(scenes.Assembly.GetType(typeof(Commands).FullName), (TextWriter)output);
-			commands.GetType().GetMethod("RunScript").Invoke(commands, new object[] { new StringReader(script) });
-			return output.ToString().Split("--\n");
-		}
-		finally
-		{
-			if (server)
-				gameServer.Stop();
-			Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		}
-	}
-
-	class Fresh : AssemblyLoadContext
-	{
-		protected override Assembly Load(AssemblyName name)
-		{
-			return Array.IndexOf(new[] { "Player", "Game", "UnityEngine", "NGUI", "Plugins" }, name.Name) >= 0
-				? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-		}
+		return ProgramStart.Play(script, dataDir, server ? new Server.GameServer() : null);
 	}
 
 	static string NewDataDir()
