@@ -3,11 +3,11 @@
 
 static class TestSettings
 {
-	// No test reaches the server address written in the code: the game's server is this machine.
+	// No test reaches the server address written in the code, nor a server it did not start: the game's server is
+	// this machine, at a free port.
 	[System.Runtime.CompilerServices.ModuleInitializer]
 	internal static void PointServerHere()
 	{
-		if (string.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("GAME_SERVER")))
-			System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:5055");
+		System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + ProgramStart.FreePort());
 	}
 }
