@@ -25,6 +25,12 @@ using Assets.Scripts.Shared;
             gameObject.SetActive(true);
             SetAvatar(SocializationManager.isLoggedFB());
             InitBtnSharedPhotos();
+            _listMedalInfo = new List<MedalInfo>();
+            for (int i = 0; i < GameState.TotalModes; ++i)
+            {
+                var go = NGUITools.AddChild(tableMedal.gameObject, PrefabsManager.LoadPrefab(PrefabsManager.PREFABS_FEATURES.MEDAL_INFO));
+                _listMedalInfo.Add(go.GetComponent<MedalInfo>());
+            }
         }
         private void InitBtnSharedPhotos()
         {
@@ -65,6 +71,11 @@ using Assets.Scripts.Shared;
                 labelHardwareID.text = "ID: " + MyProfileManager.Instance.Profile.player.ShortID;
             }
             labelGoldenCupsBalance.text = GoldenCupsManager.Instance.GetGoldenCups(setGoldenCupsBalance).ToString();
+            var dict = MedalManager.Instance.GetLocalMedalsInfo();
+            for (int i = 0; i < _listMedalInfo.Count; ++i)
+            {
+                _listMedalInfo[i].Init(i, dict.ContainsKey(i) ? dict[i] : 0);
+            }
         }
         private void setGoldenCupsBalance(bool isSuccess)
         {
