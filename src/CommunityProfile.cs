@@ -3,7 +3,7 @@
  * player's hardware ID. Built from a FriendsInfo, it starts those loads at once. Built from an ID,
  * it clears its flags and searches first, and a successful search reply starts the same loads.
  * Each load callback records arrival and success, and OnFullSetInfoProfile reports through
- * onFinished once balances, cups and photos are all in. Setting isStopedSearch suppresses that
+ * onFinished once balances, cups, medals and photos are all in. Setting isStopedSearch suppresses that
  * report.
  */
 using System;
@@ -26,6 +26,7 @@ public class CommunityProfile : BaseServerRequest
 
 	private bool _isBalancesReceived;
 	private bool _isCupsReceived;
+	private bool _isMedalsReceived;
 	private bool _isPostedPhotoReceived;
 
 	private bool _isRequestBalancesSuccess;
@@ -82,8 +83,8 @@ public class CommunityProfile : BaseServerRequest
 	private void OnFullSetInfoProfile()
 	{
 		// The avatar is not waited for. Flags are cleared after reporting, so a later round of
-		// replies must set all three again before the next report.
-		if (_isBalancesReceived && _isCupsReceived && _isPostedPhotoReceived)
+		// replies must set all four again before the next report.
+		if (_isBalancesReceived && _isCupsReceived && _isMedalsReceived && _isPostedPhotoReceived)
 		{
 			onFinished(isAllRequestSuccess);
 			clearParametrs();
@@ -94,6 +95,7 @@ public class CommunityProfile : BaseServerRequest
 	{
 		_isBalancesReceived = false;
 		_isCupsReceived = false;
+		_isMedalsReceived = false;
 		_isPostedPhotoReceived = false;
 
 		_isRequestCupsSuccess = false;
@@ -177,13 +179,15 @@ public class CommunityProfile : BaseServerRequest
 		OnFullSetInfoProfile();
 	}
 
-	// Medals are not waited for; they fill the profile's dictionary in place when they come.
+	// Null when the medals request failed: the profile is shown with the medals it has.
 	private void onReceivedMedals(string hwid, Dictionary<int, int> medals)
 	{
-		foreach (KeyValuePair<int, int> medal in medals)
+		_isMedalsReceived = true;
+		foreach (KeyValuePair<int, int> medal in medals ?? new Dictionary<int, int>())
 		{
 			InfoProfile.medals[medal.Key] = medal.Value;
 		}
+		OnFullSetInfoProfile();
 	}
 
 	private void OnReceivedBalances(bool isSuccess, string hwid, int balance, int piggyBalance)

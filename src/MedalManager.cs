@@ -96,7 +96,16 @@ public class MedalManager : BaseServerRequest
 
 	public Dictionary<int, int> GetMedalsInfo(Action<string, Dictionary<int, int>> callback, string hwid)
 	{
-		SocialRequest("medals", (req, resp) => getFriendsMedalsInfo(resp, callback, hwid), "player", hwid).Send();
+		// A failed request answers null, so that a caller waiting for the medals goes on.
+		SocialRequest("medals", (req, resp) =>
+		{
+			if (isSuccess(resp, req))
+			{
+				getFriendsMedalsInfo(resp, callback, hwid);
+				return;
+			}
+			callback(hwid, null);
+		}, "player", hwid).Send();
 		return _medalInfo;
 	}
 
