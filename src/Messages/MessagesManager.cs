@@ -9,8 +9,8 @@ using SimpleJSON;
 namespace Messages
 {
 	// The player's community messages as the server last listed them. GetMessages asks the server again
-	// when forced or when the list is older than UpdateSeconds; reading and deleting change the list at
-	// once and are sent to the server.
+	// when forced or when the list is older than UpdateSeconds, else answers with the list it has; reading
+	// and deleting change the list at once and are sent to the server.
 	public class MessagesManager : BaseServerRequest
 	{
 		private const double UpdateSeconds = 15.0;
@@ -44,6 +44,10 @@ namespace Messages
 			{
 				_lastUpdate = DateTime.Now;
 				send("messages", null, (req, resp) => onReceivedMessages(resp, req, callback));
+			}
+			else if (callback != null)
+			{
+				callback(true, Messages);
 			}
 			return Messages;
 		}
