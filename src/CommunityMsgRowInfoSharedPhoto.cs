@@ -42,7 +42,7 @@ public class CommunityMsgRowInfoSharedPhoto : CommunityBaseMsgRow, IHaveTexture
 
         if (IndexInPictureSet >= 0)
         {
-            PostingPhotoManager.Instance.GetSharingPhoto(IndexInPictureSet, (isSucces, photo) => {
+            PostingPhotoManager.Instance.GetSharingPhoto(_msg.PhotoId, (isSucces, photo) => {
                 if(isSucces)
                    initCover(photo);
             });
