@@ -215,12 +215,13 @@ namespace Server
 					comments.Remove(comment);
 					return Result(true);
 				case "social/admin/verify":
+				case "social/admin/reject":
 					if (photo == null)
 					{
 						return null;
 					}
-					photo.Verified = true;
-					Send(players[photo.Owner], players[photo.Owner], "IMAGE_APPROVED", photo.Id);
+					photo.Verified = path == "social/admin/verify";
+					Send(players[photo.Owner], players[photo.Owner], photo.Verified ? "IMAGE_APPROVED" : "IMAGE_REJECTED", photo.Id);
 					return Result(true);
 			}
 			// usercontent/photo_<id>.jpg and usercontent/cover_<id>.jpg: the pictures of shared photos.
