@@ -120,15 +120,17 @@ public class CommunityJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void MyAccountShowsNameShortIdAndGoldenCups()
+	public void MyAccountShowsNameShortIdGoldenCupsAndMedals()
 	{
 		string data = NewDataDir();
 		Play(data, string.Format(Register, "Ann"));
 		Ask("social/cups/add", "hwid", Saved(data, "hardwareId"), "count", "7");
+		Ask("social/medals/add", "hwid", Saved(data, "hardwareId"), "mode", "0");
 		string[] screens = Play(data, OpenCommunity + "screen\n");
 		Assert.Contains("MyAccount/labelName [UILabel] \"Ann\"", screens[0]);
 		Assert.Contains("MyAccount/labelID [UILabel] \"ID: " + Saved(data, "shortId") + "\"", screens[0]);
 		Assert.Contains("MyAccount/labelGoldenCups [UILabel] \"7\"", screens[0]);
+		Assert.Contains("MyAccount/Medals/MedalInfo(Clone)/labelCount [UILabel] \"1\"", screens[0]);
 	}
 
 	[Fact]
@@ -181,6 +183,7 @@ public class CommunityJobsTests : IDisposable
 		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Yo\"", screens[1]);
 		Assert.Contains("CommunityMsgRow(Clone)/Name [UILabel] \"Zed\"", screens[1]);
 		Assert.DoesNotContain("RequestFriendTextRead", screens[1]);
+		Assert.DoesNotContain("noMessageLabel", screens[1]);
 		Assert.Contains("RequestFriendTextRead [UILabel] \"wants to be your friend\"", screens[2]);
 		Assert.Contains("btnTabMessages/badge/labelCount [UILabel] \"1\"", screens[2]);
 		Assert.DoesNotContain("\"Zed\"", screens[3]);
@@ -207,13 +210,16 @@ public class CommunityJobsTests : IDisposable
 		Assert.Contains("\"description\":\"Sunset at sea\"", photos);
 		Assert.Contains("\"friendsOnly\":false", photos);
 		string feed = "click btnMorePackages\nwait 3\nclick btnSocialPackages\nwait 5\nscreen\n";
+		string id = photos.Substring(photos.IndexOf(':') + 1, photos.IndexOf(',') - photos.IndexOf(':') - 1);
+		Ask("social/admin/reject", "id", id);
 		Assert.DoesNotContain("SocialPhotoItem(Clone)", Play(bea, feed)[0]);
 
-		Ask("social/admin/verify", "id", photos.Substring(photos.IndexOf(':') + 1, photos.IndexOf(',') - photos.IndexOf(':') - 1));
+		Ask("social/admin/verify", "id", id);
 		Assert.Contains("StoreSocialSectionSet(Clone)/SocialPhotoItem(Clone) [", Play(bea, feed)[0]);
-		screens = Play(al, OpenCommunity + "click btnSharedPhoto\nwait 5\nscreen\n");
-		Assert.Contains("SocialPhotosView(Clone)/Window/ViewTitle [UILabel] \"Shared photos: 1\"", screens[0]);
-		Assert.Contains("Table/SocialPhotosItem(Clone)/picView [", screens[0]);
+		screens = Play(al, OpenCommunity + "click btnTabMessages\nwait 3\nscreen\nclick btnSharedPhoto\nwait 5\nscreen\n");
+		Assert.Contains("CommunityMsgRowInfoSharedPhoto(Clone)/RejectPhoto [UISprite] icon_rejected", screens[0]);
+		Assert.Contains("SocialPhotosView(Clone)/Window/ViewTitle [UILabel] \"Shared photos: 1\"", screens[1]);
+		Assert.Contains("Table/SocialPhotosItem(Clone)/picView [", screens[1]);
 	}
 
 	[Fact]
@@ -244,6 +250,7 @@ public class CommunityJobsTests : IDisposable
 
 		screens = Play(al, OpenCommunity + "click btnTabMessages\nwait 3\nscreen\n");
 		Assert.Contains("CommunityMsgRowInfoSharedPhoto(Clone)/labelUneadMsg [UILabel] \"New comment on your photo\"", screens[0]);
+		Assert.True(File.Exists(Path.Combine(al, "Community/SharedContent", Saved(al, "hardwareId"), "Covers/cover_" + id + ".jpg")));
 	}
 
 	[Fact]
