@@ -74,7 +74,7 @@ namespace SmartLocalization
 
 		private void LoadAvailableCultures()
 		{
-			string resources = Path.Combine(Path.GetDirectoryName(Application.streamingAssetsPath), "Resources", "Localization");
+			string resources = Path.Combine(Application.ResourcesRoot, "Localization");
 			string downloaded = Path.Combine(Application.persistentDataPath, "Localization");
 			IEnumerable<string> codes = LanguageCodes(resources, "*.resx").Concat(LanguageCodes(downloaded, "*.xml"));
 			availableLanguages = codes.Distinct().OrderBy(c => c, StringComparer.Ordinal).Select(CreateCultureInfo).ToList();
