@@ -120,4 +120,12 @@ public class TimerJobsTests
 		Assert.Contains("btnPiggyBank/TimerControl/StateTimerExpired/Label [UILabel] \"Shake me!\"", screens[1]);
 		Assert.DoesNotContain("btnPiggyBank/TimerControl/StateTimer/", screens[1]);
 	}
+
+	[Fact]
+	public void ATapOnTheExpiredPiggyBankShakesItIntoAnElevenHourCountdown()
+	{
+		string screen = Play("{}", "wait 10\nclick btnBack\nwait 2\nclick btnPiggyBank\nwait 1\nscreen\n", true)[0];
+		Assert.Contains("btnPiggyBank/TimerControl/StateTimer/labelTimer [UILabel] \"10 59\"", screen);
+		Assert.DoesNotContain("StateTimerExpired/Label", screen);
+	}
 }

@@ -122,6 +122,7 @@ namespace Game.UI
 
         private void onPiggyBankClick()
         {
+            Utils.Timer.TimerManager.PiggyBankTimer.Activate(true);
         }
 
 
