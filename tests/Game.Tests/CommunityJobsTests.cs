@@ -259,7 +259,7 @@ public class CommunityJobsTests : IDisposable
 
 		string[] screens = Play(bea, "click btnMorePackages\nwait 3\nclick btnSocialPackages\nwait 5\nclick SocialPhotoItem(Clone)\nwait 5\nclick BtnDownload\nwait 8\nscreen\n" +
 			"click btnPlay\nwait 2\nclick SelectorDifficultyView(Clone)/BtnDoPuzzle\nwait 5\nscreen\n");
-		Assert.Contains("labelPackageName [UILabel] \"Set \"SocialPictures\"\"", screens[0]);
+		Assert.Contains("labelPackageName [UILabel] \"Set \"Shared pictures\"\"", screens[0]);
 		Assert.Contains("Grid/SocialPageItem(Clone)/TexturesContainer/packageTexture [", screens[0]);
 		Assert.True(File.Exists(Path.Combine(bea, "Textures/Packages/SocialPictures/SocialPictures_1.jpg")));
 		Assert.Contains("UI Root/Toolbar/btnOpenGameMenu [", screens[1]);
