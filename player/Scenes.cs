@@ -11,6 +11,9 @@ namespace Player
 {
 	public static class Scenes
 	{
+		// The layers of the field (seen by the game camera) and of the carried pieces (seen by the overlay camera); the UI camera sees the rest.
+		const int FieldLayer = 8, OverlayLayer = 9;
+
 		public static void Register()
 		{
 			// The game's server is always this machine: the stand-in server's default port unless GAME_SERVER says otherwise.
@@ -58,13 +61,15 @@ namespace Player
 		}
 
 		// Puzzle begins the scene: it sets up the UI manager, then cuts the chosen picture into pieces and lays them in the tray.
-		// The field and the tray are under the UI root; the game and overlay cameras see the field as the UI camera does.
+		// The field and the tray are under the UI root; the field is drawn through the game camera, which sees it as the UI camera
+		// does until it is zoomed or moved, and carried pieces through the overlay camera, which follows it.
 		static void BuildGame()
 		{
 			GameObject uiRoot = UIRootWithCamera();
 			var locator = uiRoot.GetComponentInChildren<ServiceLocator>(true);
-			locator.GameCamera = GameCamera("GameCamera", uiRoot);
-			locator.OverlayCamera = GameCamera("OverlayCamera", uiRoot);
+			locator.GameCamera = GameCamera("GameCamera", uiRoot, FieldLayer, -1f);
+			locator.GameCamera.gameObject.AddComponent<UICamera>();
+			locator.OverlayCamera = GameCamera("OverlayCamera", uiRoot, OverlayLayer, 1f);
 			var scale = uiRoot.AddComponent<ScaleFactorBehaviour>();
 			GameObject background = Child("Background", uiRoot, typeof(UITexture), typeof(BackgroundGameObject));
 			background.GetComponent<UITexture>().depth = -100;
@@ -78,8 +83,15 @@ namespace Player
 			GameObject hint = Child("Hint", fieldArea, typeof(UITexture), typeof(BackgroundHint));
 			hint.GetComponent<UITexture>().SetDimensions(1000, 500);
 			GameObject containerField = Child("Pieces", field);
+			// The board under the field: dragging it or the field area pans the camera, which stays within the board.
+			GameObject board = Child("Board", field, typeof(UIWidget), typeof(BoxCollider2D));
+			board.GetComponent<UIWidget>().SetDimensions(2560, 1440);
+			board.GetComponent<UIWidget>().depth = -10;
+			fieldArea.AddComponent<BoxCollider2D>();
+			Layer(field, FieldLayer);
 			GameObject containerOverlay = Child("Overlay", uiRoot, typeof(UIPanel));
 			containerOverlay.GetComponent<UIPanel>().depth = 5;
+			containerOverlay.layer = OverlayLayer;
 
 			GameObject tray = Child("Tray", uiRoot, typeof(UIPanel), typeof(UIScrollView), typeof(TweenPosition));
 			tray.transform.localPosition = new Vector3(0f, -260f, 0f);
@@ -174,14 +186,32 @@ namespace Player
 			assemblePage.NativeWatermarkShare = share.GetComponent<NativeShare>();
 
 			// The side controls come before the camera controller, which hides them on a small field.
+			// The zoom slider on the left (a vertical slider whose foreground fills up), the trackball's touch area on the right.
 			GameObject zoomSlider = HideableControl("ZoomSlider", uiRoot, typeof(Game.UI.GameControls.ZoomSlider));
+			zoomSlider.transform.localPosition = new Vector3(-580f, 100f, 0f);
+			GameObject slider = Child("Slider", zoomSlider, typeof(UISlider), typeof(UISprite), typeof(BoxCollider2D));
+			slider.GetComponent<UISprite>().SetDimensions(40, 300);
+			UISprite sliderFill = Child("Foreground", slider, typeof(UISprite)).GetComponent<UISprite>();
+			sliderFill.spriteName = "zoom_slider";
+			sliderFill.SetDimensions(40, 300);
+			Serialized(slider.GetComponent<UISlider>(), "mFG", sliderFill);
+			Serialized(slider.GetComponent<UISlider>(), "mFill", UIProgressBar.FillDirection.BottomToTop);
+			Serialized(zoomSlider.GetComponent<Game.UI.GameControls.ZoomSlider>(), "_slider", slider.GetComponent<UISlider>());
 			GameObject trackball = HideableControl("Trackball", uiRoot, typeof(Game.UI.GameControls.Trackball3D));
-			GameObject controls = Child("GameControls", uiRoot, typeof(Game.UI.GameControls.HideableControls.HideableControlsManager), typeof(Game.UI.GameControls.CameraControlTouchNGUI), typeof(Game.UI.GameControls.GameCameraController));
+			trackball.transform.localPosition = new Vector3(560f, 100f, 0f);
+			GameObject trackballArea = Child("dragged", trackball, typeof(UISprite), typeof(BoxCollider2D));
+			trackballArea.GetComponent<UISprite>().spriteName = "trackball";
+			trackball.GetComponent<Game.UI.GameControls.Trackball3D>().dragged = trackballArea;
+			GameObject controls = Child("GameControls", uiRoot, typeof(Game.UI.GameControls.HideableControls.HideableControlsManager), typeof(Game.UI.GameControls.CameraControlTouchNGUI), typeof(Game.UI.GameControls.DraggableField), typeof(Game.UI.GameControls.GameCameraController));
 			var cameraController = controls.GetComponent<Game.UI.GameControls.GameCameraController>();
 			Serialized(cameraController, "zoomSlider", zoomSlider.GetComponent<Game.UI.GameControls.ZoomSlider>());
 			Serialized(cameraController, "trackball3D", trackball.GetComponent<Game.UI.GameControls.Trackball3D>());
+			var draggableField = controls.GetComponent<Game.UI.GameControls.DraggableField>();
+			Serialized(cameraController, "_draggableField", draggableField);
+			Serialized(draggableField, "bigBg", board);
+			Serialized(draggableField, "smallBg", fieldArea);
 			cameraController.cameraTouch = controls.GetComponent<Game.UI.GameControls.CameraControlTouchNGUI>();
-			cameraController.CameraRestrictionsWidget = fieldArea.GetComponent<UIWidget>();
+			cameraController.CameraRestrictionsWidget = board.GetComponent<UIWidget>();
 
 			GameObject puzzleObject = Root("Puzzle", typeof(Puzzle), typeof(PiecesFilter));
 			var puzzle = puzzleObject.GetComponent<Puzzle>();
@@ -218,12 +248,23 @@ namespace Player
 			return go;
 		}
 
-		static Camera GameCamera(string name, GameObject uiRoot)
+		// A camera that sees only the layer, drawn after the cameras of lower depth.
+		static Camera GameCamera(string name, GameObject uiRoot, int layer, float depth)
 		{
 			Camera camera = Child(name, uiRoot, typeof(Camera)).GetComponent<Camera>();
 			camera.orthographic = true;
 			camera.orthographicSize = 1f;
+			camera.cullingMask = 1 << layer;
+			camera.depth = depth;
 			return camera;
+		}
+
+		// Puts the object and its children on the layer.
+		static void Layer(GameObject go, int layer)
+		{
+			go.layer = layer;
+			foreach (Transform child in go.transform)
+				Layer(child.gameObject, layer);
 		}
 
 		static GameObject UIRootWithCamera()
@@ -233,6 +274,7 @@ namespace Player
 			Camera camera = cameraObject.GetComponent<Camera>();
 			camera.orthographic = true;
 			camera.orthographicSize = 1f;
+			camera.cullingMask = ~(1 << FieldLayer | 1 << OverlayLayer);
 			cameraObject.AddComponent<ServiceLocator>().root = root;
 			return root;
 		}

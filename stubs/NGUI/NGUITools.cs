@@ -99,9 +99,10 @@ public static class NGUITools
 		return null;
 	}
 
-	// Widgets find their panel from the hierarchy each time, so a new parent needs no notice.
+	// Widgets find their panel from the hierarchy each time; a new parent's panel gives the widget its layer.
 	public static void MarkParentAsChanged(UIWidget widget)
 	{
+		widget.CheckLayer();
 	}
 
 	// Nothing is drawn, so there are no draw calls to create.

@@ -133,6 +133,18 @@ public static class UIDriver
 		Vector4 r = w.drawRegion;
 		if (r != new Vector4(0f, 0f, 1f, 1f))
 			what += string.Format(System.Globalization.CultureInfo.InvariantCulture, " drawn {0:0.##}x{1:0.##}", r.z - r.x, r.w - r.y);
-		return string.Join("/", path) + " [" + w.GetType().Name + "]" + what + " " + w.width + "x" + w.height;
+		return string.Join("/", path) + " [" + w.GetType().Name + "]" + what + " " + w.width + "x" + w.height + Through(w);
+	}
+
+	// For a widget drawn through another camera than the UI's (the game camera's field): that camera, where the widget's
+	// centre is on the screen and how many screen pixels one of its units takes there.
+	static string Through(UIWidget w)
+	{
+		Camera cam = NGUITools.FindCameraForLayer(w.gameObject.layer);
+		if (cam == null || cam == NGUITools.FindCameraForLayer(0))
+			return "";
+		Vector3[] c = w.worldCorners;
+		Vector3 a = cam.WorldToScreenPoint(c[0]), b = cam.WorldToScreenPoint(c[2]);
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, " through {0} at {1:0},{2:0} x{3:0.##}", cam.name, (a.x + b.x) * 0.5f, (a.y + b.y) * 0.5f, w.width > 0 ? Mathf.Abs(b.x - a.x) / w.width : 1f);
 	}
 }

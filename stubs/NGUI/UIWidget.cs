@@ -150,6 +150,18 @@ public class UIWidget : UIRect
 		get { return NGUITools.FindInParents<UIPanel>(gameObject); }
 	}
 
+	// A widget is on its panel's layer, so that the camera that sees the panel draws it and finds it under a touch.
+	public void CheckLayer()
+	{
+		UIPanel p = panel;
+		if (p != null && p.gameObject.layer != gameObject.layer)
+		{
+			if (IsCheckLayerWarningEnabled)
+				Debug.LogWarning(name + " takes the layer of its new panel " + p.name);
+			gameObject.layer = p.gameObject.layer;
+		}
+	}
+
 	public bool isVisible
 	{
 		get

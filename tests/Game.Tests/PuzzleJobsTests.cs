@@ -304,4 +304,20 @@ public class PuzzleJobsTests
 		Assert.Equal("1 -10000,-10000 0", g.Piece(4));
 		Assert.True(g.Screen("piece_4").x < x - 200f);
 	}
+
+	[Fact]
+	public void OnABigFieldTheSliderZoomsTheBoardAndTrackballPanAndAPieceLandsOnTheCellUnderTheFinger()
+	{
+		var g = new Game();
+		g.NewGame(5, false, 3);
+		string screen = g.Run("click btnLockField\nwait 1\ndrag Slider 0 -150\nwait 1\nscreen")[0];
+		Assert.Contains("Field/FieldArea [UIWidget] 1280x520 through GameCamera at 640,560 x2", screen);
+		Vector3 field = g.Screen("FieldArea");
+		g.Drag("Board", 0f, -100f);
+		g.Drag("Trackball/dragged", -50f, 0f);
+		Assert.True(g.Screen("FieldArea").y < field.y - 50f);
+		Assert.True(g.Screen("FieldArea").x < field.x - 50f);
+		g.ToCell("piece_29", 9, 2);
+		Assert.Equal("0 9,2 0", g.Piece(29));
+	}
 }
