@@ -26,7 +26,7 @@ public class EasedSnap : MonoBehaviour {
 	public void SnapTo(Vector2 target)
 	{	
 		Vector2 currentPosition = new Vector2(transformation.position.x, transformation.position.y);
-		Vector2 targetGridPosition = PuzzleGrid.WorldPositionToGridPosition(ref this.targetGridPosition);
+		Vector2 targetGridPosition = PuzzleGrid.WorldPositionToGridPosition(ref target);
 		float calculatedDuration = easingTime*(currentPosition - targetGridPosition).magnitude;
 		calculatedDuration = Mathf.Min(calculatedDuration, maxDuration);
 

@@ -56,6 +56,8 @@ public abstract class UITweener : MonoBehaviour
 		float time = ignoreTimeScale ? RealTime.time : Time.time;
 		if (!mStarted)
 		{
+			// As in NGUI, the update that starts a tween advances nothing: Play never ends a tween at once.
+			delta = 0f;
 			mStarted = true;
 			mStartTime = time + delay;
 		}
