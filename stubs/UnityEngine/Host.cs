@@ -138,19 +138,15 @@ namespace UnityEngine
 
 			List<Behaviour> live = LiveBehaviours();
 			phase = Phase.Start;
-			foreach (Behaviour b in live)
-				if (!b.started && b.enableCalled && !b.destroyed)
-				{
-					b.started = true;
-					if (CallMessage(b, "Start") is IEnumerator routine && b is MonoBehaviour mb)
-						StartCoroutine(mb, routine, null);
-				}
+			RunStarts(live);
 			phase = Phase.Fixed;
 			CallAll(live, "FixedUpdate");
 			ResumeCoroutines();
 			phase = Phase.Update;
 			CallAll(live, "Update");
 			phase = Phase.Coroutines;
+			// As in Unity, scripts added or enabled during this frame start before the calls Invoke queued after them.
+			RunStarts(LiveBehaviours());
 			RunInvokes();
 			ResumeCoroutines();
 			phase = Phase.Late;
@@ -206,6 +202,17 @@ namespace UnityEngine
 					if (c is Behaviour b && b.enabled)
 						list.Add(b);
 			return list;
+		}
+
+		static void RunStarts(List<Behaviour> live)
+		{
+			foreach (Behaviour b in live)
+				if (!b.started && b.enableCalled && !b.destroyed)
+				{
+					b.started = true;
+					if (CallMessage(b, "Start") is IEnumerator routine && b is MonoBehaviour mb)
+						StartCoroutine(mb, routine, null);
+				}
 		}
 
 		static void CallAll(List<Behaviour> live, string message)
