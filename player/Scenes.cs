@@ -95,8 +95,17 @@ namespace Player
 			// Pieces that the edge filter hides wait here, in a panel that is not seen.
 			GameObject filtered = Child("Filtered", uiRoot, typeof(UIPanel));
 			filtered.GetComponent<UIPanel>().alpha = 0f;
-			GameObject scrollMask = Child("ScrollMask", tray, typeof(UIWidget), typeof(BoxCollider2D));
+			// The tray's drop zone stays in place while the tray scrolls, and slides with it when the tray closes.
+			GameObject scrollMask = Child("ScrollMask", uiRoot, typeof(UIWidget), typeof(BoxCollider2D), typeof(TweenPosition));
 			scrollMask.GetComponent<UIWidget>().SetDimensions(1280, 200);
+			scrollMask.transform.localPosition = tray.transform.localPosition;
+			var maskTween = scrollMask.GetComponent<TweenPosition>();
+			maskTween.enabled = false;
+			maskTween.from = trayTween.from;
+			maskTween.to = trayTween.to;
+			// A piece dropped over the tray goes into its grid, as NGUI's drop containers re-parent it.
+			foreach (GameObject drop in new[] { tray, scrollMask })
+				drop.AddComponent<UIDragDropContainer>().reparentTarget = trayGrid.transform;
 
 			GameObject toolbar = Child("Toolbar", uiRoot, typeof(UIPanel));
 			toolbar.GetComponent<UIPanel>().depth = 4;
@@ -105,7 +114,7 @@ namespace Player
 			GameObject btnReduce = Child("btnReduce", toolbar, typeof(UISprite), typeof(BoxCollider2D), typeof(ReduceUIButton));
 			btnReduce.GetComponent<UISprite>().spriteName = "btn_tray";
 			var reduce = btnReduce.GetComponent<ReduceUIButton>();
-			reduce.tweens = new System.Collections.Generic.List<UITweener> { trayTween };
+			reduce.tweens = new System.Collections.Generic.List<UITweener> { trayTween, maskTween };
 			reduce.scrollMaskCollider = scrollMask.GetComponent<BoxCollider2D>();
 			// The power-ups slide up from below the screen's right edge into a clipped column when their button is tapped.
 			GameObject powerUpsPanel = Child("PowerUps", uiRoot, typeof(UIPanel));
@@ -146,6 +155,7 @@ namespace Player
 			UISprite previewClose = Child("btnClose", preview, typeof(UISprite), typeof(UIButtonColor)).GetComponent<UISprite>();
 			previewClose.spriteName = "btn_close";
 			previewClose.alpha = 0f;
+			Child("BehaviorShowPreview", assemble, typeof(ShowPreview)).GetComponent<ShowPreview>().btnClose = previewClose.gameObject;
 			Child("SliderChangeSize", preview, typeof(UISlider), typeof(UIButton));
 			Child("WindowChange", preview, typeof(UITexture)).GetComponent<UITexture>().alpha = 0f;
 			GameObject bubble = Child("Bubble", assemble, typeof(Tips.BubbleTip.BubbleTip), typeof(TweenAlpha), typeof(TweenPosition), typeof(TweenScale));

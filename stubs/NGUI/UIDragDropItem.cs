@@ -157,7 +157,7 @@ public class UIDragDropItem : MonoBehaviour
 		mTrans.localPosition += mTrans.InverseTransformDirection((Vector3)delta);
 	}
 
-	// With no drop container in the game, the item goes back under the parent it was dragged from.
+	// Over a drop container the item goes under it (its reparentTarget), elsewhere back under the parent it was dragged from.
 	protected virtual void OnDragDropRelease(GameObject surface)
 	{
 		foreach (UIDragScrollView d in GetComponentsInChildren<UIDragScrollView>())
@@ -168,7 +168,9 @@ public class UIDragDropItem : MonoBehaviour
 			mCollider.enabled = true;
 		else if (mCollider2D != null)
 			mCollider2D.enabled = true;
-		mTrans.parent = mParent;
+		UIDragDropContainer container = NGUITools.FindInParents<UIDragDropContainer>(surface);
+		mTrans.parent = container == null ? mParent : container.reparentTarget != null ? container.reparentTarget : container.transform;
+		mParent = mTrans.parent;
 		mGrid = NGUITools.FindInParents<UIGrid>(mParent);
 		mTable = NGUITools.FindInParents<UITable>(mParent);
 		if (mDragScrollView != null)
