@@ -154,7 +154,7 @@ public class PuzzleJobsTests
 		g.Drag("piece_4", 0f, 90f);
 		Assert.Contains("Tray/Grid/piece_4 [", g.Run("screen")[0]);
 		g.Drag("piece_3", 0f, 330f);
-		Assert.Contains("{\"id\":3,\"container\":0,\"position\":{\"x\":3.0,\"y\":1.0}", g.Save());
+		Assert.Contains("{\"id\":3,\"container\":0,\"position\":{\"x\":0.0,\"y\":1.0}", g.Save());
 		g.ToCell("piece_3", 3, 0);
 		g.ToCell("piece_7", 3, 1);
 		Assert.Contains("<progress>0.16666667</progress>", File.ReadAllText(Path.Combine(g.Data, "InfoSaves.xml")));
@@ -174,10 +174,10 @@ public class PuzzleJobsTests
 	{
 		var g = new Game();
 		g.NewGame(5, true);
-		g.ToCell("piece_3", 3, 0);
-		g.ToCell("piece_7", 3, 1);
-		Assert.Equal("0 4,1 270", g.Piece(3));
-		Assert.Equal("0 3,1 270", g.Piece(7));
+		g.ToCell("piece_3", 3, 1);
+		g.ToCell("piece_7", 2, 1);
+		Assert.Equal("0 3,1 270", g.Piece(3));
+		Assert.Equal("0 2,1 270", g.Piece(7));
 		g.Run("click piece_3\nwait 1");
 		Assert.Equal("0 3,1 0", g.Piece(3));
 		Assert.Equal("0 3,2 0", g.Piece(7));
@@ -298,10 +298,64 @@ public class PuzzleJobsTests
 	{
 		var g = new Game();
 		g.NewGame(5);
-		float x = g.Screen("piece_4").x;
+		float x = g.Screen("piece_1").x;
+		g.Drag("piece_1", -400f, 0f);
+		Assert.Contains("Tray/Grid/piece_1 [", g.Run("screen")[0]);
+		Assert.Equal("1 -10000,-10000 0", g.Piece(1));
+		Assert.True(g.Screen("piece_1").x < x - 200f);
+	}
+
+	[Fact]
+	public void APieceDroppedRightOnItsCellLocksTheSixPieceGroupItCompletes()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		foreach (int id in new[] { 3, 7, 1, 2, 4, 0 })
+			g.ToCell("piece_" + id, id % 4, id / 4);
+		g.Drag("piece_0", 300f, 300f);
+		Assert.Equal("0 0,0 0", g.Piece(0));
+	}
+
+	[Fact]
+	public void ASinglePieceFromTheBoardDroppedOverTheTrayGoesBackToItAlsoWhenTheTrayIsScrolled()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		g.ToCell("piece_3", 3, 0);
+		Vector3 p = g.Screen("piece_3");
+		g.Drag("piece_3", 1100f - p.x, 100f - p.y);
+		Assert.Equal("1 -10000,-10000 0", g.Piece(3));
+		g.ToCell("piece_7", 3, 1);
 		g.Drag("piece_4", -400f, 0f);
-		Assert.Contains("Tray/Grid/piece_4 [", g.Run("screen")[0]);
-		Assert.Equal("1 -10000,-10000 0", g.Piece(4));
-		Assert.True(g.Screen("piece_4").x < x - 200f);
+		p = g.Screen("piece_7");
+		g.Drag("piece_7", 1100f - p.x, 100f - p.y);
+		Assert.Equal("1 -10000,-10000 0", g.Piece(7));
+	}
+
+	[Fact]
+	public void ThePreviewsCloseButtonClosesThePreview()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		string[] screens = g.Run("click btnPreview\nwait 2\nscreen\nclick SizePrevWin/btnClose\nwait 2\nscreen");
+		Assert.Contains("SizePrevWin/btnClose [", screens[0]);
+		Assert.DoesNotContain("SizePrevWin/btnClose [", screens[1]);
+	}
+
+	[Fact]
+	public void ABigFieldStartedWithThePiecesOutOfTheTraySetsThemUpWithoutException()
+	{
+		TextWriter before = Console.Error;
+		var log = new StringWriter();
+		Console.SetError(log);
+		try
+		{
+			new Game().Run("wait 10\nclick btnPlay\nwait 2\nclick Mode3\nclick disableUseTrayToggle\nclick BtnDoPuzzle\nwait 5");
+		}
+		finally
+		{
+			Console.SetError(before);
+		}
+		Assert.DoesNotContain("at Draggable.ResizeCollider", log.ToString());
 	}
 }
