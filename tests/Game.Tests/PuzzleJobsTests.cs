@@ -358,4 +358,15 @@ public class PuzzleJobsTests
 		}
 		Assert.DoesNotContain("at Draggable.ResizeCollider", log.ToString());
 	}
+
+	[Fact]
+	public void OnceTheSpecialOfferHasBeenShownAResumeStaysInTheGame()
+	{
+		string data = Directory.CreateTempSubdirectory("J17-").FullName;
+		ProgramStart.Play("wait 10\n", data, new Server.GameServer());
+		string offers = Path.Combine(data, "content/specialOffer/savesOffers.xml");
+		File.WriteAllText(offers, File.ReadAllText(offers).Replace("<numberShow>0<", "<numberShow>1<"));
+		string screen = ProgramStart.Play("wait 10\nclick btnPlay\nwait 2\nclick BtnDoPuzzle\nwait 5\npause\nwait 1\nresume\nwait 3\nscreen\n", data, new Server.GameServer())[0];
+		Assert.Contains("Toolbar/GameTimer", screen);
+	}
 }
