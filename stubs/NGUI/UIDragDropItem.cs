@@ -171,6 +171,8 @@ public class UIDragDropItem : MonoBehaviour
 		UIDragDropContainer container = NGUITools.FindInParents<UIDragDropContainer>(surface);
 		mTrans.parent = container == null ? mParent : container.reparentTarget != null ? container.reparentTarget : container.transform;
 		mParent = mTrans.parent;
+		foreach (UIWidget w in GetComponentsInChildren<UIWidget>(true))
+			NGUITools.MarkParentAsChanged(w);
 		mGrid = NGUITools.FindInParents<UIGrid>(mParent);
 		mTable = NGUITools.FindInParents<UITable>(mParent);
 		if (mDragScrollView != null)
