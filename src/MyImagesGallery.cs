@@ -149,7 +149,8 @@ public class MyImagesGallery
 
     private void createMyImagesPictureSet(string packageAlias)
     {
-        Content.MyImages = new PictureSet(packageAlias, PictureSetType.MY_IMAGES);
+        if (Content.MyImages == null)
+            Content.MyImages = new PictureSet(packageAlias, PictureSetType.MY_IMAGES);
     }
 
     public Picture CreateNewPicture()

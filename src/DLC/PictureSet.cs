@@ -599,6 +599,7 @@ namespace DLC
 			Size         = Pictures.Length;
 			
 			UpdatePicturesAvailability(); 
+			Profile.Saves.SaveInfoRegistry.Instance.Remove(pic);
 			SavedGames.Utils.SavedGamesLoader.DeleteSaveFile(pic.PictureSetAlias, pic.IndexInPictureSet);
 			ContentLoader.Save();
 		}

@@ -68,6 +68,7 @@ namespace Game.UI
 
 		private static void showMenu()
 		{
+			new MyImagesGallery().CreateMyImagesPackage();
 			_mainController = new MainController(getPictureSet(), GameState.LastUsedPictureIndex);
 			
 			_mainController.OnBuilded += onMainMenuBuilded;
