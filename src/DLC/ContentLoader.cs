@@ -372,6 +372,8 @@ namespace DLC
 
         private static void OnPictureDownloaded(DownloaderTask downloadedTask)
         {
+            if (!downloadedTask.IsSuccesfull)
+                return;
             ++TasksCompletedCount;
 
             if (onProgressChanges != null)
