@@ -114,6 +114,7 @@ public class MenuJobsTests
 
 		screens = Play(data, "click btnSettings\nwait 2\nscreen\n");
 		Assert.Contains("soundToggle/Checked [UISprite] sound_off", screens[0]);
+		Assert.DoesNotContain("btnRestartGame", screens[0]);
 		Assert.DoesNotContain("musicToggle/Checked", screens[0]);
 	}
 
@@ -148,6 +149,20 @@ public class MenuJobsTests
 		Assert.Contains("labelPackageName [UILabel] \"Set \"Cat Clones\"\"", screens[2]);
 		Assert.DoesNotContain("MyImagesPageItem", screens[2]);
 		Assert.False(File.Exists(photo));
+	}
+
+	[Fact]
+	public void ARestartComesBackOnAPlayedPhotoWithItsSaveUntilThePhotoIsDeleted()
+	{
+		string data = NewDataDir(), saves = Path.Combine(data, "SavesInfo.json");
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", Path.Combine(Path.GetDirectoryName(Resources()), "StreamingAssets/Textures/Packages/SeaShores/SeaShores_2.jpg"));
+		Play(data, "click btnOpenMyPackages\nwait 2\nclick MyPictureSetsPhotoItem(Clone)\nwait 2\nclick btnGallery\nwait 3\nclick btnPlay\nwait 2\n"
+			+ "click Mode0\nclick BtnDoPuzzle\nwait 6\nclick btnOverlay\nclick btnOpenGameMenu\nwait 1\nclick btnExitToMenu\nwait 6\n");
+		Environment.SetEnvironmentVariable("GAME_PICKED_IMAGE", null);
+		Assert.Contains("labelPackageName [UILabel] \"Set \"MyImages\"\"", Play(data, "screen\n")[0]);
+		Assert.Contains("\"MyImages\"", File.ReadAllText(saves));
+		Play(data, "click btnDelete\nwait 1\nclick btnYes\nwait 2\n");
+		Assert.DoesNotContain("\"MyImages\"", File.ReadAllText(saves));
 	}
 
 	[Fact]

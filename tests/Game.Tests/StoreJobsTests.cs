@@ -35,6 +35,7 @@ public class StoreJobsTests
 		Assert.Contains("PreviewPackageView(Clone)/Content/labelPackageNameAndCount [UILabel] \"Set «Mountain Lakes»", screens[0]);
 		Assert.Contains("PreviewPackageView(Clone)/Content/ProgressBar/Foreground [UISprite]", screens[0]);
 		Assert.Contains("MainView(Clone)/labelPackageName [UILabel] \"Set \"Mountain Lakes\"\"", screens[1]);
+		Assert.Contains("Description [UILabel] \"A lake below the snow line\"", screens[1]);
 		Assert.DoesNotContain("PreviewPackageView", screens[1]);
 		for (int i = 1; i <= 3; i++)
 			Assert.True(File.Exists(Path.Combine(data, "Textures/Packages/MountainLakes/MountainLakes_" + i + ".jpg")));

@@ -19,7 +19,7 @@ public class StoreMoreJobsTests
 		// The carousel centres the URL banner first and the package banner after its 6 s turn.
 		string[] screens = Play("click btnMorePackages\nwait 3\nclick Banner\nwait 1\nscreen\nwait 6\nclick Banner\nwait 1\nscreen\n", out _);
 		Assert.DoesNotContain("PreviewPackageView", screens[0]);
-		Assert.Contains("PreviewPackageView(Clone)/Content/labelPackageNameAndCount [UILabel] \"Set «Old Towns»", screens[1]);
+		Assert.Contains("PreviewPackageView(Clone)/Content/labelPackageNameAndCount [UILabel] \"Set «Mountain Lakes»", screens[1]);
 		Assert.Equal("OpenURL https://example.org/puzzles", screens[2]);
 	}
 
