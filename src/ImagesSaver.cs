@@ -41,7 +41,7 @@ public class ImagesSaver : MonoBehaviour
 		TextAsset startingPackages = Resources.Load<TextAsset>(URLManager.StartingSetsConfigPath);
 		precompiledContent = ContentStoreParser.Parse(startingPackages.text, precompiledContent);
 
-		if (Content.IsEmpty || !SettingsManager.isPackagesInActualState(packagesVersion))
+		if (!SettingsManager.isPackagesInActualState(packagesVersion) || Content.IsEmpty)
 		{
 			StartCoroutine(copyFiles()); 
 		}

@@ -13,6 +13,8 @@ public class StoreCacheJobsTests
 		string data = Directory.CreateTempSubdirectory("J12c-").FullName;
 		const string store = "wait 12\nclick btnMorePackages\nwait 3\nscreen\n";
 		ProgramStart.Play("wait 10\n", data, new Server.GameServer());
+		// The first start records the packed sets' version, so the next start does not copy them again.
+		Assert.Contains("\"packages_version\"", File.ReadAllText(Path.Combine(data, "playerprefs.json")));
 		string refused = ProgramStart.Play(store, data, new Server.GameServer { ListWithoutSuccess = true })[0];
 		string down = ProgramStart.Play(store, data, null)[0];
 		Assert.Contains("StoreSection new/Grid/Package OldTowns/packageText [UILabel] \"Old Towns\"", refused);
