@@ -63,6 +63,14 @@ public static class UIDriver
 			Debug.LogWarning("UIDriver: " + (go ? go.name : "object") + " is not active");
 			return false;
 		}
+		// As a phone: a tap reaches no object whose collider is off (a disabled UIButton).
+		Collider col = go.GetComponent<Collider>();
+		Collider2D col2d = go.GetComponent<Collider2D>();
+		if ((col != null || col2d != null) && !(col != null && col.enabled) && !(col2d != null && col2d.enabled))
+		{
+			Debug.LogWarning("UIDriver: " + go.name + " has its collider disabled");
+			return false;
+		}
 		if (!UICamera.TakesEvents(go))
 		{
 			Debug.LogWarning("UIDriver: no enabled UICamera takes events for " + go.name);

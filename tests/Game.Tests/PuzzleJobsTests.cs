@@ -32,7 +32,7 @@ public class PuzzleJobsTests
 			{
 				float sx = Screen(piece).x;
 				if (sx < 100f || sx > 1180f)
-					Drag(piece, 640f - sx, 0f);
+					Drag(InTrayView(), 640f - sx, 0f);
 				Drag(piece, 0f, 300f);
 			}
 			object cell = Activator.CreateInstance(Fresh(typeof(Vector2)), (float)x, (float)y);
@@ -40,6 +40,22 @@ public class PuzzleJobsTests
 			dynamic to = Camera(piece).WorldToScreenPoint((dynamic)Activator.CreateInstance(Fresh(typeof(Vector3)), ((dynamic)world).x, ((dynamic)world).y, 0f));
 			Vector3 from = Screen(piece);
 			Drag(piece, (float)to.x - from.x, (float)to.y - from.y);
+		}
+
+		// Puts every piece of the 4x3 picture on its cell, so the last merge finishes the game.
+		public void Finish()
+		{
+			foreach (int id in new[] { 0, 1, 2, 3, 4, 7, 8, 9, 10, 11, 5, 6 })
+				ToCell("piece_" + id, id % 4, id / 4);
+		}
+
+		// A piece that shows in the tray: those scrolled out of its view take no touch, as on a phone.
+		string InTrayView()
+		{
+			dynamic grid = ((dynamic)Static(typeof(Commands), "Find", "Tray/Grid")).transform;
+			for (int i = 0; ; ++i)
+				if (Math.Abs(Screen("Tray/Grid/" + grid.GetChild(i).name).x - 640f) < 540f)
+					return "Tray/Grid/" + grid.GetChild(i).name;
 		}
 
 		public void Drag(string piece, float dx, float dy)
@@ -147,9 +163,8 @@ public class PuzzleJobsTests
 	{
 		var g = new Game();
 		g.NewGame(5);
-		foreach (int id in new[] { 0, 1, 2, 3, 4, 7, 8, 9, 10, 11, 5, 6 })
-			g.ToCell("piece_" + id, id % 4, id / 4);
-		string[] screens = g.Run("wait 1\nscreen\nclick btnQuit\nwait 5\nclick btnPlay\nwait 2\nscreen");
+		g.Finish();
+		string[] screens = g.Run("wait 1\nscreen\nclick btnQuit\nwait 5\nclick btnCancel\nwait 1\nclick btnPlay\nwait 2\nscreen");
 		Assert.Matches("CongratulationsView\\(Clone\\)/Window/TimerLabel \\[UILabel\\] \"00:[0-5][0-9]\"", screens[0]);
 		Assert.DoesNotContain("TimerLabel [UILabel] \"00:00\"", screens[0]);
 		Assert.Contains("<completed>true</completed>", File.ReadAllText(Path.Combine(g.Data, "InfoSaves.xml")));
@@ -341,5 +356,34 @@ public class PuzzleJobsTests
 		Assert.True(g.Screen("FieldArea").x < field.x - 50f);
 		g.ToCell("piece_29", 9, 2);
 		Assert.Equal("0 9,2 0", g.Piece(29));
+	}
+
+	[Fact]
+	public void AfterTheFirstFinishedGameTheMenuAsksForANicknameUntilOneIsSaved()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		g.Finish();
+		string[] screens = g.Run("click btnQuit\nwait 5\nscreen\nclick btnSave\nwait 1\nscreen\ntype PopUpNickNameView(Clone) Tester\nclick btnSave\nwait 2\nscreen\nclick btnPlay\nwait 2\nclick Mode0");
+		g.Static(typeof(UnityEngine.Random), "InitState", 5);
+		g.Run("click BtnDoPuzzle\nwait 5");
+		g.Finish();
+		string menu = g.Run("click btnQuit\nwait 5\nscreen")[0];
+		Assert.Contains("PopUpNickNameView(Clone)/WindowAndroid/labelTitle [UILabel] \"Choose your nickname\"", screens[0]);
+		Assert.Contains("PopUpNickNameView(Clone)/WindowAndroid/inputField/Label [UILabel] \"Your nickname\"", screens[1]);
+		Assert.DoesNotContain("PopUpNickNameView", screens[2]);
+		Assert.Contains("\"user_nickname\": \"Tester\"", File.ReadAllText(Path.Combine(g.Data, "playerprefs.json")));
+		Assert.Contains("MainView(Clone)/btnPlay [", menu);
+		Assert.DoesNotContain("PopUpNickNameView", menu);
+	}
+
+	[Fact]
+	public void OnASmallFieldTheFindPiecesButtonIsOffSoATapOnItLeavesTheLiftedPieces()
+	{
+		var g = new Game();
+		g.NewGame(5);
+		g.ToCell("piece_3", 3, 0);
+		g.Run("click btnOpenGameMenu\nwait 1\nclick btnToTrayPieces\nwait 2");
+		Assert.Equal("0 3,0 0", g.Piece(3));
 	}
 }

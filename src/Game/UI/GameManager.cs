@@ -80,6 +80,7 @@ namespace Game.UI
 		private static void onMainMenuBuilded()
 		{
 			processGameMessages();
+			PopUpNickNameViewController.ShowPopUp();
 		}
 
 		private static PictureSet getPictureSet()
