@@ -130,7 +130,8 @@ namespace Assets.Scripts.Shared.Engine.UI
         /// </summary>
         private void popViewController()
         {
-            setViewControllerVisibility(NavigationController.topViewController, false);
+            if (!isStackEmpty)
+                setViewControllerVisibility(NavigationController.topViewController, false);
 
             ViewControllerBase oldViewController = popViewControllerPrivate();
 
@@ -146,7 +147,8 @@ namespace Assets.Scripts.Shared.Engine.UI
                 setViewControllerVisibility(NavigationController.topViewController, true);
             }
 
-            oldViewController.DisposeView();
+            if (oldViewController != NavigationController.rootViewController)
+                oldViewController.DisposeView();
 
             ViewControllerStateChanged();
         }
@@ -215,7 +217,8 @@ namespace Assets.Scripts.Shared.Engine.UI
         {
             // Waits for the next fixed update before pushing.
             yield return new WaitForFixedUpdate();
-            sharedInstance.pushViewController(viewController);
+            if (sharedInstance != null)
+                sharedInstance.pushViewController(viewController);
         }
 
         public static void PushViewControllerPopUpInNextFrame(ViewControllerBase viewController)
@@ -227,7 +230,8 @@ namespace Assets.Scripts.Shared.Engine.UI
         private static System.Collections.IEnumerator pushViewControllerPopUpCoroutine(ViewControllerBase viewController)
         {
             yield return new WaitForFixedUpdate();
-            sharedInstance.pushViewControllerPopUp(viewController);
+            if (sharedInstance != null)
+                sharedInstance.pushViewControllerPopUp(viewController);
         }
 
         public static void PushViewController(ViewControllerBase viewController)
