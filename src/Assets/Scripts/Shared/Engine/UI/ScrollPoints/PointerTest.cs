@@ -54,9 +54,8 @@ namespace Assets.Scripts.Shared.Engine.UI.ScrollPoints
         private void onCenter(GameObject centeredobject)
         {
             // Reads the centred child from the component rather than the argument; grid index 3
-            // marks dot 2, and grid index 0 gives -1, which the manager rejects with a logged
-            // error.
-            PointsManager.UpdatePoints(_grid.GetIndex(_centerOnChild.centeredObject.transform) - 1);
+            // marks dot 3, and grid index 0 marks dot 0.
+            PointsManager.UpdatePoints(_grid.GetIndex(_centerOnChild.centeredObject.transform));
         }
 
         private void initScroll()
