@@ -139,6 +139,7 @@ namespace Assets.Scripts.Shared.Engine.UI.ScrollPoints
                 {
                     ScrollPoint point = points[points.Count - 1];
                     points.Remove(point);
+                    point.transform.parent = null;
                     point.Dispose();
                 }
             }
