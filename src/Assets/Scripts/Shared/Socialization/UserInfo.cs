@@ -61,6 +61,7 @@ namespace Assets.Scripts.Shared.Socialization
 		{
 			if (AvatarTexture != null)
 			{
+				UnityEngine.Object.Destroy(AvatarTexture);
 				AvatarTexture = null;
 			}
 			// Resets the name, Facebook ID and both states; HardwareID, ShortID and the other IDs
