@@ -16,6 +16,10 @@ public class BackgroundGameObject : MonoBehaviour
 
     public void Dispose()
     {
+        if (texture.mainTexture == null)
+        {
+            return;
+        }
         if (texture.mainTexture.name.Length > 0)
         {
             Resources.UnloadAsset(texture.mainTexture);
