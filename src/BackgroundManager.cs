@@ -47,7 +47,7 @@ public class BackgroundManager : IHaveTexture
     public BackgroundManager()
     {
         IsReady = false;
-        CurrentBackground = null;
+        CurrentBackground = _currentBackground;
     }
 
     public static Background CurrentBackground
