@@ -48,7 +48,7 @@ namespace Carosel
 			if (isAlphaExist)
 			{
 				float val = 1 - (transform.localScale.x - 1) * 6.0f;
-				alpha.alpha = System.Math.Min(_alphaMinValue, val);
+				alpha.alpha = System.Math.Max(_alphaMinValue, val);
 			}
 		}
 		
