@@ -15,6 +15,12 @@ public class CoinsUpdateFirstRun : MonoBehaviour
         UIEventListener.Get(btn).onClick += onClick;
     }
 
+    void OnDisable()
+    {
+        if (btn != null)
+            UIEventListener.Get(btn).onClick -= onClick;
+    }
+
     void onClick(GameObject sender)
     {
         UIEventListener.Get(btn).onClick -= onClick;
