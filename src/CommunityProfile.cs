@@ -158,6 +158,10 @@ public class CommunityProfile : BaseServerRequest
 				getPostedPhoto(InfoProfile.player.HardwareID);
 				getAvatar();
 			}
+			else
+			{
+				onFinished(false);
+			}
 		}
 		else
 		{
