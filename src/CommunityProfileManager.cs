@@ -1,8 +1,8 @@
 /*
  * Runs at most one CommunityProfile load per player ID at a time, and opens profile screens from a
  * photo or a player. Pending loads live in requestProfiles. Each load's callback passes the result
- * to the caller and then removes its entry, so a later request for the same ID starts a fresh
- * load. OpenUserProfile shows the player's own profile directly; for anyone else it shows a
+ * to every caller waiting on that ID and then removes its entry, so a later request for the same
+ * ID starts a fresh load. OpenUserProfile shows the player's own profile directly; for anyone else it shows a
  * loading overlay until the load reports.
  */
 using System;
@@ -16,6 +16,19 @@ public class CommunityProfileManager
 	private static CommunityProfileManager _instance;
 
 	public Dictionary<string, CommunityProfile> requestProfiles = new Dictionary<string, CommunityProfile>();
+
+	private Dictionary<string, Action<bool, FriendsInfo>> requestCallbacks = new Dictionary<string, Action<bool, FriendsInfo>>();
+
+	private void FinishRequest(string id, bool result, FriendsInfo friend)
+	{
+		Action<bool, FriendsInfo> callbacks;
+		if (requestCallbacks.TryGetValue(id, out callbacks))
+		{
+			requestCallbacks.Remove(id);
+			callbacks(result, friend);
+		}
+		requestProfiles.Remove(id);
+	}
 
 	public static CommunityProfileManager Instance
 	{
@@ -31,16 +44,22 @@ public class CommunityProfileManager
 
 	public FriendsInfo GetProfile(string shortID, Action<bool, FriendsInfo> onResult)
 	{
-		// For an ID already pending, no new load starts and this onResult isn't attached. The
-		// caller only gets the InfoProfile returned below, which on the ID path stays null until
-		// the search reply arrives.
+		// For an ID already pending, no new load starts; this onResult is attached to the pending
+		// load. The InfoProfile returned below, on the ID path, stays null until the search reply
+		// arrives.
 		if (!requestProfiles.ContainsKey(shortID))
 		{
+			requestCallbacks[shortID] = onResult;
 			requestProfiles.Add(shortID, new CommunityProfile(shortID, delegate(bool result, FriendsInfo friend)
 			{
-				onResult(result, friend);
-				requestProfiles.Remove(shortID);
+				FinishRequest(shortID, result, friend);
 			}));
+		}
+		else
+		{
+			Action<bool, FriendsInfo> existing;
+			requestCallbacks.TryGetValue(shortID, out existing);
+			requestCallbacks[shortID] = existing + onResult;
 		}
 		return requestProfiles[shortID].InfoProfile;
 	}
@@ -52,7 +71,7 @@ public class CommunityProfileManager
 			requestProfiles.Add(info.player.HardwareID, new CommunityProfile(info, delegate(bool result, FriendsInfo friend)
 			{
 				onResult(result, friend);
-				requestProfiles.Remove(info.player.HardwareID);
+				FinishRequest(info.player.HardwareID, result, friend);
 			}));
 		}
 		else
@@ -66,11 +85,13 @@ public class CommunityProfileManager
 
 	public void StopReceivedProfile()
 	{
-		// Only marks pending loads; their data still arrives, but onFinished no longer calls back.
+		// Marks pending loads and forgets them; their data still arrives, but onFinished no longer calls back.
 		foreach (KeyValuePair<string, CommunityProfile> requestProfile in requestProfiles)
 		{
 			requestProfile.Value.isStopedSearch = true;
 		}
+		requestProfiles.Clear();
+		requestCallbacks.Clear();
 	}
 
 	public void OpenUserProfile(PostedPhoto postedPhoto)
