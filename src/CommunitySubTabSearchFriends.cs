@@ -32,7 +32,7 @@ public class CommunitySubTabSearchFriends : MonoBehaviour
 
     private void callbackSearch(bool isSuccess, FriendsInfo friend)
     {
-        if(this.gameObject != null)
+        if(this != null)
         {
             UnityEngine.Debug.Log("callbackSearch");
             btnSearch.isEnabled = true;
