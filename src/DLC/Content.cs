@@ -440,8 +440,8 @@ namespace DLC
         public static void ReloadPicture(string picturePath)
         {
             Picture updatedPicture = getPictureFromPicturePath(picturePath);
-            bool isCover = picturePath.ToLower().Contains("cover");
             if (updatedPicture == null) return;
+            bool isCover = picturePath.ToLower().Contains("cover");
 
             if (isCover)
                 MonoDownloader.Instance.StartDownload(updatedPicture.ExternalCoverPath, updatedPicture.CoverPath, null);
@@ -477,7 +477,7 @@ namespace DLC
 
             try
             {
-                offers = Instance.StoreOffers.Where(kvp => kvp.Value.TradingItem.ItemID == itemID).Select(kvp => kvp.Value).ToList();
+                offers = Instance.StoreOffers.Where(kvp => kvp.Value.TradingItem != null && kvp.Value.TradingItem.ItemID == itemID).Select(kvp => kvp.Value).ToList();
             }
             catch (Exception) { }
 
@@ -488,7 +488,7 @@ namespace DLC
         {
             get
             {
-                if (imageOfTheDayPictureSet != null)
+                if (imageOfTheDayPictureSet != null && imageOfTheDayPictureSet.DateFrame.IsActive)
                 {
                     return imageOfTheDayPictureSet;
                 }
@@ -548,7 +548,8 @@ namespace DLC
 
         public static bool HasSetStatus(string key, PictureSetStatus status)
         {
-            return Instance == null ? false : Content.GetPictureSet(key).Status == status;
+            PictureSet set = Instance == null ? null : Content.GetPictureSet(key);
+            return set != null && set.Status == status;
         }
 
         public void ResetPictureStatus(string packageCode, int image, int difficulty)
