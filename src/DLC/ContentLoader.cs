@@ -50,6 +50,19 @@ namespace DLC
 
         private static Action<float> onProgressChanges;
 
+        private class PackageRequest
+        {
+            public PictureSet Package;
+            public int Completed;
+            public int Total;
+            public Action<float> OnProgress;
+            public Action<bool> OnReady;
+        }
+
+        private static PackageRequest currentRequest;
+
+        private static Dictionary<DownloaderTask, List<PackageRequest>> taskRequests = new Dictionary<DownloaderTask, List<PackageRequest>>();
+
         private static void triggerCoverDownloaded(string path)
         {
             if (OnCoverReady != null)
@@ -347,12 +360,14 @@ namespace DLC
             onPackageReady = OnPackageReady;
             onProgressChanges = OnProgressChanges;
             downloadingPackage = Content.GetPictureSet(alias);
+            currentRequest = new PackageRequest { Package = downloadingPackage, OnProgress = OnProgressChanges, OnReady = OnPackageReady };
 
             if (downloadingPackage != null)
             {
                 downloadingPackage.Status = PictureSetStatus.DOWNLOADING;
 
                 TotalTasksCount = downloadingPackage.Size;
+                currentRequest.Total = downloadingPackage.Size;
 
                 foreach (Picture picture in downloadingPackage.Pictures)
                 {
@@ -363,10 +378,12 @@ namespace DLC
 					{
 						startDownloadPicture(picture.ExternalCoverPath, picture.CoverPath, listTask);
                         TotalTasksCount++;
+                        currentRequest.Total++;
 					}
                 }
             }
 
+            currentRequest = null;
             return listTask;
         }
 
@@ -374,21 +391,29 @@ namespace DLC
         {
             if (!downloadedTask.IsSuccesfull)
                 return;
-            ++TasksCompletedCount;
+            List<PackageRequest> requests;
+            if (!taskRequests.TryGetValue(downloadedTask, out requests))
+                return;
+            taskRequests.Remove(downloadedTask);
 
-            if (onProgressChanges != null)
+            foreach (PackageRequest request in requests)
             {
-                float progress = (1.0f / TotalTasksCount) * TasksCompletedCount;
-                onProgressChanges(progress);
-            }
+                ++request.Completed;
 
-            if (TasksCompletedCount == TotalTasksCount || downloadingPackage.FilesFound)
-            {
-                downloadingPackage.Status = PictureSetStatus.AVAILABLE;
-
-                if (onPackageReady != null)
+                if (request.OnProgress != null)
                 {
-                    onPackageReady(true);
+                    float progress = (1.0f / request.Total) * request.Completed;
+                    request.OnProgress(progress);
+                }
+
+                if (request.Completed == request.Total || request.Package.FilesFound)
+                {
+                    request.Package.Status = PictureSetStatus.AVAILABLE;
+
+                    if (request.OnReady != null)
+                    {
+                        request.OnReady(true);
+                    }
                 }
             }
         }
@@ -398,7 +423,18 @@ namespace DLC
             DownloaderTask task = new DownloaderTask(externalPath, internalPath);
             task.taskFinished += OnPictureDownloaded;
             listTask.Add(task);
-            MonoDownloader.Instance.StartDownload(task);
+            // A source already queued or running hands back its own task; this request waits on that one.
+            DownloaderTask runningTask = MonoDownloader.Instance.StartDownload(task);
+            if (runningTask == null || currentRequest == null)
+                return;
+            List<PackageRequest> requests;
+            if (!taskRequests.TryGetValue(runningTask, out requests))
+            {
+                if (runningTask != task)
+                    runningTask.taskFinished += OnPictureDownloaded;
+                taskRequests[runningTask] = requests = new List<PackageRequest>();
+            }
+            requests.Add(currentRequest);
         }
 
         private static void OnCoverDownloaded(DownloaderTask task)
