@@ -94,7 +94,7 @@ namespace DLC.Downloader
 
         public DownloaderTask GetTask(string key)
         {
-            return _scheduled.ContainsKey(key) ? _scheduled.GetItem(key) : _active.ContainsKey(key) ? _active[key] : null;
+            return _scheduled.ContainsKey(key) ? _scheduled.GetItem(key) : _active.ContainsKey(key) ? _active[key] : _failed.ContainsKey(key) ? _failed[key] : null;
         }
 
         private void Update()
@@ -182,12 +182,13 @@ namespace DLC.Downloader
             }
         }
 
-        // Check if a task is scheduled, it is active or it has been completed
+        // Check if a task is scheduled, it is active, it is awaiting retry or it has been completed
         public bool HasTask(string key)
         {
             return
                 _active.ContainsKey(key) ||
                 _scheduled.ContainsKey(key) ||
+                _failed.ContainsKey(key) ||
                 _completed.Contains(key);
         }
 
