@@ -34,7 +34,7 @@ namespace DLC
         public SerializableDictionary<string, SpecialOffer> SpecialOffersList = new SerializableDictionary<string, SpecialOffer>();
         /// <summary>
         /// Set only by SelectActiveSpecialOffer: left unchanged when the list is empty, and null
-        /// when no active offer has the top priority.
+        /// when no offer is active.
         /// </summary>
         public SpecialOffer ActiveOffer;
 
@@ -80,18 +80,29 @@ namespace DLC
 
         /// <summary>
         /// When the save file exists, its contents replace SpecialOffersList entirely; when it
-        /// doesn't, the current list, possibly empty, stays.
+        /// doesn't, or can't be read, the current list, possibly empty, stays.
         /// </summary>
         private void LoadInXml()
         {
 
             if (File.Exists(URLManager.GetPathSavesOffer))
             {
-                XmlSerializer xmlSerializer = new XmlSerializer(typeof(SerializableDictionary<string, SpecialOffer>));
-                using (Stream stream = new FileStream(URLManager.GetPathSavesOffer, FileMode.Open))
+                try
                 {
-                    SpecialOffersList = xmlSerializer.Deserialize(stream) as SerializableDictionary<string, SpecialOffer>;
-                    stream.Close();
+                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(SerializableDictionary<string, SpecialOffer>));
+                    using (Stream stream = new FileStream(URLManager.GetPathSavesOffer, FileMode.Open))
+                    {
+                        var loaded = xmlSerializer.Deserialize(stream) as SerializableDictionary<string, SpecialOffer>;
+                        if (loaded != null)
+                        {
+                            SpecialOffersList = loaded;
+                        }
+                        stream.Close();
+                    }
+                }
+                catch (Exception exception)
+                {
+                    Debug.LogException(exception);
                 }
             }
         }
@@ -191,10 +202,9 @@ namespace DLC
 
                 if (offersList.Count != 0)
                 {
-                    // The maximum is taken over all offers, inactive ones included. Example:
-                    // priorities 5 (inactive) and 3 (active) give max 5, no active offer matches
-                    // it, and ActiveOffer becomes null although offer 3 is active.
-                    var maxPriority = offersList.Max(item => item.Priority);
+                    // The maximum is taken over active offers when any exist, so an inactive
+                    // offer with a higher priority does not hide the active ones.
+                    var maxPriority = offersList.Exists(item => item.isActive == true) ? offersList.Where(item => item.isActive == true).Max(item => item.Priority) : offersList.Max(item => item.Priority);
 
 
                     // First choice is an offer at the top priority that is active and awake; Find
