@@ -330,7 +330,7 @@ namespace DLC
 		{
 			get
 			{
-				return (Size > _finalCoverIndex && _finalCoverIndex >= 0) ?
+				return (Size > _finalCoverIndex && _finalCoverIndex >= 0 && Pictures[_finalCoverIndex] != null) ?
 					Pictures[_finalCoverIndex].ExternalCoverPath : null;
 			}
 		}
@@ -371,6 +371,7 @@ namespace DLC
 				LocalizationDescriptionId = pictureSet.LocalizationDescriptionId;
 
 				Pictures = pictureSet.Pictures;
+				UpdatePicturesAvailability();
 
 				Autoload = pictureSet.Autoload;
 				
