@@ -51,10 +51,10 @@ namespace DLC
 
             TranslatedName = node["translation_name"];
 
-            setPeriodActive(node);
-
             if (ActiveTime == 0)
                 ActiveTime = 24;
+
+            setPeriodActive(node);
 
             if (Content.Instance.TradingItems.ContainsKey(ItemID))
             {
@@ -161,6 +161,8 @@ namespace DLC
             TranslatedName = offer.TranslatedName;
             StartShow = offer.StartShow;
             EndShow = offer.EndShow;
+            MarketSpecialCost = offer.MarketSpecialCost;
+            VirtualSpecialCost = offer.VirtualSpecialCost;
         }
     }
 }
