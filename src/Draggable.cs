@@ -83,6 +83,16 @@ public class Draggable : UIDragDropItem
 		siblings = ArrayWizard.Add(siblings, _widjet);
         colliderHider = gameObject.AddComponent<BoxColliderHider>();
 	}
+
+	private void OnDestroy()
+	{
+		int index = System.Array.IndexOf(siblings, _widjet);
+		if (index < 0) return;
+		UIWidget[] rest = new UIWidget[siblings.Length - 1];
+		System.Array.Copy(siblings, 0, rest, 0, index);
+		System.Array.Copy(siblings, index + 1, rest, index, rest.Length - index);
+		siblings = rest;
+	}
 	
 	public void dragTo(ref Vector2 pointerPosition)
 	{
