@@ -153,8 +153,12 @@ public class FriendsManager : BaseServerRequest
 					}
 				}
 				addMeInListFriend();
-				_requestAllFriends = null;
 				UnityEngine.Debug.Log("LOGG TRUE");
+			}
+			_requestAllFriends = null;
+			if (_queue <= 0)
+			{
+				friendsInfoFull();
 			}
 		}
 		else
