@@ -83,6 +83,7 @@ namespace Game.UI {
         }
 
         public void LocalTextureLoaded(List<UITexture> victims) {
+            IsTextureLoaded = true;
             ActionExtensions.CallActionIfNotNull(onTextureLoadedCallback);
             onTextureLoadedCallback = null;
             textureLoaded = true;
