@@ -100,7 +100,10 @@ namespace Game.UI
                     NGUITools.Destroy(packageTexture.mainTexture);
                 }
 
-                NGUITools.Destroy(BlurTexture.mainTexture);
+                if (BlurTexture.mainTexture != null && BlurTexture.mainTexture != packageTexture.mainTexture && String.IsNullOrEmpty(BlurTexture.mainTexture.name))
+                {
+                    NGUITools.Destroy(BlurTexture.mainTexture);
+                }
 
                 BlurTexture.mainTexture = null;
                 packageTexture.mainTexture = null;
