@@ -93,7 +93,7 @@ namespace Game.UI
 
         public void StopAnimating()
         {
-            for (int i = 0; i < packagesCount; i++)
+            for (int i = 0; i < table.transform.childCount; i++)
             {
                 GameObject packege = table.transform.GetChild(i).gameObject;
 
@@ -126,7 +126,7 @@ namespace Game.UI
         private void OnTweenFinished(int lastClickedPicIndex)
         {
             Debug.Log("OnTweenFinished " + packagesCount);
-            if (--packagesCount <= 1)
+            if (--packagesCount == 0)
             {
                 Debug.Log("ShowProgressBar");
                 ShowProgressBar(lastClickedPicIndex);
@@ -158,7 +158,7 @@ namespace Game.UI
                                       Content.DownloadedPackage = Content.GetPictureSet(pictureSetAlias);
                                       StartCoroutine(BackToMainMenu(lastClickedPicIndex));
                                   }
-                                  else
+                                  else if (!isDownloaded && OnDownloadingFinished != null)
                                   {
                                       OnDownloadingFinished(false, -1);
                                   }
