@@ -185,6 +185,12 @@ namespace Game.UI
 							listDownloadPackages[currentPackage].UpdateStatus();
 							OnDownloadedOnePackagesBundle();
 						}
+						else if (!isDownloaded && this != null && listDownloadPackages != null && listDownloadPackages[currentPackage] != null)
+						{
+							RemoveTasks();
+							listDownloadPackages[currentPackage].Status = PictureSetStatus.NOT_DOWNLOADED;
+							PopView();
+						}
 					});
 				}
 				else
