@@ -145,7 +145,7 @@ namespace Game.UI.GameControls
                     }
                 }
             }
-            else if (_isCameraMoveByBounds)
+            else
             {
                 _mouseOnBoundsStartTime = 0f;
                 _isCameraMoveByBounds = false;
