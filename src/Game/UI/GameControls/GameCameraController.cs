@@ -146,6 +146,7 @@ namespace Game.UI.GameControls
 			SetUICameraEnablingState(true);
 			CameraOrthoSizeChanged();
 			cameraTouch.Attach();
+			cameraTouch.onDoubleClickTap -= _cameraAnimator.PlayDoubleTapFieldAnimation;
 			cameraTouch.onDoubleClickTap += _cameraAnimator.PlayDoubleTapFieldAnimation;
 			AttachControls();
 
