@@ -827,6 +827,7 @@ namespace Game.UI
 			iotdPackagesPool.Dispose ();
 			myAlbumPackagesPool.Dispose ();
 			myPictureSetsPool.Dispose ();
+			socialPagesPool.Dispose ();
 		}
 	}
 }
