@@ -217,7 +217,7 @@ namespace Game.UI
         private void ChangeEndBalance()
         {
             _endBalance += _countFlyMoney;
-            if (_targetBalance - _endBalance < _countFlyMoney)
+            if (_targetBalance - _endBalance < _countFlyMoney || _countAnimEnd + 1 == _generalCount)
             {
                 _endBalance = _targetBalance;
             }
