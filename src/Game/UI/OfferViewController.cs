@@ -172,6 +172,11 @@ namespace Game.UI
 
         private void OnDownload(DownloaderTask task)
         {
+            if (!File.Exists(_set.CoverPath))
+            {
+                _offerView.LocalTextureLoaded(null);
+                return;
+            }
             download();
         }
 
