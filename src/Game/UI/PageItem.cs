@@ -151,9 +151,10 @@ namespace Game.UI
             }
             else
             {
+                Picture requestedPicture = picture;
                 MonoDownloader.Instance.StartDownload(externalTexturePath, texturePath, task =>
                 {
-                    if (task.IsSuccesfull)
+                    if (task.IsSuccesfull && requestedPicture == picture)
                     {
                         LoadTexture(texture, texturePath);
                     }
@@ -194,6 +195,9 @@ namespace Game.UI
             unsubscribeListeners();
             disposeTexture(packageTexture);
             disposeTexture(blurTexture);
+            blurTextureLoaded = false;
+            packageTextureLoaded = false;
+            _textureLoaded = false;
             SetStandartTexture();
         }
         public virtual void LocalTextureLoaded(List<UITexture> victims)
