@@ -428,8 +428,9 @@ namespace Game.UI.PagesBuilder
 				var picture = BuildedSet.GetPictureBySingleID(id);
 				if (picture != null)
 				{
-					var item = buildedItems[picture.IndexInPictureSet];
-					((ICanUnlockingPageItem)item).MarkAsUnlocking();
+					var item = buildedItems.Find(x => x.Picture != null && x.Picture.IndexInPictureSet == picture.IndexInPictureSet);
+					if (item != null)
+						((ICanUnlockingPageItem)item).MarkAsUnlocking();
 				}
 			}
 		}
