@@ -20,9 +20,6 @@ namespace Game.UI.PagesBuilder
 
         public override void Rebuild(PictureSet pictureSet)
         {
-            if (BuildedSet.Alias == pictureSet.Alias && BuildedSet.Size != buildedItems.Count)
-                return;
-
             base.Rebuild(pictureSet);
         }
 
