@@ -113,7 +113,7 @@ namespace Game.UI.PagesBuilder
             yield return repositionUI();
             _isCenterOnPossible = true;
             centerOnLastPlayed();
-            if(_lastPageSafekeeper.LastPictureIndex==-1)
+            if(_lastPageSafekeeper.LastPictureIndex==-1 && SelectedPageItem != null)
                 _lastPageSafekeeper.SetLastPictureIndex(SelectedPageItem.Picture);
             OnBuilded(true);
         }
