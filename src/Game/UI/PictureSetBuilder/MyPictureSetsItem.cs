@@ -30,6 +30,7 @@ namespace Game.UI.PictureSetBuilder
 
         private void CheckState()
         {
+            state = StateMyPictureSet.Default;
             if (SavedGamesLoader.CountStarted(pictureSet.Alias) > 0)
             {
                 state = StateMyPictureSet.isStarted;
