@@ -73,8 +73,8 @@ namespace Game.UI
 
         private void OnBtnPostClick(GameObject sender)
         {
-            _postingView.StartCoroutine(Upload());
             NavigationController.PushViewControllerPopUp(new LoadingOverlayViewController());
+            _postingView.StartCoroutine(Upload());
         }
 
         #endregion
@@ -114,6 +114,7 @@ namespace Game.UI
                 }
                 else
                 {
+                    NavigationController.PopViewController();
                     onPostError();
                     Debug.Log("ERROR = " + www.error);
                 }
