@@ -124,6 +124,7 @@ namespace Game.UI {
                 item.Value.Dispose();
             }
             buildedPages.Clear();
+            previewPicPositions.Clear();
         }
         
         private void OnDestroy() {
