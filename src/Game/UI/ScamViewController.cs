@@ -53,6 +53,11 @@ namespace Game.UI
 
 		private void loadTextures()
 		{
+			if (_applicationsList.Count == 0)
+			{
+				onTexturesLoaded();
+			}
+
 			foreach (ApplicationInfo info in _applicationsList)
 			{
 				ApplicationTextureField field = NGUITools.AddChild(_scamView.TexturesStorage.gameObject, _scamView.TexturePrefab).GetComponent<ApplicationTextureField>();
