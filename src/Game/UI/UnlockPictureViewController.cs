@@ -91,6 +91,10 @@ namespace Game.UI
             if (_unlockingState == UnlockingPictureState.Unlocking)
             {
                 onStartUnlockClick();
+                if (_timerControl == null)
+                {
+                    return;
+                }
                 _timerControl.UpdateTimer();
             }
             else if (!TimerManager.UnlockPictureTimerFinder.IsCanUnlockNewPicture)
