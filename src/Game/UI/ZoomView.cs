@@ -19,6 +19,7 @@ namespace Game.UI
 
         public void LocalTextureLoaded(List<UITexture> victims)
         {
+            _textureLoaded = true;
             if (NavigationController.TopViewController.GetType() == typeof(LoadingOverlayViewController))
             {
                 NavigationController.PopViewController();
