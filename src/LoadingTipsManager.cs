@@ -22,9 +22,9 @@ public class LoadingTipsManager : MonoBehaviour {
 		try {
 			tipsList = tipsFile.ToString().Split('.').ToList();
 		
-			for (int i = 0; i < tipsList.Count; i++) {
-				if (tipsList[i] != string.Empty)
-					tipsList[i] = tipsList[i].Remove(0, tipsList[i].IndexOf(" "));
+			for (int i = tipsList.Count - 1; i >= 0; i--) {
+				if (tipsList[i].Trim() != string.Empty)
+					tipsList[i] = tipsList[i].Remove(0, Mathf.Max(0, tipsList[i].IndexOf(" ")));
 				else
 					tipsList.RemoveAt(i);
 			}
