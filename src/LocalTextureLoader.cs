@@ -120,9 +120,10 @@ public class LocalTextureLoader : MonoBehaviour
 				    RequestTexture(request);
 			    }
 			    else
+			    {
 				    request.OnCompleted(www);
-
-			    request.Dispose();
+				    request.Dispose();
+			    }
 
 			    _active.Remove(request.Path);
 		    }
