@@ -37,6 +37,7 @@ public class LocalTextureRequest
     public LocalTextureRequest(IHaveTexture author, string path, UITexture victim, bool hidden, Color32 color)
       : this(author, path, victim)
     {
+      this._color = color;
       // When hidden, each widget is made fully transparent until OnCompleted sets its colour to
       // _color.
       if (!hidden)
