@@ -35,10 +35,10 @@ public static class MeshToolbox
     {
         Mesh victim = new Mesh();
         Vector3[] vertices = new Vector3[] {
-            new Vector3(width, height, 0), 
-            new Vector3(width, + 0, 0), 
-            new Vector3( 0, height, 0), 
-            new Vector3( 0, 0, 0) }; 
+            new Vector3(offsetX + width, offsetY + height, 0), 
+            new Vector3(offsetX + width, offsetY + 0, 0), 
+            new Vector3(offsetX + 0, offsetY + height, 0), 
+            new Vector3(offsetX + 0, offsetY + 0, 0) }; 
 
         Vector2[] uv = { new Vector2(1, 1), new Vector2(1, 0), 
                          new Vector2(0, 1), new Vector2(0, 0) }; 
