@@ -89,7 +89,7 @@ public class MyImagesGallery
             {
                 if (indexes[i] == -1)
                 {
-                    indexes[i] = getFreeIndex(indexes);
+                    indexes[i] = getFreeIndex(indexes.Select(x => x - 1).ToList()) + 1;
                 }
                 addPicture(createNewPicture(packageAlias, indexes[i], FileUtils.GetCreationDateTime(images[i])));
             }
