@@ -64,7 +64,7 @@ public class Puzzle : MonoBehaviour {
 	}
     public bool isMagnetUseOnAnyPiece
     {
-        get { return PieceRotation.IsRotationEnabled && this.puzzlePieces.ToList().Find(item => item.isTweenToSnapPosition) != null; }
+        get { return this.puzzlePieces.ToList().Find(item => item.isTweenToSnapPosition) != null; }
     }
     public bool isAnyPieceOnField
     {
