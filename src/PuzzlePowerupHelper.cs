@@ -83,7 +83,7 @@ public static class PuzzlePowerupHelper
 
         if (translations.Count > 0)
         {
-            var attractedPieceIndex = Random.Range(0, translations.Count - 1);
+            var attractedPieceIndex = Random.Range(0, translations.Count);
             var victimTranslation = translations[attractedPieceIndex];
             MusicPlayer.PlayMagnetSound();
 
@@ -108,7 +108,7 @@ public static class PuzzlePowerupHelper
 
         if (translations.Count > 0)
         {
-            int index = Random.Range(0, translations.Count - 1);
+            int index = Random.Range(0, translations.Count);
             PieceTranslation translation = translations[index];
             MusicPlayer.PlayMagnetSound();
             isAnyPieceAttracted = true;
@@ -130,7 +130,7 @@ public static class PuzzlePowerupHelper
 
         if (translations.Count > 0)
         {
-            var attractedPieceIndex = Random.Range(0, translations.Count - 1);
+            var attractedPieceIndex = Random.Range(0, translations.Count);
             var victimTranslation = translations[attractedPieceIndex];
             MusicPlayer.PlayMagnetSound();
 
