@@ -24,6 +24,11 @@ public class ReduceUIButton : MonoBehaviour
 		UIEventListener.Get(gameObject).onClick = toggleButtons;
 	}
 
+	private void OnEnable()
+	{
+		tweens[0].SetOnFinished(onTweenFinished);
+	}
+
 	private void OnDisable()
 	{
 		unsubscribeListeners();
