@@ -109,7 +109,7 @@ public class SizePreviewWindow : MonoBehaviour {
     public void ChangeSize()
     {// вызывается когда слайдер двигается
         if (!_isTextureSetted) return;
-        float w = _minWidth + _percentChangeWindow * WindowChange.width * SliderChangeSize.value;
+        float w = _minWidth + _percentChangeWindow * _minWidth * SliderChangeSize.value;
             WindowChange.width = (int)w;
     }
 }
