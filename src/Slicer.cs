@@ -37,15 +37,15 @@ public static class Slicer
         result.SetPixels(0, 0, left, bottom, pixels);
 
         // right-bottom
-        pixels = victim.GetPixels(victim.width - right-1, 0, right, bottom);
+        pixels = victim.GetPixels(victim.width - right, 0, right, bottom);
         result.SetPixels(width - right, 0, right, bottom, pixels);
 
         // left-top
-        pixels = victim.GetPixels(0, victim.height - top-1, left, top);
+        pixels = victim.GetPixels(0, victim.height - top, left, top);
         result.SetPixels(0, height - top, left, top, pixels);
 
         // right-top
-        pixels = victim.GetPixels(victim.width - right-1, victim.height - top-1, right, top);
+        pixels = victim.GetPixels(victim.width - right, victim.height - top, right, top);
         result.SetPixels(width - right, height - top, right, top, pixels);
 
         // bottom
