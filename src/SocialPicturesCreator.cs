@@ -35,7 +35,7 @@ public class SocialPicturesCreator
         {
             if (indexes[i] == -1)
             {
-                indexes[i] = getFreeIndex(indexes);
+                indexes[i] = getFreeIndex(indexes) + 1;
             }
             var picture = createNewPicture("SocialPictures", indexes[i], FileUtils.GetCreationDateTime(images[i]));
             if (PostingPhotoManager.Instance.LocalSocialInfo.isContainsPictureSetIndex(picture.IndexInPictureSet))
@@ -98,7 +98,7 @@ public class SocialPicturesCreator
         do
         {
             counter++;
-            if (Content.GetPictureByAliasAndIndex("SocialPictures", counter) == null && !indexes.IsContains(counter))
+            if (Content.GetPictureByAliasAndIndex("SocialPictures", counter) == null && !indexes.IsContains(counter + 1))
                 result = counter;
            
         } while (result == -1);
