@@ -62,7 +62,7 @@ public class SyncMyImagesManager {
 		if (!isOk) {
 			_countFail++;
 		} else {
-			_finishedTask.Add(id, _listTask[id]);
+			_finishedTask[id] = _listTask[id];
 		}
 		_listTask.Remove (id);
 
