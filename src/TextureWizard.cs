@@ -412,10 +412,16 @@ public static class TextureWizard
 			Application.persistentDataPath + "/Atlases/" + texture.name + ".png",
 			FileMode.Create
 		);
-		BinaryWriter writer = new BinaryWriter(fs);
-		writer.Write(texture.EncodeToPNG());
-		writer.Close();
-		fs.Close();
+		try
+		{
+			BinaryWriter writer = new BinaryWriter(fs);
+			writer.Write(texture.EncodeToPNG());
+			writer.Close();
+		}
+		finally
+		{
+			fs.Close();
+		}
 	}
 
 }
