@@ -181,9 +181,9 @@ public class TimerControl : MonoBehaviour
 
     public virtual string formatTimer(TimeSpan timeSpan)
     {
-        // Shows hours and minutes when the hour part is nonzero, otherwise minutes and seconds:
+        // Shows hours and minutes when the total whole hours are nonzero, otherwise minutes and seconds:
         // 1:05:30 gives "01 05" and 0:03:07 gives "03 07".
-        return timeSpan.Hours != 0 ? _formatTimer(timeSpan.Hours, timeSpan.Minutes) : _formatTimer(timeSpan.Minutes, timeSpan.Seconds);
+        return (int)timeSpan.TotalHours != 0 ? _formatTimer((int)timeSpan.TotalHours, timeSpan.Minutes) : _formatTimer(timeSpan.Minutes, timeSpan.Seconds);
     }
 
     public virtual string _formatTimer(int first, int second)
