@@ -1,6 +1,6 @@
 /*
  * Turns off power-up mode through Puzzle whenever either board background is clicked. It
- * subscribes in Awake and unsubscribes in OnDisable.
+ * subscribes in Awake and OnEnable and unsubscribes in OnDisable.
  */
 using PuzzleGame.Game.Piece;
 using UnityEngine;
@@ -17,6 +17,14 @@ namespace UI.Assemble_Scene.GameControls
 		private void Awake()
 		{
 			UIEventListener.Get(bigBg).onClick += OffPowerUp;
+			UIEventListener.Get(smallBg).onClick += OffPowerUp;
+		}
+		
+		private void OnEnable()
+		{
+			UIEventListener.Get(bigBg).onClick -= OffPowerUp;
+			UIEventListener.Get(bigBg).onClick += OffPowerUp;
+			UIEventListener.Get(smallBg).onClick -= OffPowerUp;
 			UIEventListener.Get(smallBg).onClick += OffPowerUp;
 		}
 		
