@@ -64,6 +64,10 @@ namespace UI.Views.MyPictureSetsView.MyPictureSetView
                 if (!timer.Expired)
                 {
                     state = WaitStateViewState.isWait;
+                    if (_timerControl != null)
+                    {
+                        Destroy(_timerControl);
+                    }
                     _timerControl = gameObject.AddComponent<UnlockPictureTimeControlMenu>();
                     _timerControl.SetTimer(timer);
                     _timerControl.SetVisual(TimerLabel);
