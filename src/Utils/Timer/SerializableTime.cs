@@ -56,7 +56,7 @@ namespace Utils.Timer
 
         public override bool Equals(object obj)
         {
-            if (obj == null)
+            if (!(obj is SerializableTime))
             {
                 return false;
             }
