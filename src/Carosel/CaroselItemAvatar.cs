@@ -11,7 +11,7 @@ namespace Carosel
             if (isAlphaExist)
             {
                 float newAlphaVal = Math.Abs(1 - ((transform.localScale.x - 1) * 6));
-                alpha.alpha = Math.Min(_alphaMinValue, newAlphaVal);
+                alpha.alpha = Math.Max(_alphaMinValue, newAlphaVal);
             }   
         }
     }
