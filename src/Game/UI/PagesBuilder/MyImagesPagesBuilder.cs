@@ -123,7 +123,7 @@ namespace Game.UI.PagesBuilder
 			{
 				centerOnLastPlayed();
 			}
-			if (_lastPageSafekeeper.LastPictureIndex == -1)
+			if (_lastPageSafekeeper.LastPictureIndex == -1 && SelectedPageItem != null)
 			{
 				_lastPageSafekeeper.SetLastPictureIndex(SelectedPageItem.Picture);
 			}
