@@ -127,6 +127,11 @@ public class NavigationTests
 			Assert.Equal(new[] { "B.PrepareHide", "B.Hide", "B.Dispose", "A.PrepareHide", "A.Hide", "A.Dispose", "root.PrepareShow", "root.Show" }, Take(log));
 			Assert.Null(NavigationController.TopViewController);
 			Assert.True(root.viewObject.activeSelf);
+
+			// A pop with nothing pushed leaves the root shown and not disposed.
+			NavigationController.PopViewController();
+			Assert.DoesNotContain("root.Dispose", Take(log));
+			Assert.True(root.viewObject.activeSelf);
 		}
 		finally
 		{

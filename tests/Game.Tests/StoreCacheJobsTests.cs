@@ -29,6 +29,12 @@ public class StoreCacheJobsTests
 		string data = Directory.CreateTempSubdirectory("J12c-").FullName;
 		string screen = ProgramStart.Play("wait 10\nscreen\n", data, new Server.GameServer())[0];
 		Assert.Contains("MainView(Clone)/labelPackageName", screen);
-		Assert.Contains("<Id>offer_bundle</Id>", File.ReadAllText(Path.Combine(data, "content/specialOffer/savesOffers.xml")));
+		string offers = Path.Combine(data, "content/specialOffer/savesOffers.xml");
+		Assert.Contains("<Id>offer_bundle</Id>", File.ReadAllText(offers));
+		// A save cut short, as when the app is killed while writing it, does not stop the next start.
+		File.WriteAllText(offers, File.ReadAllText(offers).Substring(0, 100));
+		screen = ProgramStart.Play("wait 10\nscreen\n", data, new Server.GameServer())[0];
+		Assert.Contains("MainView(Clone)/labelPackageName", screen);
+		Assert.Contains("<Id>offer_bundle</Id>", File.ReadAllText(offers));
 	}
 }
