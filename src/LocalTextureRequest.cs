@@ -42,11 +42,11 @@ public class LocalTextureRequest
       // _color.
       if (!hidden)
         return;
-      foreach (UITexture victim1 in this._victims)
+      foreach (UITexture widget in this._victims)
       {
         try
         {
-          victim1.color = Color.clear;
+          widget.color = Color.clear;
         }
         catch
         {
@@ -141,7 +141,7 @@ public class LocalTextureRequest
     public void OnCompleted(WWW www)
     {
       Debug.Log((object) "OnCompleted");
-      List<IHaveTexture> haveTextureList1 = new List<IHaveTexture>();
+      List<IHaveTexture> nullAuthors = new List<IHaveTexture>();
       if (this.needSaveTexture)
         this.saveImageToLocal(www.bytes);
       foreach (UITexture uiTexture in this._victims)
@@ -161,16 +161,15 @@ public class LocalTextureRequest
         }
         else
         {
-          List<IHaveTexture> haveTextureList2 = haveTextureList1;
-          haveTextureList2.Add(author);
+          nullAuthors.Add(author);
         }
       }
       // Null authors are removed after the loop, since removing from _authors inside the foreach
       // would throw.
-      while (haveTextureList1.Count > 0)
+      while (nullAuthors.Count > 0)
       {
-        this._authors.Remove(haveTextureList1[0]);
-        haveTextureList1.Remove(haveTextureList1[0]);
+        this._authors.Remove(nullAuthors[0]);
+        nullAuthors.Remove(nullAuthors[0]);
       }
     }
 
