@@ -298,11 +298,11 @@ namespace DLC.Marshalling
                 newContentModel.AddBackgroundToInstance(background);
             }
             var tempList = newContentModel.GameBackgrounds.ToList();
-            foreach (var loadedBackgrounds2 in tempList)
+            foreach (var loadedBackground in tempList)
             {
-                if (!loadedBackgrounds.ContainsKey(loadedBackgrounds2.Key))
+                if (!loadedBackgrounds.ContainsKey(loadedBackground.Key))
                 {
-                    newContentModel.GameBackgrounds.Remove(loadedBackgrounds2.Key);
+                    newContentModel.GameBackgrounds.Remove(loadedBackground.Key);
                 }
             }
         }
