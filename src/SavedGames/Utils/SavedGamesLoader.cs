@@ -98,24 +98,24 @@ namespace SavedGames.Utils
 
 		public static int CountStarted( string alias )
 		{
-			int c = 0;
-			foreach( var c2 in ListSaves )
+			int count = 0;
+			foreach( var save in ListSaves )
 			{
-				if ( c2.packageAlias == alias && !c2.completed )
-					c++;
+				if ( save.packageAlias == alias && !save.completed )
+					count++;
 			}
-			return c;
+			return count;
 		}
 
 		public static int CountFinished( string alias )
 		{
-			int c = 0;
-			foreach( var c2 in ListSaves )
+			int count = 0;
+			foreach( var save in ListSaves )
 			{
-				if ( c2.packageAlias == alias && c2.completed )
-					c++;
+				if ( save.packageAlias == alias && save.completed )
+					count++;
 			}
-			return c;
+			return count;
 		}
 
 		private static void parseSavedGames()
