@@ -367,12 +367,12 @@ public class PuzzlePiece : PuzzleElement
         {
             DoFlash();
         }
-        bool flag = false;
+        bool anyMemberTweening = false;
         foreach (PuzzlePiece piece in members)
         {
             if (piece._tweenPosition.enabled)
             {
-                flag = true;
+                anyMemberTweening = true;
                 break;
             }
             if (isTheBestPieceMustBeLocked && puzzle.UsePuzzleSticking)
@@ -380,7 +380,7 @@ public class PuzzlePiece : PuzzleElement
                 piece.LockPiece();
             }
         }
-        if (!flag)
+        if (!anyMemberTweening)
         {
             puzzle.zUpdate();
 
