@@ -485,7 +485,7 @@ public class Puzzle : MonoBehaviour {
 	public void shuffleMembers()
     {
 		List<Transform> scrollPieces = new List<Transform>();
-		int num = 0;
+		int scrollPieceCount = 0;
 		for (int i = 0; i < piecesCount; i++) 
         {
             PuzzlePiece puzzlePiece = puzzlePieces[i];
@@ -493,13 +493,13 @@ public class Puzzle : MonoBehaviour {
 			Transform trans = go.transform;
             if (trans.parent.Equals(containerScroller.transform)){
 				scrollPieces.Add(trans);
-				num++;
+				scrollPieceCount++;
 			}
 		}
 
-		if (num > 2) {
+		if (scrollPieceCount > 2) {
 			var j = 0;
-			for (int i = num; i > 0; i--) 
+			for (int i = scrollPieceCount; i > 0; i--) 
             {      
 				var k = UnityEngine.Random.Range(0, i);
 				var trans = scrollPieces[k];
