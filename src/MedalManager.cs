@@ -74,18 +74,18 @@ public class MedalManager : BaseServerRequest
 		}
 		JSONNode jSONNode = JSON.Parse(resp.DataAsText);
 		JSONArray asArray = jSONNode.AsArray;
-		int num = 0;
+		int level = 0;
 		// Updates the levels in the reply and keeps the levels it omits. Example: local {1: 3} and
 		// reply [{level 1, qty 5}, {level 2, qty 1}] give {1: 5, 2: 1}.
 		foreach (JSONNode item in asArray)
 		{
-			num = item["level"].AsInt;
-			if (_medalInfo.ContainsKey(num))
+			level = item["level"].AsInt;
+			if (_medalInfo.ContainsKey(level))
 			{
-				_medalInfo[num] = item["qty"].AsInt;
+				_medalInfo[level] = item["qty"].AsInt;
 				continue;
 			}
-			_medalInfo.Add(num, item["qty"].AsInt);
+			_medalInfo.Add(level, item["qty"].AsInt);
 		}
 		_isInit = true;
 		if (callback != null)
