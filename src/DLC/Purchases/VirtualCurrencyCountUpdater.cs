@@ -6,7 +6,7 @@ namespace DLC.Purchases
     {
         private UILabel label;
         private int currencyCount;
-        private int temp;
+        private int latestCount;
 
         // Use this for initialization
         void Start()
@@ -19,10 +19,10 @@ namespace DLC.Purchases
         // Update is called once per frame
         void LateUpdate()
         {
-            temp = GetCurrencyCount();
+            latestCount = GetCurrencyCount();
             if (currencyCount != GetCurrencyCount())
             {
-                currencyCount = temp;
+                currencyCount = latestCount;
                 label.text = currencyCount.ToString();
             }
         }
