@@ -121,13 +121,13 @@ namespace DLC
 		public static string GetProductIdFromSingleId(string singleId)
 		{
 			string[] fromData = singleId.Split('_');
-			var temp = string.Empty;
+			var productId = string.Empty;
 			for (int i = 0; i < fromData.Length - 1; i++)
 			{
-				temp += fromData[i];
+				productId += fromData[i];
 			}
 
-			return temp;
+			return productId;
 		}
 
 		public bool PackageOpened
