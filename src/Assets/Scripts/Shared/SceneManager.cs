@@ -34,7 +34,7 @@ namespace Assets.Scripts.Shared
         /// </summary>
         public static int MiniGameSceneIndex = 4;
 
-        private static Scene scener;
+        private static Scene loadedScene;
 
         public static bool MenuSceneRestarted
         {
@@ -76,11 +76,11 @@ namespace Assets.Scripts.Shared
 
             disposePreviousScene();
             
-            AsyncOperation aO = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
+            AsyncOperation operation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
             // Subscribing after the call still catches the event, since an async load finishes on
             // a later frame.
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
-            return aO;
+            return operation;
         }
 
         public static AsyncOperation LoadSceneAsync(int index)
@@ -90,9 +90,9 @@ namespace Assets.Scripts.Shared
 
             disposePreviousScene();
 
-            AsyncOperation aO = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(index);
+            AsyncOperation operation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(index);
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
-            return aO;
+            return operation;
         }
 
         private static void disposePreviousScene()
@@ -106,7 +106,7 @@ namespace Assets.Scripts.Shared
 
         public static void SetActiveScene()
         {
-            UnityEngine.SceneManagement.SceneManager.SetActiveScene(scener);
+            UnityEngine.SceneManagement.SceneManager.SetActiveScene(loadedScene);
         }
 
         public static bool ActiveSceneIsGame
@@ -121,7 +121,7 @@ namespace Assets.Scripts.Shared
         {
             UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
             // The handler removes itself, so each load's subscription fires once.
-            scener = scene;
+            loadedScene = scene;
         }
     }
 }
