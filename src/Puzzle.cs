@@ -189,16 +189,13 @@ public class Puzzle : MonoBehaviour {
 	}
 	private void CreateAtlas(int atlasIndex)
 	{
-        var flashAtlas = gameObject;
-        var visibleAtlas = gameObject;
-
-        _pieceAtlasForFlash[atlasIndex] = flashAtlas.AddComponent<UIAtlas>();
+        _pieceAtlasForFlash[atlasIndex] = gameObject.AddComponent<UIAtlas>();
         var spriteMaterial = new Material(Shader.Find("Custom/Brightness"));
         spriteMaterial.SetTexture("_MainTex", TextureWizard.mappedTextures[atlasIndex]);
         _pieceAtlasForFlash[atlasIndex].spriteMaterial = spriteMaterial;
 		_pieceAtlasForFlash[atlasIndex].enabled = false;
 
-		_pieceAtlas[atlasIndex] = visibleAtlas.AddComponent<UIAtlas>();
+		_pieceAtlas[atlasIndex] = gameObject.AddComponent<UIAtlas>();
         var visibleSpriteMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
         visibleSpriteMaterial.SetTexture("_MainTex", TextureWizard.mappedTextures[atlasIndex]);
         _pieceAtlas[atlasIndex].spriteMaterial = visibleSpriteMaterial;
