@@ -276,13 +276,13 @@ public static class TextureWizard
 
 		if (start[main] <= end[main])
 		{
-			p = (int)Mathf.RoundToInt(start[main]);
-			p2 = (int)Mathf.RoundToInt(end[main] + addEnd);
+			p = Mathf.RoundToInt(start[main]);
+			p2 = Mathf.RoundToInt(end[main] + addEnd);
 			positionChange = (main < sec) ? positionChange : -positionChange;
 		} else
 		{
-			p = (int)Mathf.RoundToInt(end[main]);
-			p2 = (int)Mathf.RoundToInt(start[main] + addEnd);
+			p = Mathf.RoundToInt(end[main]);
+			p2 = Mathf.RoundToInt(start[main] + addEnd);
 			positionChange = (main < sec) ? -positionChange : positionChange;
 		}
 
