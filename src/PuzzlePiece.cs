@@ -257,7 +257,7 @@ public class PuzzlePiece : PuzzleElement
                 piece.releaseAfterParentUpdate(ref grid, _id);
             }
         }
-        _group.catchNeighbors((Vector2)grid - PuzzleGrid.IndexToGridPosition(_id), false);
+        _group.catchNeighbors(grid - PuzzleGrid.IndexToGridPosition(_id), false);
         puzzle.zUpdate();
     }
     private void releaseAfterParentUpdate(ref Vector2 gridPosition, int parent)
@@ -271,7 +271,7 @@ public class PuzzlePiece : PuzzleElement
         if (this._picked)
         {
             
-            Vector2 p = (Vector2)pointerPosition + draggable.offset;
+            Vector2 p = pointerPosition + draggable.offset;
             Vector2 tp = Vector2.zero;
             getTempPointerPosition(ref tp);
             if (parentScroll && isOnScroller(ref tp) && _group.getGroupSize() <= 1)
@@ -292,7 +292,7 @@ public class PuzzlePiece : PuzzleElement
                     }
                     piece.putToField(true);
                 }
-                _group.catchNeighbors((Vector2)grid - PuzzleGrid.IndexToGridPosition(_id), false);
+                _group.catchNeighbors(grid - PuzzleGrid.IndexToGridPosition(_id), false);
                 puzzle.zUpdate();
                 puzzle.ShowPopUpOutAvailablePieciesForGame();
             }
