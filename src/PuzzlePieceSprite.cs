@@ -17,7 +17,7 @@ public class PuzzlePieceSprite : RectangleObject
              _shadow;
 
     public bool IsTweenReverseFinished;
-    private float shadowDisplacement = (float)2;
+    private float shadowDisplacement = 2f;
 
     public PuzzlePieceSprite(int id, Transform parent, Puzzle puzzle) : base(id, parent)
     {
