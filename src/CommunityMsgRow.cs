@@ -42,7 +42,7 @@ public class CommunityMsgRow : CommunityBaseMsgRow
     private void LoadAvatar()
     {
         if (_msg.Avatar.Contains("http"))
-            AvatarManager.Instance.GetServerAvatar((string) _msg.Avatar, OnReceivedAvatar, true);
+            AvatarManager.Instance.GetServerAvatar(_msg.Avatar, OnReceivedAvatar, true);
         else
         {
             Texture2D texture = Resources.Load<Texture2D>(DLC.URLManager.GetPathIconUsersInResources(_msg.Avatar.ToString()));
