@@ -140,7 +140,7 @@ public class LocalTextureRequest
 
     public void OnCompleted(WWW www)
     {
-      Debug.Log((object) "OnCompleted");
+      Debug.Log("OnCompleted");
       List<IHaveTexture> nullAuthors = new List<IHaveTexture>();
       if (this.needSaveTexture)
         this.saveImageToLocal(www.bytes);
@@ -150,7 +150,7 @@ public class LocalTextureRequest
         if ((Object) uiTexture != (Object) null)
         {
           uiTexture.mainTexture = www.textureNonReadable;
-          uiTexture.color = (Color) this._color;
+          uiTexture.color = this._color;
         }
       }
       foreach (IHaveTexture author in this._authors)
