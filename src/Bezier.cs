@@ -29,8 +29,7 @@ public static class Bezier
             x += (vectorArray[k].x * Mathf.Pow((1f - l), (float)(n - k - 1)) * Mathf.Pow(l, (float)k) * coef[k]);
             y += (vectorArray[k].y * Mathf.Pow((1f - l), (float)(n - k - 1)) * Mathf.Pow(l, (float)k) * coef[k]);
         }
-        Vector2 result = new Vector2(x, y);
-        return result;
+        return new Vector2(x, y);
     }
 
     /// <summary>
