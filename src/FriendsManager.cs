@@ -226,8 +226,7 @@ public class FriendsManager : BaseServerRequest
 
 	private FriendsInfo getMe()
 	{
-		FriendsInfo friendsInfo = MyProfileManager.Instance.Profile.GetFriendsInfo();
-		return friendsInfo;
+		return MyProfileManager.Instance.Profile.GetFriendsInfo();
 	}
 
 	private void addMeInListFriend()
