@@ -52,8 +52,7 @@ public static class GameState
 
     public static GameFieldSize GetPiecesCount(int gameMode)
     {
-        GameFieldSize size = GetGameFieldSize(gameMode);
-        return size;
+        return GetGameFieldSize(gameMode);
     }
 
     public static int _GetNumbersPiecesCount(int gameMode)
@@ -118,8 +117,7 @@ public static class GameState
         get
         {
             // Gives -1 when no index has been stored yet.
-            int idx = SettingsManager.GetInt("last_open_picture_index", -1);
-            return idx;
+            return SettingsManager.GetInt("last_open_picture_index", -1);
         }
         set
         {
