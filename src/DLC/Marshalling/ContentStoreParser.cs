@@ -162,8 +162,7 @@ namespace DLC.Marshalling
         /// </summary>
         internal static bool isJsonLoadedSuccess(JSONNode jsonNode)
         {
-            bool boolSucces = jsonNode[KEY_LOADED_SUCCESS].AsBool;
-            return boolSucces;
+            return jsonNode[KEY_LOADED_SUCCESS].AsBool;
         }
 
         /// <summary>
