@@ -35,8 +35,7 @@ namespace DLC.Scam
 		{
 			get
 			{
-				string remoteUrl = URLManager.AddPrefix(TextureUrl);
-				return remoteUrl;
+				return URLManager.AddPrefix(TextureUrl);
 			}
 		}
 		
