@@ -91,10 +91,9 @@ public class UserXMLFixer : MonoBehaviour {
 		if (Directory.Exists(Location.Local))
 		{
 			try {
-				var filename = xmlFileName;
 				// FileMode.Create truncates any existing file, so the whole XML is rewritten from
 				// the pruned Content.
-				using (Stream stream = new FileStream(filename, FileMode.Create)) {
+				using (Stream stream = new FileStream(xmlFileName, FileMode.Create)) {
 					var xmlwriter = new XmlTextWriter(stream, Encoding.UTF8);
 					xmlwriter.Formatting = Formatting.Indented;
 					serializer.Serialize(xmlwriter, content, null);
