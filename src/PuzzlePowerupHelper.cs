@@ -100,10 +100,9 @@ public static class PuzzlePowerupHelper
         if (Puzzle.IsAnyPieceRotating) return false;
         bool isAnyPieceAttracted = false;
 
-        var pieces = piecesInTrayList;
         var translations = new List<PieceTranslation>();
 
-        foreach (var piece in pieces)
+        foreach (var piece in piecesInTrayList)
             translations.Add(new PieceTranslation(piece));
 
         if (translations.Count > 0)
