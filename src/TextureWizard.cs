@@ -103,7 +103,7 @@ public static class TextureWizard
 		finished = true;
 
 		var puzzleFilled = helper.getPieceStart(1, 1) - new Vector2(helper.ExtraSize, helper.ExtraSize);
-		_pixels = TextureManipulation.PuzzleFloodFillTexture(_pixels, _w, _h, (int)puzzleFilled.x, (int)puzzleFilled.y, 0.5f);
+		_pixels = TextureManipulation.PuzzleFloodFillTexture(_pixels, _w, _h, (int)puzzleFilled.x, (int)puzzleFilled.y, opacityTreshold);
 		new TextureBevelEffect(_w, _h, _bevelRange)
 				.IgnoreRegions(new IntVector2(helper.ExtraSize, helper.ExtraSize), helper.RawPieceSize, shift)
 				.Apply(ref _pixels);
