@@ -168,7 +168,7 @@ namespace Assets.Scripts.Shared.Engine.UI.ScrollPoints
 
         private void updatePoints()
         {
-            if (points.Count <= 5)
+            if (points.Count <= VisibleCount)
             {
                 points.ForEach(p => p.SetState(ScrollPoint.PointState.Default));
                 points[currentIndex].SetState(ScrollPoint.PointState.Selected);
@@ -180,11 +180,11 @@ namespace Assets.Scripts.Shared.Engine.UI.ScrollPoints
                 // are invisible.
                 for (int i = 0; i < points.Count; i++)
                 {
-                    if (i < centerIndex - 2 || i > centerIndex + 3 || (centerIndex == 1 && i > centerIndex + 3))
+                    if (i < centerIndex - LeftDisplacment || i > centerIndex + RightDisplacment || (centerIndex == 1 && i > centerIndex + RightDisplacment))
                     {
                         points[i].SetState(ScrollPoint.PointState.Invisible);
                     }
-                    else if (i == centerIndex - 2 || i == centerIndex + 3)
+                    else if (i == centerIndex - LeftDisplacment || i == centerIndex + RightDisplacment)
                     {
                         points[i].SetState(ScrollPoint.PointState.Medium);
                     }
@@ -202,7 +202,7 @@ namespace Assets.Scripts.Shared.Engine.UI.ScrollPoints
 
         private void checkDisplacment()
         {
-            if (points.Count > 5)
+            if (points.Count > VisibleCount)
             {
                 // A jump past centerIndex+4 re-centres directly. For example, with centerIndex 1
                 // and 10 pictures, index 7 sets offset to min(6, 7) = 6.
