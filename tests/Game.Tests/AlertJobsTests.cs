@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using Xunit;
 
-// Issue 14's alert badges through the player's scenes and commands against a stand-in server; each screen ends with "--".
+// Album alert badges, run through the player's scenes and commands against a stand-in server; each screen ends with "--".
 public class AlertJobsTests
 {
 	[Fact]

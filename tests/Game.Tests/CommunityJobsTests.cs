@@ -6,8 +6,8 @@ using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using Xunit;
 
-// Issue 13's community jobs, run through the player's scenes and commands against one stand-in server per test;
-// two data folders are two players. Each screen ends with "--".
+// Community profile, friends, messages and shared photos, run through the player's scenes and commands against
+// one stand-in server per test; two data folders are two players. Each screen ends with "--".
 public class CommunityJobsTests : IDisposable
 {
 	// The menu's back button opens the album, whose community button opens the community window.

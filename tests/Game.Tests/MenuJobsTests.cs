@@ -3,7 +3,7 @@ using System.IO;
 using Xunit;
 using static ProgramStart;
 
-// Issue 10's menu jobs, run through the player's scenes and commands; each screen ends with "--".
+// Main menu flows, run through the player's scenes and commands; each screen ends with "--".
 public class MenuJobsTests
 {
 	// One start of the game after the loading scene (ProgramStart), with no server.

@@ -6,7 +6,7 @@ using Player;
 using UnityEngine;
 using Xunit;
 
-// Issue 11's puzzle jobs, run through the player's scenes and commands, mostly on a 4x3 picture (mode 0).
+// Puzzle play, run through the player's scenes and commands, mostly on a 4x3 picture (mode 0).
 public class PuzzleJobsTests
 {
 	// One start of the program (ProgramStart) on a fresh data folder, with no server;

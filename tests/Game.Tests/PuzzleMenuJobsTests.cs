@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Issue 11's game menu (job 6), run through the player's scenes and commands.
+// The in-game menu, preview and settings, run through the player's scenes and commands.
 public class PuzzleMenuJobsTests
 {
 	// One start of the program (ProgramStart) on a fresh data folder, with no server.

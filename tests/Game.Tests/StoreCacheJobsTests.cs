@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Issue 12's jobs 8 and 6, run through the player's scenes and commands against the stand-in server;
+// Store cache and offer flows, run through the player's scenes and commands against the stand-in server;
 // each screen ends with "--".
 public class StoreCacheJobsTests
 {

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 12's store and content jobs, run through the player's scenes and commands against the stand-in server;
+// Store and content flows, run through the player's scenes and commands against the stand-in server;
 // each screen ends with "--".
 public class StoreJobsTests
 {

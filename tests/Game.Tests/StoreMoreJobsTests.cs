@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Issue 12's jobs 4-8 and issue 10's job 4, run through the player's scenes and commands against the stand-in
+// Store banners and content-list fetches, run through the player's scenes and commands against the stand-in
 // server; each screen ends with "--", the last element holds the last URL the game opened.
 public class StoreMoreJobsTests
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Issue 14's timer jobs and issue 10's image of the day through the player's scenes and commands; each screen ends with "--".
+// Album and piggy bank timers and the image of the day, through the player's scenes and commands; each screen ends with "--".
 public class TimerJobsTests
 {
 	// One start of the game (ProgramStart) on a fresh data folder holding the given settings, with the stand-in server up when asked.

@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-// Issue 14's jobs (localization, loading tips, tutorials, timers, alerts) through the player's scenes and commands;
+// Localization, loading tips and tutorials, run through the player's scenes and commands;
 // each screen ends with "--".
 public class TimersAlertsTutorialsTests
 {
