@@ -12,7 +12,7 @@ public class AlertJobsTests
 	[Fact]
 	public void AlbumButtonsShowTheirAlertCounts()
 	{
-		string data = Directory.CreateTempSubdirectory("J14c-").FullName;
+		string data = Directory.CreateTempSubdirectory("alerts-").FullName;
 		int port = ProgramStart.FreePort();
 		var server = new Server.GameServer();
 		server.Start(port);

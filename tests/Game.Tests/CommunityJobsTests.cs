@@ -38,7 +38,7 @@ public class CommunityJobsTests : IDisposable
 	// A fresh data folder (a new player) whose settings say the menu's tutorial has been seen.
 	static string NewDataDir()
 	{
-		string data = Directory.CreateTempSubdirectory("J13-").FullName;
+		string data = Directory.CreateTempSubdirectory("community-").FullName;
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{ \"tutorial_1\": 1 }");
 		return data;
 	}

@@ -15,7 +15,7 @@ public class MenuJobsTests
 	// A fresh data folder whose settings say the menu's tutorial has been seen.
 	static string NewDataDir()
 	{
-		string data = Directory.CreateTempSubdirectory("J10-").FullName;
+		string data = Directory.CreateTempSubdirectory("menu-").FullName;
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{ \"tutorial_1\": 1 }");
 		return data;
 	}

@@ -13,7 +13,7 @@ public class PuzzleJobsTests
 	// ToCell drags a piece to a field cell as a finger would.
 	class Game : ProgramStart
 	{
-		public Game() : base(Directory.CreateTempSubdirectory("J11-").FullName)
+		public Game() : base(Directory.CreateTempSubdirectory("puzzle-").FullName)
 		{
 		}
 
@@ -334,7 +334,7 @@ public class PuzzleJobsTests
 	[Fact]
 	public void OnceTheSpecialOfferHasBeenShownAResumeStaysInTheGame()
 	{
-		string data = Directory.CreateTempSubdirectory("J17-").FullName;
+		string data = Directory.CreateTempSubdirectory("puzzle-offer-").FullName;
 		ProgramStart.Play("wait 10\n", data, new Server.GameServer());
 		string offers = Path.Combine(data, "content/specialOffer/savesOffers.xml");
 		File.WriteAllText(offers, File.ReadAllText(offers).Replace("<numberShow>0<", "<numberShow>1<"));

@@ -9,7 +9,7 @@ public class PuzzleMenuJobsTests
 	class Game : ProgramStart
 	{
 		// Starts a new game of the given mode on the menu's picture, cut with the given seed, past the tutorial banner.
-		public Game(int seed, int mode = 0) : base(Directory.CreateTempSubdirectory("J11b-").FullName)
+		public Game(int seed, int mode = 0) : base(Directory.CreateTempSubdirectory("game-menu-").FullName)
 		{
 			Run("wait 10\nclick btnPlay\nwait 2\nclick Mode" + mode);
 			Static(typeof(UnityEngine.Random), "InitState", seed);

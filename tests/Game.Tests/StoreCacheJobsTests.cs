@@ -10,7 +10,7 @@ public class StoreCacheJobsTests
 	public void RefusedListOrServerDownLeavesTheCachedContent()
 	{
 		// A first start caches the server's content; a list without success and then the server down leave it in the store.
-		string data = Directory.CreateTempSubdirectory("J12c-").FullName;
+		string data = Directory.CreateTempSubdirectory("store-cache-").FullName;
 		const string store = "wait 12\nclick btnMorePackages\nwait 3\nscreen\n";
 		ProgramStart.Play("wait 10\n", data, new Server.GameServer());
 		// The first start records the packed sets' version, so the next start does not copy them again.
@@ -26,7 +26,7 @@ public class StoreCacheJobsTests
 	public void SpecialOffersAreLoadedFromTheServer()
 	{
 		// The offer view itself has no caller that shows it (MyAlbumViewController is only built without bonus views).
-		string data = Directory.CreateTempSubdirectory("J12c-").FullName;
+		string data = Directory.CreateTempSubdirectory("store-cache-").FullName;
 		string screen = ProgramStart.Play("wait 10\nscreen\n", data, new Server.GameServer())[0];
 		Assert.Contains("MainView(Clone)/labelPackageName", screen);
 		string offers = Path.Combine(data, "content/specialOffer/savesOffers.xml");

@@ -16,7 +16,7 @@ public class StoreJobsTests
 	[Fact]
 	public void StoreShowsSectionsInOrderWithTilesCoversAndMarks()
 	{
-		string data = Directory.CreateTempSubdirectory("J12-").FullName;
+		string data = Directory.CreateTempSubdirectory("store-").FullName;
 		string screen = Play(data, "click btnMorePackages\nwait 3\nscreen\n")[0];
 		int banners = screen.IndexOf("StoreSection banners/Scroll/Grid/StoreBanner(Clone)/Banner/Image ["), news = screen.IndexOf("StoreSection new/Name [UILabel] \"New\""), classic = screen.IndexOf("StoreSection classic/Name [UILabel] \"Classic\"");
 		Assert.True(banners >= 0 && news > banners && classic > news);
@@ -30,7 +30,7 @@ public class StoreJobsTests
 	[Fact]
 	public void FreeSetDownloadsFromItsPreviewAndTheMenuOpensOnIt()
 	{
-		string data = Directory.CreateTempSubdirectory("J12-").FullName;
+		string data = Directory.CreateTempSubdirectory("store-").FullName;
 		string[] screens = Play(data, "click btnMorePackages\nwait 3\nclick Package MountainLakes\nwait 1\nscreen\nwait 8\nscreen\n");
 		Assert.Contains("PreviewPackageView(Clone)/Content/labelPackageNameAndCount [UILabel] \"Set «Mountain Lakes»", screens[0]);
 		Assert.Contains("PreviewPackageView(Clone)/Content/ProgressBar/Foreground [UISprite]", screens[0]);
@@ -44,7 +44,7 @@ public class StoreJobsTests
 	[Fact]
 	public void PaidSetLeadsToTheCrossPromoAndStaysLocked()
 	{
-		string data = Directory.CreateTempSubdirectory("J12-").FullName;
+		string data = Directory.CreateTempSubdirectory("store-").FullName;
 		string[] screens = Play(data, "click btnMorePackages\nwait 3\nclick Package OldTowns\nwait 2\nscreen\nclick ApplicationTextureField(Clone)\nwait 1\nscreen\n");
 		Assert.Equal(2, screens[0].Split("ScamView(Clone)/TexturesStorage/ApplicationTextureField(Clone)/Texture [UITexture]").Length - 1);
 		Assert.DoesNotContain("ScamView", screens[1]);

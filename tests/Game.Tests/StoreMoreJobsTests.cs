@@ -9,7 +9,7 @@ public class StoreMoreJobsTests
 	// One start of the game after the loading scene (ProgramStart) on a fresh data folder.
 	static string[] Play(string script, out string data, bool serverUp = true, double slowFirstList = 0)
 	{
-		data = Directory.CreateTempSubdirectory("J12b-").FullName;
+		data = Directory.CreateTempSubdirectory("store-more-").FullName;
 		return ProgramStart.Play("wait 10\n" + script, data, serverUp ? new Server.GameServer { SlowFirstList = TimeSpan.FromSeconds(slowFirstList) } : null);
 	}
 

@@ -8,7 +8,7 @@ public class TimerJobsTests
 	// One start of the game (ProgramStart) on a fresh data folder holding the given settings, with the stand-in server up when asked.
 	static string[] Play(string prefsJson, string script, bool server, Action sleep = null)
 	{
-		string data = Directory.CreateTempSubdirectory("J14b-").FullName;
+		string data = Directory.CreateTempSubdirectory("timers-").FullName;
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), prefsJson);
 		return ProgramStart.Play(script, data, server ? new Server.GameServer() : null, sleep);
 	}

@@ -13,7 +13,7 @@ public class TimersAlertsTutorialsTests
 
 	static string NewDataDir()
 	{
-		return Directory.CreateTempSubdirectory("J14-").FullName;
+		return Directory.CreateTempSubdirectory("tutorials-").FullName;
 	}
 
 	[Fact]
