@@ -38,17 +38,9 @@ namespace DLC
 
         private Content fetchedUpdate = new Content();
 
-        private static Action<bool> onPackageReady;
-
         private static Action onEventPackageReady;
 
         private static PictureSet downloadingPackage;
-
-        private static int TasksCompletedCount = 0;
-
-        private static int TotalTasksCount = 0;
-
-        private static Action<float> onProgressChanges;
 
         private class PackageRequest
         {
@@ -354,11 +346,7 @@ namespace DLC
         public static List<DownloaderTask> RequestPictureSet(string alias, Action<float> OnProgressChanges, Action<bool> OnPackageReady)
         {
             List<DownloaderTask> listTask = new List<DownloaderTask>();
-            TasksCompletedCount = 0;
-            TotalTasksCount = 0;
 
-            onPackageReady = OnPackageReady;
-            onProgressChanges = OnProgressChanges;
             downloadingPackage = Content.GetPictureSet(alias);
             currentRequest = new PackageRequest { Package = downloadingPackage, OnProgress = OnProgressChanges, OnReady = OnPackageReady };
 
@@ -366,7 +354,6 @@ namespace DLC
             {
                 downloadingPackage.Status = PictureSetStatus.DOWNLOADING;
 
-                TotalTasksCount = downloadingPackage.Size;
                 currentRequest.Total = downloadingPackage.Size;
 
                 foreach (Picture picture in downloadingPackage.Pictures)
@@ -377,7 +364,6 @@ namespace DLC
 					if(!File.Exists(picture.CoverPath) && !(MonoDownloader.Instance.HasTask(picture.ExternalCoverPath)))
 					{
 						startDownloadPicture(picture.ExternalCoverPath, picture.CoverPath, listTask);
-                        TotalTasksCount++;
                         currentRequest.Total++;
 					}
                 }
