@@ -107,10 +107,9 @@ public class CommunitySubTabFriends : MonoBehaviour
 
     public void UpdateTable(bool isSucces, Dictionary<string, FriendsInfo> listFriends)
     {
-        setInfoFriends();
-
         if (this != null)
         {
+            setInfoFriends();
 
             if (isSucces)
             {

@@ -65,10 +65,10 @@ public class CommunitySubTabMsg : MonoBehaviour
 
     public void UpdateTable(bool isSuccess, List<AbstractMessage> listMSG)
     {
-        setInfoFriends();
-
         if (this != null)
         {
+            setInfoFriends();
+
             if (isSuccess)
             {
                 CreateTable(listMSG);

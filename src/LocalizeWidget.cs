@@ -31,6 +31,14 @@ public class LocalizeWidget : MonoBehaviour
             Localize();
         }
     }
+
+    void OnDestroy()
+    {
+        if (loc != null)
+        {
+            loc.OnChangeLanguage -= Localize;
+        }
+    }
 	
 	// Localize the widget
 	void Localize(SmartLocalization.LanguageManager thisLanguage = null)

@@ -22,6 +22,7 @@ namespace Game.UI
         public void Init(DLC.PictureSet picture)
         {
             pictureSet = picture;
+            coverLoader = GetComponentInChildren<TextureLoader.CoverLoader>();
 
             if (cachedTextures == null)
             {

@@ -221,12 +221,12 @@ namespace Game.UI
         public override void ShowView()
         {
             base.ShowView();
-            _myAlbumView.ApplicationPause -= OnApplicationPause;
         }
 
         public override void PrepareViewBeforeHide()
         {
             base.PrepareViewBeforeHide();
+            _myAlbumView.ApplicationPause -= OnApplicationPause;
 
             UIEventListener.Get(_myAlbumView.btnSpecialEvent).onClick = null;
             UIEventListener.Get(_myAlbumView.btnMyPictureSets).onClick = null;

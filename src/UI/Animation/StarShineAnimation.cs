@@ -27,13 +27,11 @@ namespace UI.Animation
    
         private IEnumerator AnimStart(UISprite[] endPosition,  System.Action endAnimationAction = null)
         {            
-            yield return new WaitForSeconds(0.5f);
             if (endAnimationAction != null)
             {
-                // The callback is attached only after the first half second, so a click before
-                // then destroys the object without running it.
                 onFinishAnimation += endAnimationAction;
             }
+            yield return new WaitForSeconds(0.5f);
             // The tween arrays and endPosition must have at least as many entries as
             // StarTweenPositions.
             for (int i = 0; i < StarTweenPositions.Length; i++)
